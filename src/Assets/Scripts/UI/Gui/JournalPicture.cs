@@ -1,0 +1,43 @@
+using UnityEngine;
+using System;
+
+public class JournalPicture : Sprite
+{
+    [HideInInspector]
+    public Texture m_Texture;
+
+    public override void Awake()
+    {
+        base.Awake();
+        Init(null, Texture);
+
+        if (webpTexturePath != String.Empty)
+        {
+            loadWebPTexture();
+            Resize();
+        }
+    }
+    
+    public Texture Texture
+    {
+        get { return m_Texture; }
+        set
+        {
+            // resetdefault
+            Init(null, m_Texture);
+            m_Texture = value;
+        }
+    }
+
+    public void changePageTexture(Texture texture)
+    {
+        Texture = texture;
+    }
+
+    public void resetPageTexture()
+    {
+        // Объект текстура страницы обнуляется, загружается фоллбек
+        m_Texture = null;
+        resetTexture();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StillRotation : MonoBehaviour
+{
+	private void Update()
+	{
+		transform.rotation = Quaternion.identity;
+	}
+}

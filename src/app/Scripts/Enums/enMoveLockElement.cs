@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum enNapr
+{
+	 None
+	,Left
+	,Right
+	,Up
+	,Down
+}

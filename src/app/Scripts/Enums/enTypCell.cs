@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum enTypCell
+{
+	 None
+	,DinamicElement 
+	,Element 
+	,Player
+	,Exit
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TransformSpace
+{
+	Local,
+	Parent,
+	World,
+}

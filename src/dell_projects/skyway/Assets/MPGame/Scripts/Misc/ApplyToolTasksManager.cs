@@ -1,0 +1,6 @@
+public struct ApplyToolTasksInfo
+{
+	public string zoneName;
+	public string toolName;
+	public bool available;
+}

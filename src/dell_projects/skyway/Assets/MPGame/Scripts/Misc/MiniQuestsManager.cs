@@ -1,0 +1,6 @@
+public struct MiniQuestsInfo
+{
+	public string objectName;
+	public string readyStateName;
+	public bool readyStateValue;
+}

@@ -1,0 +1,6 @@
+public struct PortalsInfo
+{
+	public string levelName;
+	public string zoneName;
+	public bool available;
+}

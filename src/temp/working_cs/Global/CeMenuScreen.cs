@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CeMenuScreen : Screen
+{
+    public CeMenuScreen()
+    {
+    }
+}
