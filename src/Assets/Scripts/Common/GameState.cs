@@ -6,6 +6,14 @@ using System.Collections.Generic;
 public static class GameState
 {
 	/// <summary>
+	/// Set by a hint that points at a transition; the hint panel reads and clears them
+	/// </summary>
+	public const string IS_TRANSITION_HINTED = "is_transition_hinted";
+	public const string IS_PORTAL_HINTED = "is_portal_hinted";
+	public const string HINTED_TRANSITION = IS_TRANSITION_HINTED;
+	public const string HINTED_PORTAL = IS_PORTAL_HINTED;
+
+	/// <summary>
 	/// Check whether variable exists
 	/// </summary>
 	/// <param name="name"></param>
@@ -41,6 +49,19 @@ public static class GameState
 	}
 
 	/// <summary>
+	/// Get typed variable, default value if it's not exists in storage
+	/// (a loaded profile gives back bool, float or string by the saved text, so the value is converted)
+	/// </summary>
+	/// <param name="name"></param>
+	/// <param name="defVal"></param>
+	/// <returns></returns>
+	public static T Get<T>(string name, T defVal = default(T))
+	{
+		object result = Get(name, (object)defVal);
+		return result is T ? (T)result : (T)System.Convert.ChangeType(result, typeof(T));
+	}
+
+	/// <summary>
 	/// Gets all the variables
 	/// </summary>
 	/// <returns></returns>
@@ -54,9 +75,10 @@ public static class GameState
 	/// </summary>
 	/// <param name="name"></param>
 	/// <param name="value"></param>
-	public static void Set(string name, bool value)
+	/// <param name="isTransient">kept for the session only, not saved with the profile</param>
+	public static void Set(string name, bool value = true, bool isTransient = false)
 	{
-		Profiles.current.SetState(name, value);
+		Profiles.current.SetState(name, value, isTransient);
 	}
 
 	/// <summary>
@@ -93,10 +115,11 @@ public static class GameState
 	/// </summary>
 	/// <param name="name"></param>
 	/// <param name="value"></param>
-	public static bool SetIfNot(string name, bool value)
+	/// <param name="isTransient">kept for the session only, not saved with the profile</param>
+	public static bool SetIfNot(string name, bool value = true, bool isTransient = false)
 	{
 		if (!Has(name)) {
-			Set(name, value);
+			Set(name, value, isTransient);
 			return true;
 		}
 		return false;

@@ -96,6 +96,7 @@ public class Profile: State
 	public Journal journal = new Journal();
 	string m_lastLevel = string.Empty;
 	ProfileOptions m_options = new ProfileOptions();
+	HashSet<string> m_transientStates = new HashSet<string>(); // kept for the session only, not saved
 
 	public GlobalHintData GlobalHintData {
 		get {
@@ -130,9 +131,25 @@ public class Profile: State
 		set { m_options = value; }
 	}
 
+	public override void SetState(string stateName, object stateValue)
+	{
+		SetState(stateName, stateValue, false);
+	}
+
+	public void SetState(string stateName, object stateValue, bool isTransient)
+	{
+		base.SetState(stateName, stateValue);
+		if (isTransient) {
+			m_transientStates.Add(stateName);
+		} else {
+			m_transientStates.Remove(stateName);
+		}
+	}
+
 	public override void ResetStates()
 	{
 		base.ResetStates ();
+		m_transientStates.Clear();
 		m_inventory.Clear();
 		journal.Clear();
 		m_globalHintData.ResetGameInfo();
@@ -226,6 +243,9 @@ public class Profile: State
 		if (m_states.Count > 0) {
 			saveFile.WriteStartElement("States");
 			foreach (KeyValuePair<string, object> pair in m_states) {
+				if (m_transientStates.Contains(pair.Key)) {
+					continue;
+				}
 				saveFile.WriteStartElement("State");
 				saveFile.WriteAttributeString("Name", pair.Key);
 				saveFile.WriteAttributeString("Value", pair.Value.ToString());
