@@ -240,6 +240,32 @@ public partial class Scene_14_mg_coach : MinigameScene
         GoToLevel("15_courtyard_stables");
     }
     
+    // The chip dragged along a connection reaches an empty cell (within CELL_MAX_RADIUS of it): it moves into that cell
+    // (its old cell is freed) and the drag goes on from there (startPos). True if the chip has moved into a cell;
+    // when the chip is dropped (isDrop) and has not, the caller puts it back in its cell.
+    private bool CheckMove(Sprite element, ref Vector3 startPos, bool isDrop = false)
+    {
+        var chip = element.GetComponent<thief_14_mg_chip>();
+        foreach (var zone in m_cells)
+        {
+            var cell = zone.GetComponent<thief_14_mg_cell>();
+            if (cell.isempty && Vector2.Distance(element.pos, cell.CalibratedPos) <= CELL_MAX_RADIUS &&
+                m_connections.Exists(e => (e.a == chip.cell.index && e.b == cell.index) || (e.b == chip.cell.index && e.a == cell.index)))
+            {
+                chip.cell.isempty = true;
+                element.userInfo[ELEMENT_TARGET_CELL_USERINFO_KEY] = cell;
+                SetPos(element, zone);
+                startPos = element.transform.localPosition;
+                if (isDrop)
+                {
+                    PlaySound("14/14_mg_coach_set_item");
+                }
+                return true;
+            }
+        }
+        return false;
+    }
+
     //Геом. алгоритмы
     private Vector2 GoToLine(Vector2 start, Vector2 end, Vector2 mousePos, bool needToShiftMousePos = true)
     {

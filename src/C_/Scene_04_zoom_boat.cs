@@ -115,7 +115,7 @@ public class Scene_04_zoom_boat : ZoomSceneWide {
 				m_inputBlocker.Show();
 				m_animWaterLeak.opacity = 0f;
 				m_animWaterLeak.ShowAndPlay();
-				m_animWaterLeak.RunAction(Sequence.Create(Nop.Create(m_animWaterOutFlow.duration / 2f), FadeIn.Create(m_animWaterOutFlow.duration / 2f)));
+				m_animWaterLeak.RunAction(Sequence.Create(Nop.Create(m_animWaterOutFlow.duration / 2f), Actions.FadeIn.Create(m_animWaterOutFlow.duration / 2f)));
 				m_animWaterGlow.Destroy();
 				m_animWaterOutFlow.onFinish += (anim) => {
 					m_inputBlocker.Hide();
@@ -147,7 +147,7 @@ public class Scene_04_zoom_boat : ZoomSceneWide {
 						ShowTip("04_ring_fall_in_boat");
 						m_zoneFindRing.Show();
 					};
-					m_animWaterLeak.RunAction(FadeOut.Create(m_animCandleUsing.duration));
+					m_animWaterLeak.RunAction(Actions.FadeOut.Create(m_animCandleUsing.duration));
 					m_animCandleUsing.ShowAndPlay();
 					PlaySound("04/04_zoom_boat_3", false);
 					AddTimer(3.267f, (t) => {

@@ -23,6 +23,14 @@ public class Screen : GameElement {
 	public const string SUFIX_NEEDED_VISIT = "_is_needed_visit";
 	public const string SUFIX_SUBTITLES = ".srt";
 
+	// the player's screen: this class hides UnityEngine.Screen for the game's scripts
+	public static int width { get { return UnityEngine.Screen.width; } }
+	public static int height { get { return UnityEngine.Screen.height; } }
+	public static bool fullScreen {
+		get { return UnityEngine.Screen.fullScreen; }
+		set { UnityEngine.Screen.fullScreen = value; }
+	}
+
 	#region Штуки для внешней установки музыкального настроения
 	[SerializeField]
 	protected MusicAtmosphere m_musicAtmosphere;

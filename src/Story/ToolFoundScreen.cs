@@ -304,7 +304,7 @@ public class ToolFoundScreen : Screen
     /// Показывает окно получения инструмента
     /// </summary>
     /// <param name="tool">Инструмент который был получен</param>
-    public static void Show(Tool tool, Action<ToolFoundScreen> onFinishCallback)
+    public static void Show(Tool tool, Action<ToolFoundScreen> onFinishCallback = null)
     {
         DoShow(tool, onFinishCallback);
     }

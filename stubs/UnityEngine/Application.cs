@@ -23,7 +23,8 @@ namespace UnityEngine
             get { return Path.Combine(Path.GetTempPath(), "unity-standin", "cache"); }
         }
 
-        public static bool isEditor { get { return false; } }
+        // false: this is the player. (The host may set it to play one level as the editor does.)
+        public static bool isEditor { get; internal set; }
         public static bool isPlaying { get { return true; } }
         public static bool isLoadingLevel { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
@@ -87,6 +88,7 @@ namespace UnityEngine
         {
             s_logCallback = null;
             s_loadedLevelName = "";
+            isEditor = false;
         }
     }
 }

@@ -23,6 +23,24 @@ namespace UnityEngine
             Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception);
         }
 
+        // The stand-in calls scripts by reflection: those frames are not the game's.
+        static string WithoutReflectionFrames(string text)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (string line in text.Split('\n')) {
+                string l = line.TrimEnd('\r');
+                string t = l.TrimStart();
+                if (t.StartsWith("at System.Reflection.") || t.StartsWith("at InvokeStub_")) {
+                    continue;
+                }
+                if (sb.Length > 0) {
+                    sb.Append('\n');
+                }
+                sb.Append(l);
+            }
+            return sb.ToString();
+        }
+
         static void Write(LogType type, object message, Exception exception)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -33,7 +51,7 @@ namespace UnityEngine
                 default: tag = "[error] "; break;
             }
             if (exception != null) {
-                System.Console.Out.WriteLine(tag + exception);
+                System.Console.Out.WriteLine(tag + WithoutReflectionFrames(exception.ToString()));
             } else {
                 System.Console.Out.WriteLine(tag + text);
             }

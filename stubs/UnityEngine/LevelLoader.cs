@@ -17,6 +17,7 @@ namespace UnityEngine
         sealed class Context
         {
             public int index;
+            public Component rootScript;
             public readonly List<MonoBehaviour> toAwake = new List<MonoBehaviour>();
         }
 
@@ -48,6 +49,7 @@ namespace UnityEngine
                 Context ctx = new Context();
                 Component script = Engine.CreateComponent(root, type, false);
                 if (script != null) {
+                    ctx.rootScript = script;
                     if (entry != null && entry.className == type.Name) {
                         foreach (KeyValuePair<string, object> f in entry.fields) {
                             SetField(script, f.Key, f.Value);
@@ -119,6 +121,10 @@ namespace UnityEngine
                 return depth < MaxDepth ? MakeChild(fieldName, holder, ctx) : null;
             }
             if (typeof(Component).IsAssignableFrom(type)) {
+                // a field for a screen refers to the level's own screen (a scene file holds one screen: its root)
+                if (IsScreenType(type)) {
+                    return ctx.rootScript != null && type.IsInstanceOfType(ctx.rootScript) ? ctx.rootScript : null;
+                }
                 if (type.IsAbstract || type.ContainsGenericParameters || depth >= MaxDepth) {
                     return null;
                 }
@@ -164,6 +170,16 @@ namespace UnityEngine
                 return obj;
             }
             return null;
+        }
+
+        static bool IsScreenType(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType) {
+                if (t.Name == LevelTable.ScreenClass && t.Namespace == null) {
+                    return true;
+                }
+            }
+            return false;
         }
 
         // A child named after the field, with a 100x100 box collider, at the next place on the grid.

@@ -25,6 +25,10 @@ namespace UnityEngine
             return new KeyValuePair<string, object>(name, value);
         }
 
+        // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
+        // that type refers to the level's own root script, never to an object of its own.
+        internal const string ScreenClass = "Screen";
+
         internal static readonly Dictionary<string, Entry> Levels = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase)
         {
             // start

@@ -236,7 +236,7 @@ public class ScrolledView : MonoBehaviourEx {
 
 
     private Vector2 ScrollMainObject(GameElement obj, Vector2 startPosition) {
-        m_currShift = App.mousePosition - m_statrtScrollPoint;
+        m_currShift = App.mousePosition2D - m_statrtScrollPoint;
         m_currShift = startPosition + m_currShift;
         m_currShift = CorrectPos(m_currShift);
         Vector2 shift = obj.globalPos - m_currShift;
@@ -263,7 +263,7 @@ public class ScrolledView : MonoBehaviourEx {
     }
 
     private void ScrollObject(GameElement obj, Vector2 startPosiiton) {
-        Vector2 deltaScroll = startPosiiton + (App.mousePosition - m_statrtScrollPoint);
+        Vector2 deltaScroll = startPosiiton + (App.mousePosition2D - m_statrtScrollPoint);
         obj.globalPos = deltaScroll;
     }
 

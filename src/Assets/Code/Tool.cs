@@ -11,6 +11,12 @@ public class Tool  {
 	private int m_state = 1;
 	private int m_pieces = 1;
 
+	// values of state: a fresh tool is alive in the inventory, a spent one is gone from it
+	public static class State {
+		public const int NotFound = 0;
+		public const int Fresh = 1;
+	}
+
 	public Tool(string name, string iconTextureName, string imageTextureName) {
 		m_name = name;
         m_localizedName = name;

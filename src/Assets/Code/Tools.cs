@@ -4,6 +4,20 @@ using System.Collections.Generic;
 public static class Tools {
 	static Dictionary<string, Tool> s_tools = null;
 
+	// ids of registered tools (App._RegisterTools)
+	public const string CLEAN_ROPE = "01_clean_rope";
+	public const string DIRTY_ROPE = "02_dirty_rope";
+	public const string GLUE = "21_glue";
+	public const string ASTRO_VALVE = "22_astro_valve";
+	public const string ASTRO_PART = "23_astropart";
+	public const string KETTLE = "24_kettle";
+	public const string LENS = "25_lens";
+	public const string OCULAR = "25_ocular";
+
+	public static class Item {
+		public const string Decipher = "09_decipher";
+	}
+
 	static void Create() {
 		s_tools = new Dictionary<string, Tool>();
         RegisterTool(new Tool("dummy", "zaldano_shared_res/tools/dummy_item_icon", "zaldano_shared_res/tools/dummy_item") { pieces = 2 });

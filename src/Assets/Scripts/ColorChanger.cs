@@ -22,7 +22,7 @@ public class ColorChanger : ChangeKey<Color> {
 		return gameObject.GetComponent<ColorChanger>();
 	}
 
-	public ColorChanger Change(Color from, Color to, float wait, float time, ChangeType type) {
+	public ColorChanger Change(Color from, Color to, float wait, float time, ChangeType type = ChangeType.StartToEnd) {
 		Initialize(from, to, wait, time, type);
 		return this;
 	}

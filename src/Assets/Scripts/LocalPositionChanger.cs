@@ -27,7 +27,7 @@ public class LocalPositionChanger : ChangeKey<Vector3> {
 	}
 
 	public LocalPositionChanger Change(Vector3 to, float wait, 
-			float time, ChangeType type) {
+			float time, ChangeType type = ChangeType.StartToEnd) {
 		Initialize(transform.localPosition, to, wait, time, type);
 		return this;
 	}

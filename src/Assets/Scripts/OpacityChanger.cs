@@ -29,7 +29,7 @@ public class OpacityChanger : ChangeKey<float> {
 	}
 
 	public OpacityChanger Change(float to, float wait, 
-								 float time, ChangeType type) {
+								 float time, ChangeType type = ChangeType.StartToEnd) {
 		m_target = gameObject.GetComponent<GameElement>();
 		Initialize(m_target.opacity, to, wait, time, type);
 		return this;

@@ -21,7 +21,7 @@ public class ScaleChanger : ChangeKey<Vector3> {
 	}
 
 	public ScaleChanger Change(Vector3 from, Vector3 to, 
-			float wait, float time, ChangeType type) {
+			float wait, float time, ChangeType type = ChangeType.StartToEnd) {
 		Initialize(from, to, wait, time, type);
 		return this;
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class Scene_25_zoom_storeroom : ZoomSceneTall {
+  public const string NAME = "25_zoom_storeroom";
   // состояние сцены
   public const string GS_DOOR_OPENED = "25_zoom_storeroom_open_door_clicked";
   public const string GS_HATCH_OPENED = "25_zoom_storeroom_open_hatch_clicked";

@@ -49,9 +49,9 @@ public static class SubstituteHDTextures {
         }
     }
 
-    public static Object ResourcesLoad(string pathToOriginalTexture)
+    public static Texture ResourcesLoad(string pathToOriginalTexture)
     {
-        Object img = null;
+        Texture img = null;
         if (App.isHD)
         {
             string pathHD = "HD/Resources/" + pathToOriginalTexture;

@@ -4,7 +4,8 @@ public static class WindowsOS {
 	public enum Generation {
 		XP,
 		Seven,
-		Unknown
+		Unknown,
+		Other
 	}
 
 	public static Generation CurrentGeneration {
@@ -13,6 +14,8 @@ public static class WindowsOS {
 				return Generation.XP;
 			if (SystemInfo.operatingSystem.Contains("Windows 7"))
 				return Generation.Seven;
+			if (!SystemInfo.operatingSystem.Contains("Windows"))
+				return Generation.Other;
 			return Generation.Unknown;
 		}
 	}

@@ -151,7 +151,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 			AudioSystem.PlaySound("common/inventory_close");
 		}
 	}
-	public void LockInventory(MouseResponder responder) {
+	public void LockInventory(MouseResponder responder = null) {
 		if (responder != null && IngamePanel.IsActiveToolExists()) return;
 		AudioSystem.PlaySound("common/inventory_lock");
 		GameState.Set("inventory_locked", true);
@@ -160,7 +160,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 		btnInventoryLocked.Show();
 		m_zoneBlocker.Show();
 	}
-	public void UnlockInventory(MouseResponder responder) {
+	public void UnlockInventory(MouseResponder responder = null) {
 		if (responder != null && IngamePanel.IsActiveToolExists()) return;
 		AudioSystem.PlaySound("common/inventory_unlock");
 		GameState.Remove("inventory_locked");
@@ -558,7 +558,10 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 		}
 	}
 
-	public bool DropActiveTool(bool goBack = true, bool dynamically = true) {
+	// withSound, animationNeed: other scenes' names for goBack, dynamically
+	public bool DropActiveTool(bool goBack = true, bool dynamically = true, bool withSound = true, bool animationNeed = true) {
+		goBack = goBack && withSound;
+		dynamically = dynamically && animationNeed;
 		if (m_activeTool != null) {
 			if (goBack && m_activeToolIcon != null) {
 				m_activeToolIcon.transform.parent = m_activeToolSlot.transform;

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 public class Scene_24_zoom_stars : QuestScene {
+    public const string NAME = "24_zoom_stars";
     public const string GS_BUTTON_CLICKED  = "24_zoom_stars_button_clicked";
 
     const float SPEED = 70;

@@ -11,6 +11,16 @@ public abstract class MobileAlertView : MonoBehaviourEx
 
 	protected abstract void ShowAlert(string title, string message, params string[] buttons);
 
+	public static MobileAlertView Show(string title, string message, params string[] buttons)
+	{
+		if (MobileAlertView.s_instance == null)
+		{
+			MobileAlertView.s_instance = new GameObject(ALERT_HANDLER_NAME).AddComponent<IOSAlertView>();
+		}
+		MobileAlertView.s_instance.ShowAlert(title, message, buttons);
+		return MobileAlertView.s_instance;
+	}
+
 	private void ButtonTapHandler(string buttonIndex)
 	{
 		if (this.buttonTap != null)

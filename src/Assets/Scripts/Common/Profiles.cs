@@ -19,7 +19,7 @@ public static class Profiles
 		}
 	}
 
-	public static bool AddProfile(string name, bool asCurrent)
+	public static bool AddProfile(string name, bool asCurrent = false)
 	{
 		Profile profile = new Profile(name);
 		return Add(profile, asCurrent);
@@ -43,13 +43,13 @@ public static class Profiles
 		return true;
 	}
 
-	public static List<string> GetProfileNames()
+	public static string[] GetProfileNames()
 	{
 		List<string> res = new List<string>();
 		for (int i = 0; i < m_Profiles.Count; ++i) {
 			res.Add(m_Profiles[i].name);
 		}
-		return res;
+		return res.ToArray();
 	}
 
 	public static void SetCurrent(string name)

@@ -211,7 +211,7 @@ public class Scene_03_dedlock : QuestScene
                     );
                 movie.onFinish += delegate
                 {
-                    m_planeFade.RunAction(Sequence.Create(FadeOut.Create(0.7f), CallFunc.Create(m_planeFade.Destroy)));
+                    m_planeFade.RunAction(Sequence.Create(Actions.FadeOut.Create(0.7f), CallFunc.Create(m_planeFade.Destroy)));
                     m_zoneZoomBarrelBig.Show();
                     m_zoneZoomLion.Show();
                     m_zoneZoomSingboard.Show();

@@ -83,7 +83,7 @@ public class Scene_11_street_night : QuestScene
 		PlayMovieWithSound("11_night_first_visit", 14f, "movie_sound/11_night_first_visit").onFinish += delegate
 		{
 			x = UI.leftSide - App.ScreenWidth;
-			pl.RunAction(Sequence.Create(FadeOut.Create(0.7f), CallFunc.Create(delegate
+			pl.RunAction(Sequence.Create(Actions.FadeOut.Create(0.7f), CallFunc.Create(delegate
 			{
 				pl.Destroy();
 			})));

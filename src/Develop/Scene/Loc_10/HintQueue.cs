@@ -3,6 +3,6 @@
 /// </summary>
 public static class HintQueue
 {
-	public const string GSTransitionHinted = "is_transition_hinted";
-	public const string GSPortalHinted = "is_portal_hinted";
+	public const string GSTransitionHinted = GameState.IS_TRANSITION_HINTED;
+	public const string GSPortalHinted = GameState.IS_PORTAL_HINTED;
 }

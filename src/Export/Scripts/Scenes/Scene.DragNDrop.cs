@@ -148,8 +148,13 @@ public partial class Scene : Screen
     }
     #endregion Zoom
 
-    public void CreateLevelLink(ActiveZone portal, string levelID, Cursor.Type? cursor = null)
+    // other scenes' names: cursorType, pit, easyTargetPos for cursor; isPaired, backwardTransition for isPortalBack
+    public void CreateLevelLink(ActiveZone portal, string levelID, Cursor.Type? cursor = null, Cursor.Type? cursorType = null,
+        Cursor.Type? pit = null, Cursor.Type? easyTargetPos = null, bool isPaired = false, bool backwardTransition = false)
     {
+        cursor = cursor ?? cursorType ?? pit ?? easyTargetPos;
+        if (isPaired || backwardTransition)
+            m_returnLocationID = levelID;
         if (portal != null)
         {
             portal.onMouseClick += GoToLevel;
@@ -245,8 +250,10 @@ public partial class Scene : Screen
     #region Tasks AND Triggers
 
     #region Apply Tool Task
-    public ApplyToolTask AddApplyToolTask(string toolName, GameElement trigger, Action<Task> callback, string tip, bool multiuse = false)
+    // ignoreIfApplied: other scenes' name for multiuse
+    public ApplyToolTask AddApplyToolTask(string toolName, GameElement trigger, Action<Task> callback, string tip, bool multiuse = false, bool ignoreIfApplied = false)
     {
+        multiuse = multiuse || ignoreIfApplied;
         trigger.onMouseClick += responder =>
         {
             if (InventoryPanel.instance.activeTool == null)

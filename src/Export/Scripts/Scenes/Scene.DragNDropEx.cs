@@ -179,8 +179,16 @@ public partial class Scene : Screen
         return AddApplyToolTask(toolName, GetObject<GameElement>(triggerName, true), callback, Cursor.Type.Zoom, multiuse);
     }
 
-    public ApplyToolTask AddApplyToolTask(string toolName, GameElement trigger, Action<Task> callback, bool multiuse = false)
+    // other scenes' names: needVisitWhenIfNotComplete for multiuse, letDropTool for !multiuse; effectName, tipPrefix, onApplyStart,
+    // tipOnZoneApply for the tip (as the overload with a tip)
+    public ApplyToolTask AddApplyToolTask(string toolName, GameElement trigger, Action<Task> callback = null, bool multiuse = false,
+        bool needVisitWhenIfNotComplete = false, bool letDropTool = true,
+        string effectName = null, string tipPrefix = null, string onApplyStart = null, string tipOnZoneApply = null)
     {
+        multiuse = multiuse || needVisitWhenIfNotComplete || !letDropTool;
+        string tip = effectName ?? tipPrefix ?? onApplyStart ?? tipOnZoneApply;
+        if (tip != null)
+            return AddApplyToolTask(toolName, trigger, callback, tip, multiuse);
         return AddApplyToolTask(toolName, trigger, callback, Cursor.Type.Zoom, multiuse);
     }
 
@@ -214,8 +222,11 @@ public partial class Scene : Screen
         };
     }
 
-    public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> callback, Cursor.Type? cursor = null)
+    // effectPreference, hoverCursor: other scenes' names for cursor
+    public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> callback = null, Cursor.Type? cursor = null,
+        Cursor.Type? effectPreference = null, Cursor.Type? hoverCursor = null)
     {
+        cursor = cursor ?? effectPreference ?? hoverCursor;
         if (trigger != null)
         {
             TriggerTask t = new TriggerTask(name + trigger.name + "_trg", trigger);

@@ -18,7 +18,17 @@ public partial class Scene : Screen
 
     protected const string TARGET_103_TORCH = "103_torch";
     protected const string TARGET_109_HOOK = "108_hook";
+
+    // game state names of the hint system (set by GlobalHintCandidate, read by IngamePanel)
+    protected const string GS_IS_TRANSITION_HINTED = GameState.IS_TRANSITION_HINTED;
+    protected const string GS_IS_PORTAL_HINTED = GameState.IS_PORTAL_HINTED;
+    protected const string GS_IS_APPLY_TOOL_TASK_HINTED = "is_applytooltask_hinted";
+    protected const string TransitionIsHinted = GS_IS_TRANSITION_HINTED;
+    protected const string PortalIsHinted = GS_IS_PORTAL_HINTED;
     #endregion Scene consts
+
+    // this scene as a Screen (some scenes write this.Screen.AddPageToJournal(...))
+    protected Screen Screen { get { return this; } }
 
     #region Scrolling
     protected bool m_isFirstVisit;
@@ -279,6 +289,11 @@ public partial class Scene : Screen
     {
         ShowTip(m_wrongTipInfo.GetNext());
         AudioSystem.PlaySound("common/wrong_tool_apply", false);
+    }
+
+    protected void DragItem(MouseResponder item, Func<UnityEngine.Vector2, bool> onDragFinish, Action<UnityEngine.Vector2> onDragAbort = null)
+    {
+        DragItem((GameElement)item, onDragFinish, onDragAbort);
     }
 
     protected void DragItem(GameElement item, Func<UnityEngine.Vector2, bool> onDragFinish, Action<UnityEngine.Vector2> onDragAbort = null)
@@ -690,6 +705,28 @@ public partial class Scene : Screen
         return mask;
     }
 
+    // Black mask over a screen of the given size: clear at glarePosition, opaque from radius on (OpacityMask).
+    // The texture is made at a quarter of that size; maskScale is the scale that stretches it back over the screen.
+    private Texture2D CreateMask(UnityEngine.Vector2 size, UnityEngine.Vector2 glarePosition, float radius, out UnityEngine.Vector2 maskScale)
+    {
+        const int MASK_DOWNSCALE = 4;
+        int width = Mathf.CeilToInt(size.x / MASK_DOWNSCALE);
+        int height = Mathf.CeilToInt(size.y / MASK_DOWNSCALE);
+        Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
+        texture.wrapMode = TextureWrapMode.Clamp;
+        for (int j = 0; j < height; j++)
+        {
+            for (int i = 0; i < width; i++)
+            {
+                UnityEngine.Vector2 pixel = new UnityEngine.Vector2((i + 0.5f) * MASK_DOWNSCALE, (j + 0.5f) * MASK_DOWNSCALE);
+                texture.SetPixel(i, j, new UnityEngine.Color(0f, 0f, 0f, OpacityMask(UnityEngine.Vector2.Distance(pixel, glarePosition), radius)));
+            }
+        }
+        texture.Apply();
+        maskScale = new UnityEngine.Vector2(size.x / width, size.y / height);
+        return texture;
+    }
+
     private float OpacityMask(float distance, float radius)
     {
         if (distance > radius)
@@ -706,8 +743,10 @@ public partial class Scene : Screen
         SetOnButtonBackAction();
     }
 
-    protected CompositionSequence PlayAnimWithSound(CompositionSequence anim, string sound, bool cyclic = false)
+    // isCyclic: other scenes' name for cyclic
+    protected CompositionSequence PlayAnimWithSound(CompositionSequence anim, string sound = "", bool cyclic = false, bool isCyclic = false)
     {
+        cyclic = cyclic || isCyclic;
         anim.ShowAndPlay();
         if (sound != string.Empty)
         {
@@ -736,5 +775,14 @@ public partial class Scene : Screen
         Application.LoadLevelAdditive(App.GetLevelName(name));
         m_animationLayers.Add(name, null);
         m_animationLayersNames.Add(name);
+    }
+}
+
+public static class ScreenExtensions
+{
+    // AddPageToJournal called on a screen (this.Screen.AddPageToJournal in scenes): the journal is the player's, not the screen's
+    public static void AddPageToJournal(this Screen screen, string name)
+    {
+        Screen.AddPageToJournal(name);
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Attraction star: twinkles (grows and shrinks while turning), then waits for pause seconds, and again.
+/// The star is a decoration: it does not take the mouse from the element under it.
 /// </summary>
 public class Sparkle : GameElement
 {
@@ -22,6 +23,10 @@ public class Sparkle : GameElement
     public override void Awake()
     {
         base.Awake();
+        foreach (MouseResponder responder in GetComponents<MouseResponder>())
+        {
+            responder.ignoreMouse = true;
+        }
         scale = Vector2.zero;
     }
 

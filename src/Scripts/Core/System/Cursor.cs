@@ -31,6 +31,9 @@ public class Cursor : Sprite
 		Slingshot
 	}
 
+	// Loc_10 scenes name the cursor of a pit without the enum
+	public const Type MoveDown = Type.MoveDown;
+
 	private IntPtr m_systemRepresentation = IntPtr.Zero;
 
 	public override void Awake()

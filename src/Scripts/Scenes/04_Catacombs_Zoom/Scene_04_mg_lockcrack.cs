@@ -24,7 +24,7 @@ public class Scene_04_mg_lockcrack : LockCrackScene
 
             GameState.Set(name + SUFIX_COMPLETE);
 
-            m_layerMetalRod.RunAction(Sequence.Create(Nop.Create(2), Hide.Create(), CallFunc.Create(delegate ()
+            m_layerMetalRod.RunAction(Sequence.Create(Nop.Create(2), Actions.Hide.Create(), CallFunc.Create(delegate ()
             {
                 PassKey.RunAction(MoveBy.Create(.3f, new Vector3(-200, 0, 0)));
                 Close(CloseZone);

@@ -3,6 +3,6 @@
 /// </summary>
 public static class GS_HinterSystem
 {
-    public const string GS_TRANSITION_HINTED = "is_transition_hinted";
-    public const string GS_PORTAL_HINTED = "is_portal_hinted";
+    public const string GS_TRANSITION_HINTED = GameState.IS_TRANSITION_HINTED;
+    public const string GS_PORTAL_HINTED = GameState.IS_PORTAL_HINTED;
 }

@@ -45,6 +45,11 @@ public static class UI
         get { return (App.ScreenWidth + viewSize.x) / 2.0f; }
     }
 
+	public static float upFrontier
+    {
+        get { return (App.ScreenHeight - viewSize.y) / 2.0f; }
+    }
+
     public static Vector2 middle
     {
         get { return new Vector2(App.ScreenWidth / 2f, App.ScreenHeight / 2f); }

@@ -167,9 +167,10 @@ public class CompositionSequence : CompositionElement
 	/// <summary>
 	/// Shows the sequence at its first frame, or at its last one when reverse is set.
 	/// </summary>
-	public void Rewind(bool reverse = false)
+	public void Rewind(bool reverse = false, bool immediate = false, bool immediately = false, bool reverseOrder = false)
 	{
-		Rewind(reverse ? m_duration : 0f);
+		// immediate, immediately and reverseOrder are other versions' names for reverse: the end state at once
+		Rewind(reverse || immediate || immediately || reverseOrder ? m_duration : 0f);
 	}
 
 	public override void Rewind(float time)

@@ -137,9 +137,9 @@ public class MonoBehaviourEx : MonoBehaviour
 	/// <summary>
 	/// The T components of the children (and of all objects below when recursive), in hierarchy order.
 	/// </summary>
-	public List<T> GetObjects<T>(bool recursive = true) where T : Component
+	public ObjectList<T> GetObjects<T>(bool recursive = true) where T : Component
 	{
-		List<T> objects = new List<T>();
+		ObjectList<T> objects = new ObjectList<T>();
 		CollectObjects<T>(transform, recursive, objects);
 		return objects;
 	}

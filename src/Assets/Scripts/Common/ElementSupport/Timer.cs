@@ -23,15 +23,6 @@ public class Timer : MonoBehaviourEx
 		m_onFire = callback;
 	}
 
-	public void Init(float time, Action callback, bool repeat = false)
-	{
-		Init(time, delegate(Timer t) {
-			if (callback != null) {
-				callback();
-			}
-		}, repeat);
-	}
-
 	/// <summary>
 	/// Seconds left before the timer fires.
 	/// </summary>

@@ -122,7 +122,7 @@ public class Scene_18_bastard_room : QuestScene
                 SetNeedToVisitScene("18_zoom_window");
 
                 Movie movie = PlayMovieWithSound(MOVIE_BALK_OUT, 3f, "movie_sound/18_balk_out");
-                movie.onFinish = (System.Action)System.Delegate.Combine(movie.onFinish, new System.Action(delegate
+                movie.onFinish = (Action)System.Delegate.Combine(movie.onFinish, new Action(delegate
                 {
                     ShowTip("18_after_balk_get_out");
                     m_animationThrowLog.Rewind(false);
@@ -209,7 +209,7 @@ public class Scene_18_bastard_room : QuestScene
             if (GameState.SetIfNot(GS_APPLYING_LEVER, true))
             {
                 Movie movie = PlayMovieWithSound(MOVIE_BALK_DOWN, 3f, "movie_sound/18_balk_down");
-                movie.onFinish = (System.Action)System.Delegate.Combine(movie.onFinish, new System.Action(delegate
+                movie.onFinish = (Action)System.Delegate.Combine(movie.onFinish, new Action(delegate
                 {
                     m_animationDownLog.Rewind(false);
                     m_animationDownLog.Rewind(true);

@@ -202,7 +202,7 @@ public class mg_lc_circles : Sprite
 		}
 	}
 
-    public void RandomRotation(Vector2 currPos, float currAngl, bool isCanbeOpened)
+    public void RandomRotation(Vector2 currPos, float currAngl, bool isCanbeOpened = true)
     {
         if (isCanbeOpened && m_Illuminable && !m_illuminationInProcess && !m_illuminated && !m_win)
         {

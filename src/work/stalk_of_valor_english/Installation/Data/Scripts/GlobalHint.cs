@@ -56,7 +56,7 @@ public static class GlobalHint
 			Debug.Log(message);
 		}
 	}
-	public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue)
+	public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue = true)
 	{
 		if (Available)
 		{
