@@ -11,7 +11,7 @@ namespace Player
             "  starts the game (or only the level NAME, as the Unity editor plays one scene), then reads commands,\n" +
             "  one a line, from COMMAND_FILE or standard input:\n" +
             "    move X Y | click X Y | click NAME | rclick X Y | rclick NAME | key NAME | type TEXT | wait SECONDS | show | quit\n" +
-            "  coordinates are the game's (1920x1080); NAME for click is an active object's name (its collider's centre);\n" +
+            "  coordinates are the game's (1920x1080); NAME for click is an active object's name (its collider's centre, or the part of it nothing nearer covers);\n" +
             "  NAME for key is a KeyCode name (Return, Escape, Space, Backspace ...) or one character.";
 
         public static int Main(string[] args)
@@ -38,6 +38,9 @@ namespace Player
 
             TextReader input = file != null ? File.OpenText(file) : System.Console.In;
             bool echo = file != null || System.Console.IsInputRedirected;
+
+            // Which level is made, as it is made (a level can come and go between two commands).
+            UnityEngine.Engine.LevelLoaded += id => System.Console.WriteLine("[level] " + id);
 
             Host host = new Host();
             try

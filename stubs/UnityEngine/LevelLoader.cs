@@ -13,7 +13,7 @@ namespace UnityEngine
 
         static readonly string[] s_suffixes = { "_ssd_webp", "_shd_webp" };
 
-        // Placeholder children are laid out on a grid over the 1920x1080 screen.
+        // Placeholder children are laid out on a grid over the 1920x1080 screen (see GridPlace).
         sealed class Context
         {
             public int index;
@@ -52,7 +52,15 @@ namespace UnityEngine
                     ctx.rootScript = script;
                     if (entry != null && entry.className == type.Name) {
                         foreach (KeyValuePair<string, object> f in entry.fields) {
-                            SetField(script, f.Key, f.Value);
+                            LevelTable.Holding holding = f.Value as LevelTable.Holding;
+                            if (holding != null) {
+                                SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
+                            } else {
+                                SetField(script, f.Key, f.Value);
+                            }
+                        }
+                        foreach (KeyValuePair<string, string> o in entry.objects) {
+                            MakeHeldObject(o.Key, o.Value, root, ctx);
                         }
                     }
                     Fill(script, root, 0, ctx);
@@ -77,6 +85,18 @@ namespace UnityEngine
                 }
             }
             Debug.LogWarning("Level table: " + target.GetType().Name + " has no field " + name);
+        }
+
+        // A placeholder child of the root, named name, holding that game class (its component, or null): the object
+        // of a field the level table names, or an object that no field refers to.
+        static object MakeHeldObject(string name, string className, GameObject root, Context ctx)
+        {
+            Type type = FindScript(className, false);
+            object value = type != null ? MakeValue(type, name, root, 0, ctx) : null;
+            if (value == null) {
+                Debug.LogWarning("Level table: cannot make the object " + name + " (" + className + ")");
+            }
+            return value;
         }
 
         // ---- filling serialized fields ----
@@ -182,13 +202,37 @@ namespace UnityEngine
             return false;
         }
 
-        // A child named after the field, with a 100x100 box collider, at the next place on the grid.
+        // The grid: 15 x 10 places over the screen, each held by the placeholder put there (levels loaded together,
+        // such as the in-game panels and a location, share it; a place is free again when its placeholder is gone).
+        const int GridColumns = 15;
+        const int GridRows = 10;
+        static readonly GameObject[] s_gridPlaces = new GameObject[GridColumns * GridRows];
+
+        // The first free place on the grid; when every place is taken, the next place for this level (they overlap).
+        static int GridPlace(GameObject child, Context ctx)
+        {
+            int place = -1;
+            for (int i = 0; i < s_gridPlaces.Length; ++i) {
+                if (!Object.IsAlive(s_gridPlaces[i])) {
+                    place = i;
+                    break;
+                }
+            }
+            if (place < 0) {
+                place = ctx.index % s_gridPlaces.Length;
+            }
+            ctx.index++;
+            s_gridPlaces[place] = child;
+            return place;
+        }
+
+        // A child named after the field, with a 100x100 box collider, at a free place on the grid.
         static GameObject MakeChild(string name, GameObject holder, Context ctx)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
-            int i = ctx.index++;
-            child.transform.position = new Vector3(80f + 120f * (i % 15), 1000f - 110f * (i / 15), 0f);
+            int i = GridPlace(child, ctx);
+            child.transform.position = new Vector3(80f + 120f * (i % GridColumns), 1000f - 110f * (i / GridColumns), 0f);
             BoxCollider box = child.AddComponent<BoxCollider>();
             box.size = new Vector3(100f, 100f, 1f);
             box.center = Vector3.zero;

@@ -1,5 +1,5 @@
 // Stand-in for Unity: what the scene files held. For a level whose class is not named Scene_<id> / scene_<id>,
-// the game class that is its root script, and the few field values that only the scene file held.
+// the game class that is its root script, and the few field values and unreferenced objects that only the scene file held.
 // Built from the team's inventory (level name -> class).
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,9 @@ namespace UnityEngine
         {
             public readonly string className;
             public readonly KeyValuePair<string, object>[] fields;
+            // Objects of the level that no field of its script refers to (the game's code finds them by name, or
+            // their script makes itself known in Awake): name -> game class.
+            public readonly Dictionary<string, string> objects = new Dictionary<string, string>();
 
             public Entry(string className, params KeyValuePair<string, object>[] fields)
             {
@@ -23,6 +26,19 @@ namespace UnityEngine
         static KeyValuePair<string, object> Field(string name, object value)
         {
             return new KeyValuePair<string, object>(name, value);
+        }
+
+        // A field whose object is of a game class more derived than the field's type (a Button in a Sprite field):
+        // the placeholder made for it is of that class.
+        internal sealed class Holding
+        {
+            public readonly string className;
+            public Holding(string className) { this.className = className; }
+        }
+
+        static KeyValuePair<string, object> FieldHolding(string name, string className)
+        {
+            return Field(name, new Holding(className));
         }
 
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
@@ -56,9 +72,9 @@ namespace UnityEngine
             { "pause_screen", new Entry("PauseScreen") },
 
             // in-game panels and screens
-            { "ingame_panel", new Entry("IngamePanel") },
-            { "inventory_panel", new Entry("InventoryPanel") },
-            { "inventory_panel_small", new Entry("InventoryPanel") },
+            { "ingame_panel", new Entry("IngamePanel") { objects = { { "diary_on_panel", "DiaryOnPanel" } } } },
+            { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
+            { "inventory_panel_small", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
             { "hidden_object_panel", new Entry("HiddenObjectPanel") },
             { "shadows_panel", new Entry("ShadowsPanel") },
             { "journal", new Entry("ThiefJournal") },

@@ -49,6 +49,15 @@ public class Button : Sprite
 		m_enabled = false;
 	}
 
+	/// <summary>
+	/// Whether the button takes clicks: the state Enable and Disable set (callers mix both).
+	/// </summary>
+	public new bool enabled
+	{
+		get { return m_enabled; }
+		set { m_enabled = value; }
+	}
+
 	public Action<MouseResponder> onDisabledClick
 	{
 		get { return m_onDisabledClick; }

@@ -40,6 +40,18 @@ public class Sprite : SpriteBase
 
 	protected FrameChanger m_frameChanger;
 
+	/// <summary>
+	/// A sprite placed with a texture and no size takes one frame of its texture, as Init sizes it.
+	/// </summary>
+	public override void Awake()
+	{
+		base.Awake();
+		if (m_size == Vector2.zero && m_texture != null) {
+			FitToFrame();
+			Resize();
+		}
+	}
+
 	public virtual void Start()
 	{
 		if (m_autoPlayType != ChangeType.None) {
