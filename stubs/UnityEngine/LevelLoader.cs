@@ -53,9 +53,15 @@ namespace UnityEngine
                     if (entry != null && entry.className == type.Name) {
                         foreach (KeyValuePair<string, object> f in entry.fields) {
                             LevelTable.Holding holding = f.Value as LevelTable.Holding;
+                            LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
+                            LevelTable.Carrying carrying = f.Value as LevelTable.Carrying;
                             if (holding != null) {
                                 SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
-                            } else {
+                            } else if (counted != null) {
+                                SetField(script, f.Key, MakeElements(script, counted, root, ctx));
+                            } else if (carrying != null) {
+                                SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
+                            } else if (f.Key.IndexOf('.') < 0) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -64,6 +70,10 @@ namespace UnityEngine
                         }
                     }
                     Fill(script, root, 0, ctx);
+                    SetHeldValues(script, entry, type);
+                }
+                if (entry != null && entry.scriptAwakesFirst && script is MonoBehaviour) {
+                    Engine.Refresh((MonoBehaviour)script);
                 }
                 // placeholders first (deepest first), then the level's own script
                 foreach (MonoBehaviour b in ctx.toAwake) {
@@ -99,6 +109,227 @@ namespace UnityEngine
             return value;
         }
 
+        // The array or list of the field counted.field of target, holding counted.counts[0] elements (rows of
+        // counts[1], ...): for Unity objects, placeholder children named <field>_0, <field>_1 ... (or as counted.names
+        // says), carrying counted.components and holding counted.children; other elements new (value types default).
+        static object MakeElements(object target, LevelTable.ElementCount counted, GameObject root, Context ctx)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType) {
+                FieldInfo f = t.GetField(counted.field, Declared);
+                if (f != null) {
+                    return MakeCounted(f.FieldType, counted.field, counted, 0, root, ctx);
+                }
+            }
+            Debug.LogWarning("Level table: " + target.GetType().Name + " has no field " + counted.field);
+            return null;
+        }
+
+        static object MakeCounted(Type type, string name, LevelTable.ElementCount counted, int level, GameObject root, Context ctx)
+        {
+            bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            Type element = type.IsArray ? type.GetElementType() : isList ? type.GetGenericArguments()[0] : null;
+            if (element == null || level >= counted.counts.Length) {
+                return MakeValue(type, name, root, 0, ctx);
+            }
+            bool last = level == counted.counts.Length - 1;
+            System.Collections.IList items = type.IsArray
+                ? (System.Collections.IList)Array.CreateInstance(element, counted.counts[level])
+                : (System.Collections.IList)Activator.CreateInstance(type);
+            for (int i = 0; i < counted.counts[level]; ++i) {
+                string elementName = last && counted.names != null && i < counted.names.Length && counted.names[i] != null ? counted.names[i] : name + "_" + i;
+                object value = null;
+                if (!(last && counted.none)) {
+                    value = MakeCounted(element, elementName, counted, level + 1, root, ctx);
+                }
+                if (value == null && element.IsValueType) {
+                    value = Activator.CreateInstance(element);
+                }
+                Component c = value as Component;
+                if (last && c != null) {
+                    AddHeld(c.gameObject, counted, ctx);
+                }
+                if (type.IsArray) {
+                    items[i] = value;
+                } else {
+                    items.Add(value);
+                }
+            }
+            return items;
+        }
+
+        // The other components and the child objects that an element's object held (ElementCount.With / Child).
+        static void AddHeld(GameObject go, LevelTable.ElementCount counted, Context ctx)
+        {
+            foreach (string className in counted.components) {
+                Type type = FindScript(className, false);
+                Component extra = type != null ? Engine.CreateComponent(go, type, false) : null;
+                if (extra == null) {
+                    Debug.LogWarning("Level table: cannot add " + className + " to " + go.name);
+                    continue;
+                }
+                Fill(extra, go, 1, ctx);
+                MonoBehaviour b = extra as MonoBehaviour;
+                if (b != null && !ctx.toAwake.Contains(b)) {
+                    ctx.toAwake.Add(b);
+                }
+            }
+            foreach (KeyValuePair<string, string> child in counted.children) {
+                Type type = FindScript(child.Value, false);
+                if (type == null || MakeValue(type, child.Key, go, 1, ctx) == null) {
+                    Debug.LogWarning("Level table: cannot make the object " + child.Key + " (" + child.Value + ") in " + go.name);
+                }
+            }
+        }
+
+        // Once every placeholder is made: the values the table gives inside them (ElementCount.Each, and fields
+        // named with a path, "m_viewer.m_imageCount").
+        static void SetHeldValues(Component script, LevelTable.Entry entry, Type type)
+        {
+            if (entry == null || entry.className != type.Name) {
+                return;
+            }
+            foreach (KeyValuePair<string, object> f in entry.fields) {
+                LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
+                if (counted != null) {
+                    System.Collections.IList items = GetPath(script, counted.field) as System.Collections.IList;
+                    foreach (KeyValuePair<string, object[]> v in counted.values) {
+                        for (int i = 0; items != null && i < items.Count && i < v.Value.Length; ++i) {
+                            SetPath(script, items[i], v.Key, v.Value[i]);
+                        }
+                    }
+                } else if (f.Key.IndexOf('.') >= 0) {
+                    int dot = f.Key.LastIndexOf('.');
+                    SetPath(script, GetPath(script, f.Key.Substring(0, dot)), f.Key.Substring(dot + 1), f.Value);
+                }
+            }
+        }
+
+        // Follows a path of field names from target; a name that is no field of a component is the class of
+        // another component on its object.
+        static object GetPath(object target, string path)
+        {
+            foreach (string name in path.Split('.')) {
+                if (target == null) {
+                    return null;
+                }
+                FieldInfo f = FindField(target.GetType(), name);
+                if (f != null) {
+                    target = f.GetValue(target);
+                } else {
+                    Component c = target as Component;
+                    Component other = null;
+                    if (c != null) {
+                        foreach (Component k in c.gameObject.m_components) {
+                            if (k.GetType().Name == name) {
+                                other = k;
+                            }
+                        }
+                    }
+                    target = other;
+                }
+            }
+            return target;
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            for (Type t = type; t != null; t = t.BaseType) {
+                FieldInfo f = t.GetField(name, Declared);
+                if (f != null) {
+                    return f;
+                }
+            }
+            return null;
+        }
+
+        static void SetPath(Component script, object target, string path, object value)
+        {
+            int dot = path.LastIndexOf('.');
+            if (dot >= 0) {
+                target = GetPath(target, path.Substring(0, dot));
+                path = path.Substring(dot + 1);
+            }
+            FieldInfo f = target != null ? FindField(target.GetType(), path) : null;
+            if (f == null) {
+                Debug.LogWarning("Level table: " + script.GetType().Name + ": no field " + path + " in " + (target != null ? target.GetType().Name : "null"));
+                return;
+            }
+            value = Linked(script, value, f.FieldType);
+            LevelTable.ElementRef r = value as LevelTable.ElementRef;
+            if (r != null) {
+                System.Collections.IList items = GetPath(script, r.field) as System.Collections.IList;
+                value = items != null && r.index < items.Count ? items[r.index] : null;
+                Component c = value as Component;
+                if (c != null && !f.FieldType.IsInstanceOfType(c)) {
+                    value = c.GetComponent(f.FieldType);
+                }
+            } else if (f.FieldType.IsEnum && value != null) {
+                value = value is string ? Enum.Parse(f.FieldType, (string)value) : Enum.ToObject(f.FieldType, value);
+            } else if (value != null && f.FieldType.IsPrimitive && value.GetType() != f.FieldType) {
+                value = Convert.ChangeType(value, f.FieldType);
+            }
+            // the placeholder that filled the field before (an object of its own, named after it) was not in the scene
+            Component old = f.GetValue(target) as Component;
+            Component holder = target as Component;
+            if (old != null && old != value && holder != null && old.gameObject.name == f.Name && old.transform.parent == holder.transform) {
+                Object.DestroyImmediate(old.gameObject);
+            }
+            f.SetValue(target, value);
+        }
+
+        // A Link value: the objects of other fields of the level's script (paths), the component of the field's type
+        // on each; an array of them for an array field. Any other value as it is.
+        static object Linked(Component script, object value, Type fieldType)
+        {
+            LevelTable.Link link = value as LevelTable.Link;
+            if (link == null) {
+                return value;
+            }
+            Type type = fieldType.IsArray ? fieldType.GetElementType() : fieldType;
+            Array objects = Array.CreateInstance(type, link.paths.Length);
+            for (int i = 0; i < link.paths.Length; ++i) {
+                object o = GetPath(script, link.paths[i]);
+                Component c = o as Component;
+                if (c != null && !type.IsInstanceOfType(c)) {
+                    o = c.GetComponent(type);
+                }
+                objects.SetValue(o, i);
+            }
+            return fieldType.IsArray ? objects : objects.Length > 0 ? objects.GetValue(0) : null;
+        }
+
+        // The placeholder of the field name of target, with the components of the other classes its object carried
+        // added before any of them is filled (so that a field naming the object itself finds them).
+        static object MakeCarrying(object target, string name, string[] classNames, GameObject root, Context ctx)
+        {
+            FieldInfo f = null;
+            for (Type t = target.GetType(); t != null && f == null; t = t.BaseType) {
+                f = t.GetField(name, Declared);
+            }
+            if (f == null || !typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) {
+                Debug.LogWarning("Level table: " + target.GetType().Name + " has no component field " + name);
+                return null;
+            }
+            GameObject child = MakeChild(name, root, ctx);
+            Component c = Engine.CreateComponent(child, f.FieldType, false);
+            foreach (string className in classNames) {
+                Type type = FindScript(className, false);
+                if (type == null || Engine.CreateComponent(child, type, false) == null) {
+                    Debug.LogWarning("Level table: cannot add " + className + " to " + name);
+                }
+            }
+            foreach (Component other in child.m_components.ToArray()) {
+                Fill(other, child, 1, ctx);
+            }
+            foreach (Component other in child.m_components) {
+                MonoBehaviour b = other as MonoBehaviour;
+                if (b != null && !ctx.toAwake.Contains(b)) {
+                    ctx.toAwake.Add(b);
+                }
+            }
+            return c;
+        }
+
         // ---- filling serialized fields ----
 
         static void Fill(object target, GameObject holder, int depth, Context ctx)
@@ -116,14 +347,60 @@ namespace UnityEngine
                         continue;
                     }
                     if (current != null) {
+                        FillElements(current as Array, f.Name, holder, depth, ctx);
                         continue;
                     }
-                    object value = MakeValue(f.FieldType, f.Name, holder, depth, ctx);
+                    object value = IsSiblingLink(f) ? null : SelfValue(target, f, depth, ctx) ?? MakeValue(f.FieldType, f.Name, holder, depth, ctx);
                     if (value != null) {
                         f.SetValue(target, value);
                     }
                 }
             }
+        }
+
+        // An array of Unity objects that the code sizes (new Sprite[2]): in Unity the scene's data replaces the
+        // initializer, so the array comes with its elements. Each element still null gets a placeholder, named as
+        // MakeElements names them (<field>_0, <field>_1 ...).
+        static void FillElements(Array array, string name, GameObject holder, int depth, Context ctx)
+        {
+            if (array == null || array.Rank != 1 || !typeof(Object).IsAssignableFrom(array.GetType().GetElementType())) {
+                return;
+            }
+            for (int i = 0; i < array.Length; ++i) {
+                if (array.GetValue(i) == null) {
+                    object value = MakeValue(array.GetType().GetElementType(), name + "_" + i, holder, depth, ctx);
+                    if (value != null) {
+                        array.SetValue(value, i);
+                    }
+                }
+            }
+        }
+
+        // A field of a component's own class (m_prev of a SequencePasswordElement) links it to another object of its
+        // kind in the level: no new object is made for it (the level table gives the link).
+        static bool IsSiblingLink(FieldInfo f)
+        {
+            return f.FieldType == f.DeclaringType && typeof(Component).IsAssignableFrom(f.FieldType);
+        }
+
+        // A field named for the object itself (m_selfElement, m_layerSelf, m_buttonSelf, m_selfSprite): the code
+        // means a component of that type on the same object (some of them look it up there with GetComponent
+        // when the field is empty): the one the object holds, else one added to it (at any depth: no new object).
+        static object SelfValue(object target, FieldInfo f, int depth, Context ctx)
+        {
+            Component self = target as Component;
+            Type type = f.FieldType;
+            if (self == null || f.Name.IndexOf("self", StringComparison.OrdinalIgnoreCase) < 0 || !typeof(Component).IsAssignableFrom(type)) {
+                return null;
+            }
+            Component c = self.GetComponent(type);
+            if (c == null && !type.IsAbstract) {
+                c = Engine.CreateComponent(self.gameObject, type, false);
+                if (c != null) {
+                    Fill(c, self.gameObject, depth + 1, ctx);
+                }
+            }
+            return c;
         }
 
         static object MakeValue(Type type, string fieldName, GameObject holder, int depth, Context ctx)

@@ -15,6 +15,9 @@ namespace UnityEngine
             // Objects of the level that no field of its script refers to (the game's code finds them by name, or
             // their script makes itself known in Awake): name -> game class.
             public readonly Dictionary<string, string> objects = new Dictionary<string, string>();
+            // The level's own script wakes before the placeholders (the project's script execution order put it
+            // first: its placeholders' scripts use it in their Awake).
+            public bool scriptAwakesFirst;
 
             public Entry(string className, params KeyValuePair<string, object>[] fields)
             {
@@ -23,6 +26,8 @@ namespace UnityEngine
             }
         }
 
+        // A field of the level's script; "m_viewer.m_imageCount": a field of the placeholder in m_viewer (set once the
+        // placeholders are made).
         static KeyValuePair<string, object> Field(string name, object value)
         {
             return new KeyValuePair<string, object>(name, value);
@@ -41,6 +46,91 @@ namespace UnityEngine
             return Field(name, new Holding(className));
         }
 
+        // A serialized array or list field that held `counts[0]` elements in the scene file (for an array of arrays,
+        // each row held `counts[1]`, and so on): the loader makes that many placeholders for it, Unity objects as
+        // children named <field>_0, <field>_1 ... (<field>_0_0 ... in rows), other elements made new. What the scene
+        // held in them besides, where the code shows it, is said after it: Elements("m_books", 12).With("book_14_mg").
+        internal sealed class ElementCount
+        {
+            public readonly string field;
+            public readonly int[] counts;
+            // the game classes that each element's object carries besides the element's own
+            public readonly List<string> components = new List<string>();
+            // child objects that each element's object holds: name -> game class
+            public readonly List<KeyValuePair<string, string>> children = new List<KeyValuePair<string, string>>();
+            // the names the elements' objects had (null: <field>_<i>)
+            public string[] names;
+            // per element, the value of a field of the element ("m_index") or of a component it carries ("cell.m_row")
+            public readonly List<KeyValuePair<string, object[]>> values = new List<KeyValuePair<string, object[]>>();
+            // the elements were empty references (None)
+            public bool none;
+
+            public ElementCount(string field, int[] counts) { this.field = field; this.counts = counts; }
+
+            public ElementCount With(params string[] classes) { components.AddRange(classes); return this; }
+            public ElementCount Child(string name, string className) { children.Add(new KeyValuePair<string, string>(name, className)); return this; }
+            public ElementCount Named(params string[] elementNames) { names = elementNames; return this; }
+            public ElementCount Each(string name, params object[] elementValues) { values.Add(new KeyValuePair<string, object[]>(name, elementValues)); return this; }
+            public ElementCount None() { none = true; return this; }
+
+            public static implicit operator KeyValuePair<string, object>(ElementCount e)
+            {
+                return new KeyValuePair<string, object>(e.field, e);
+            }
+        }
+
+        static ElementCount Elements(string name, params int[] counts)
+        {
+            return new ElementCount(name, counts);
+        }
+
+        // A value that refers to an element of another field of the level's script, as given by Elements (the
+        // component of the field's type on that element's object): Ref("m_cells", 2).
+        internal sealed class ElementRef
+        {
+            public readonly string field;
+            public readonly int index;
+            public ElementRef(string field, int index) { this.field = field; this.index = index; }
+        }
+
+        static ElementRef Ref(string field, int index)
+        {
+            return new ElementRef(field, index);
+        }
+
+        // A value that is the object of another field of the level's script, named by its path (Link("m_zone1")), or
+        // for an array field the objects of several (Link("m_zone1", "m_zone2")): the links between the scene's objects.
+        internal sealed class Link
+        {
+            public readonly string[] paths;
+            public Link(string[] paths) { this.paths = paths; }
+        }
+
+        static Link LinkTo(params string[] paths)
+        {
+            return new Link(paths);
+        }
+
+        // A field whose object carried, besides the component of the field's type, components of other game classes
+        // (a Sprite that is also a GameContainer): its placeholder gets them too.
+        internal sealed class Carrying
+        {
+            public readonly string[] classNames;
+            public Carrying(string[] classNames) { this.classNames = classNames; }
+        }
+
+        static KeyValuePair<string, object> FieldCarrying(string name, params string[] classNames)
+        {
+            return Field(name, new Carrying(classNames));
+        }
+
+        // The circles of a lock-crack scene (LockCrackScene.m_layerCircles): the scene's count is not in the code; three,
+        // each knowing its index, none at the stick's rest tilt, so that the lock opens only when the stick is turned.
+        static ElementCount Circles()
+        {
+            return Elements("m_layerCircles", 3).Each("m_index", 0, 1, 2).Each("m_WinAngles", new Vector2(30f, 0f), new Vector2(0f, 30f), new Vector2(330f, 0f));
+        }
+
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
         // that type refers to the level's own root script, never to an object of its own.
         internal const string ScreenClass = "Screen";
@@ -48,14 +138,16 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Entry> Levels = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase)
         {
             // start
-            { "publisher_logo", new Entry("PublisherLogoScreen", Field("m_nextLevel", "loading")) },
+            { "publisher_logo", new Entry("PublisherLogoScreen", Field("m_nextLevel", "loading"), Field("m_duration", 3f)) },
             { "solvelix_trial_screen", new Entry("SolvelixTrialScreen") },
             { "loading", new Entry("LoadingScreen") },
 
             // menus and dialogs
             { "main_menu", new Entry("MainMenuScreen") },
             { "main_menu_help", new Entry("MainMenuHelp") },
-            { "profiles", new Entry("ProfilesScreen") },
+            { "profiles", new Entry("ProfilesScreen") { objects = { // ProfilesScreen.MAX_PROFILES name zones, found by name
+                { "textZone1", "Sprite" }, { "textZone2", "Sprite" }, { "textZone3", "Sprite" }, { "textZone4", "Sprite" },
+                { "textZone5", "Sprite" }, { "textZone6", "Sprite" }, { "textZone7", "Sprite" } } } },
             { "newProfile", new Entry("NewProfileScreen") },
             { "mode_select_2", new Entry("ModeSelect2") },
             { "options", new Entry("OptionsScreen") },
@@ -67,7 +159,13 @@ namespace UnityEngine
             { "credits", new Entry("Credits") },
             { "more_solvelix_games", new Entry("MoreSolvelixGamesScreen") },
             { "more_sg_games", new Entry("MoreSGGamesScreen") },
-            { "ce_menu", new Entry("BonusGameplayScreen") },
+            { "ce_menu", new Entry("BonusGameplayScreen",
+                // the playlist: a track (with its "play" button and "name" text) for each music the game plays
+                Elements("m_layerTracks", 7).Child("play", "Button").Child("name", "LocalizedText"),
+                Field("m_nameTracks", new List<string> { "prison", "day", "night", "menu", "bandit", "forest", "castle" }),
+                // each viewer shows at least its first image (ImageViewer.Initialize)
+                Field("m_imageConceptViewer.m_imageCount", 1), Field("m_imageWallpaperstViewer.m_imageCount", 1),
+                Field("m_imageScreensaversViewer.m_imageCount", 1)) },
             { "ingame_menu", new Entry("IngameMenuScreen") },
             { "pause_screen", new Entry("PauseScreen") },
 
@@ -75,10 +173,17 @@ namespace UnityEngine
             { "ingame_panel", new Entry("IngamePanel") { objects = { { "diary_on_panel", "DiaryOnPanel" } } } },
             { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
             { "inventory_panel_small", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
-            { "hidden_object_panel", new Entry("HiddenObjectPanel") },
+            { "hidden_object_panel", new Entry("HiddenObjectPanel") { objects = { { "ho_panel_background", "Sprite" } } } },
             { "shadows_panel", new Entry("ShadowsPanel") },
             { "journal", new Entry("ThiefJournal") },
-            { "knowledge_pieces", new Entry("KnowledgePieces") },
+            { "knowledge_pieces", new Entry("KnowledgePieces",
+                // a gem element for each gem of GemsList; the five containers (doors) that KnowledgePieces.Start fills with
+                // 3, 4, 5, 6 and 7 of the target positions, named as ReadyToOpenSlot asks for them
+                Elements("m_gemElements", 25).Each("m_toolName", "01_stone", "04_gem", "08_gem", "10_gem", "11_gem", "11_morgana_gem", "14_gem",
+                    "15_stone", "17_stone", "19_gem", "21_gem", "23_gem", "25_gem", "26_gem", "29_gem", "30_gem", "31_gem", "32_gem", "102_gem",
+                    "103_gem", "104_gem", "105_gem", "106_gem", "107_gem", "109_gem"),
+                Elements("m_containers", 5).Named("layer_door_1", "layer_door_2", "layer_door_3", "layer_door_4", "layer_door_5")
+                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7)) },
             { "strategy_guide", new Entry("StrategyGuideScreen") },
             { "dressing_room", new Entry("DressingRoom") },
             { "tool_found_screen", new Entry("ToolFoundScreen") },
@@ -89,14 +194,68 @@ namespace UnityEngine
             { "06_mg_labirint", new Entry("mg06_mainScene") },
             { "08_mg_kult_logo", new Entry("Scene_mg_08_cult") },
             { "11_zoom_morgana_home", new Entry("Scene_11_zoom_moragana_home") },
-            { "14_mg_books_shelf", new Entry("scene_14_mg") },
-            { "17_mg_lock", new Entry("minigame_17_lock") },
+            { "14_mg_books_shelf", new Entry("scene_14_mg", Elements("m_books", 12).With("book_14_mg")) },
+            { "17_mg_lock", new Entry("minigame_17_lock", Circles()) },
             { "24_zoom_book_desk", new Entry("Scene_24_book_desk") },
             { "31_stonetree_ho", new Entry("Scene_31_stontetree_ho") },
-            { "105_mg_flowers", new Entry("scene_105_mg_flpwers") },
+            { "105_mg_flowers", new Entry("scene_105_mg_flpwers",
+                Elements("m_cells_0", 9).With("cell"), Elements("m_cells_1", 9).With("cell"), Elements("m_cells_2", 9).With("cell"),
+                Elements("m_cells_3", 9).With("cell"), Elements("m_cells_4", 9).With("cell"), Elements("m_cells_5", 9).With("cell"),
+                Elements("m_cells_6", 9).With("cell"), Elements("m_cells_7", 9).With("cell"), Elements("m_cells_8", 9).With("cell"),
+                Elements("m_items", 8).With("item_105_mg_flowers")) },
             { "108_mg_floodgate_cat", new Entry("scene_108_mg_gate_cat") },
             { "108_mg_floodgate_lion", new Entry("scene_108_mg_gate_lion") },
             { "108_mg_floodgate_wolf", new Entry("scene_108_mg_gate_wolf") },
+
+            // levels whose serialized arrays held a fixed number of pieces that the code indexes
+            { "24_mg_planets", new Entry("Scene_24_mg_planets", Elements("m_mapPieces", 10).Each("m_pieceIndex", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9)) { scriptAwakesFirst = true } },
+            { "32_mg_gears", new Entry("scene_32_mg_gears",
+                Elements("m_gears", 9).With("thief_32_gear").Named(null, null, null, null, null, null, null, "gear_02", "gear_03"),
+                Elements("m_cels", 7).With("thief_32_cel").Each("thief_32_cel.m_item", new object[7]), Elements("m_winpos", 7), FieldCarrying("m_gear_1", "thief_32_gear")) },
+            { "103_zoom_hammers", new Entry("Scene_103_zoom_hammers",
+                Elements("m_animHammer1", 4), Elements("m_animHammer2", 4), Elements("m_animHammer3", 4), Elements("m_animHammer4", 4)) },
+            { "105_zoom_fake_book", new Entry("Scene_105_zoom_fake_book", Elements("m_zoneOpenBook", 5), Elements("m_containers", 5)) },
+            { "14_mg_prog", new Entry("Scene_14_mg_prog",
+                // the 5 x 11 field (m_pole_cells); a command slot for each column (the code indexes the slots by the
+                // player's column), empty at the start; the four direction buttons
+                Elements("m_pole_cells_1", 11).With("pole_cell"), Elements("m_pole_cells_2", 11).With("pole_cell"),
+                Elements("m_pole_cells_3", 11).With("pole_cell"), Elements("m_pole_cells_4", 11).With("pole_cell"),
+                Elements("m_pole_cells_5", 11).With("pole_cell"),
+                Elements("m_panel_napr", 11).With("panel_cell").Each("panel_cell.m_btNapr", new object[11]),
+                Elements("m_listOfDirections", 11).None(), Elements("m_Solution", 11),
+                Elements("m_bt_napr", 4).With("button_napr").Each("button_napr.m_napr", "Left", "Right", "Up", "Down"),
+                FieldCarrying("m_player", "player"), FieldCarrying("m_evil_spirit", "player")) },
+
+            // puzzles whose pieces were in the scene (with them empty, the puzzle counts as solved at once)
+            { "06_mg_labirinth_lockcrack", new Entry("Scene_06_mg_labirinth_lockcrack", Circles(), Elements("m_paskeyPositions", 4)) },
+            { "04_mg_lockcrack", new Entry("Scene_04_mg_lockcrack", Circles()) },
+            { "10_mg_lockcrack", new Entry("Scene_10_mg_lockcrack", Circles()) },
+            { "14_mg_lockcrack", new Entry("Scene_14_mg_lockcrack", Circles()) },
+            { "101_mg_lockcrack", new Entry("Scene_101_mg_lockcrack", Circles()) },
+            { "26_mg_lockcrack", new Entry("Scene_26_mg_lockcrack", Circles()) },
+            { "30_mg_lock", new Entry("Scene_30_mg_lock", Circles()) },
+            { "105_mg_lockcrack", new Entry("Scene_105_mg_lockcrack", Circles()) },
+            { "10_mg_spider", new Entry("Scene_10_mg_spider",
+                Elements("m_items", 8).With("mg_10_item"), Elements("m_beetleLegAction_1", 8), Elements("m_beetleLegAction_2", 8),
+                Elements("m_winPair", 4).Each("a", 0, 2, 4, 6).Each("b", 1, 3, 5, 7)) },
+            { "14_mg_coach", new Entry("Scene_14_mg_coach",
+                Elements("m_cells", 3).With("thief_14_mg_cell").Each("thief_14_mg_cell.m_index", 0, 1, 2).Each("thief_14_mg_cell.m_colorCell", "red", "none", "silver"),
+                Elements("m_items", 2).With("thief_14_mg_chip").Each("thief_14_mg_chip.m_colorChip", "silver", "red").Each("thief_14_mg_chip.m_cell", Ref("m_cells", 0), Ref("m_cells", 2)),
+                Elements("m_connections", 3).Each("a", 0, 1, 2).Each("b", 1, 2, 0)) },
+
+            // levels whose objects carried more components than their field's
+            // 25_zoom_storeroom: each password element is its own zone (m_selfElement), linked to the one before it;
+            // the order is the fields' numbering (the scene's own order is not known)
+            { "25_zoom_storeroom", new Entry("Scene_25_zoom_storeroom",
+                FieldCarrying("m_zoneEnterPassword1", "ActiveZone"), FieldCarrying("m_zoneEnterPassword2", "ActiveZone"),
+                FieldCarrying("m_zoneEnterPassword3", "ActiveZone"), FieldCarrying("m_zoneEnterPassword4", "ActiveZone"),
+                Field("m_zoneEnterPassword1.m_isStartElement", true),
+                Field("m_zoneEnterPassword2.m_prev", LinkTo("m_zoneEnterPassword1")),
+                Field("m_zoneEnterPassword3.m_prev", LinkTo("m_zoneEnterPassword2")),
+                Field("m_zoneEnterPassword4.m_prev", LinkTo("m_zoneEnterPassword3")),
+                Field("m_zoneEnterPassword4.m_isFinalElement", true),
+                Field("m_pass.m_elements", LinkTo("m_zoneEnterPassword1", "m_zoneEnterPassword2", "m_zoneEnterPassword3", "m_zoneEnterPassword4"))) },
+            { "11_mg_the_wall", new Entry("Scene_11_mg_the_wall", FieldCarrying("m_layerRedBarLeft", "GameContainer"), FieldCarrying("m_layerRedBarRight", "GameContainer")) },
         };
     }
 }

@@ -44,20 +44,9 @@ public class JobTests
 		{ "dressing_room", () => Playing("01_prison", () => App.LoadLevel("dressing_room")) },
 	};
 
-	// publisher_logo shows no logo (splash.ini names none) and goes on at once to its next level.
-	static readonly Dictionary<string, string> s_leadsTo = new Dictionary<string, string> { { "publisher_logo", "loading" } };
-
-	// Jobs that need scene data the level table does not give yet (README: "Jobs that do not run yet").
-	static readonly HashSet<string> s_notYetRunning = new HashSet<string> {
-		"04_zoom_nishe", "06_mg_labirinth_lockcrack", "07_zoom_door", "08_cabinet_ho", "103_zoom_hammers", "105_mg_flowers",
-		"105_mg_lockcrack", "105_zoom_fake_book", "107_castle_basement_ho", "108_zoom_lever", "10_mg_spider", "11_mg_the_wall",
-		"14_mg_books_shelf", "14_mg_coach", "14_mg_lockcrack", "14_mg_prog", "15_courtyard_stables_ho", "24_mg_planets",
-		"25_zoom_storeroom", "26_mg_lockcrack", "30_mg_lock", "31_stonetree_ho", "32_mg_gears", "ce_menu", "dressing_room",
-		"hidden_object_panel", "knowledge_pieces", "profiles" };
-
 	public static IEnumerable<object[]> Jobs()
 	{
-		return s_screens.Concat(Levels.List().Keys.Where(id => ClassOf(id) != null)).Where(id => !s_notYetRunning.Contains(id)).Select(id => new object[] { id });
+		return s_screens.Concat(Levels.List().Keys.Where(id => ClassOf(id) != null)).Select(id => new object[] { id });
 	}
 
 	[Theory]
@@ -73,7 +62,12 @@ public class JobTests
 		{
 			Action open;
 			if (panel)
+			{
+				// the game loads the other panels after the ingame panel (App.StartPlaying, App.InitEx)
+				if (IngamePanel.instance == null && id != "ingame_panel")
+					Application.LoadLevelAdditive(App.GetLevelName("ingame_panel"));
 				Application.LoadLevelAdditive(App.GetLevelName(id));
+			}
 			else if (s_open.TryGetValue(id, out open))
 				open();
 			else if (OpensAsScreen(id, type))
@@ -86,7 +80,7 @@ public class JobTests
 		{
 			thrown = "[error] thrown to the test: " + e;
 		}
-		string expected = s_leadsTo.ContainsKey(id) ? s_leadsTo[id] : id;
+		string expected = id;
 		string shown = panel ? (GameObject.Find(id) != null ? id : "(no active " + id + ")") : GameRun.Top();
 		try
 		{
