@@ -192,6 +192,20 @@ namespace UnityEngine
             // gameplay levels whose class name differs from the level id
             { "02_prison_corridor", new Entry("Scene_02_prisson_corridor") },
             { "06_mg_labirint", new Entry("mg06_mainScene") },
+            // its stages, which mg06_mainScene.LoadStage loads as screens "labirint_stage_<N>": 1 to 10 (mg06_thief_stages.Start
+            // names them), each knowing its number N (m_levelnum: the main scene keeps the way back by it; stage 1 shows the
+            // way out); 8 is the exit (loaded once the labyrinth is complete, and on Skip; it opens the lock-crack). Where
+            // each stage's portals lead was only in the scene files: none is given.
+            { "labirint_stage_1", new Entry("mg06_thief_stages", Field("m_levelnum", 1)) },
+            { "labirint_stage_2", new Entry("mg06_thief_stages", Field("m_levelnum", 2)) },
+            { "labirint_stage_3", new Entry("mg06_thief_stages", Field("m_levelnum", 3)) },
+            { "labirint_stage_4", new Entry("mg06_thief_stages", Field("m_levelnum", 4)) },
+            { "labirint_stage_5", new Entry("mg06_thief_stages", Field("m_levelnum", 5)) },
+            { "labirint_stage_6", new Entry("mg06_thief_stages", Field("m_levelnum", 6)) },
+            { "labirint_stage_7", new Entry("mg06_thief_stages", Field("m_levelnum", 7)) },
+            { "labirint_stage_8", new Entry("mg06_thief_exitstage", Field("m_levelnum", 8)) },
+            { "labirint_stage_9", new Entry("mg06_thief_stages", Field("m_levelnum", 9)) },
+            { "labirint_stage_10", new Entry("mg06_thief_stages", Field("m_levelnum", 10)) },
             { "08_mg_kult_logo", new Entry("Scene_mg_08_cult") },
             { "11_zoom_morgana_home", new Entry("Scene_11_zoom_moragana_home") },
             { "14_mg_books_shelf", new Entry("scene_14_mg", Elements("m_books", 12).With("book_14_mg")) },
@@ -242,6 +256,16 @@ namespace UnityEngine
                 Elements("m_cells", 3).With("thief_14_mg_cell").Each("thief_14_mg_cell.m_index", 0, 1, 2).Each("thief_14_mg_cell.m_colorCell", "red", "none", "silver"),
                 Elements("m_items", 2).With("thief_14_mg_chip").Each("thief_14_mg_chip.m_colorChip", "silver", "red").Each("thief_14_mg_chip.m_cell", Ref("m_cells", 0), Ref("m_cells", 2)),
                 Elements("m_connections", 3).Each("a", 0, 1, 2).Each("b", 1, 2, 0)) },
+            // 16 cells and 8 chips (SetWinPos: chips 0-3 end on cells 12-15, chips 4-7 on cells 0-3), each chip on a cell of
+            // its colour when solved; they start on the other side (0-3 on cells 0-3, 4-7 on 12-15), the cells between of no
+            // colour. The paths between the cells (m_connections) were only in the scene file: none is given.
+            { "17_mg_hatch", new Entry("scene_17_mg_hatch",
+                Elements("m_cells", 16).With("thief_17_cell").Each("thief_17_cell.m_index", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15)
+                    .Each("thief_17_cell.m_colorCell", "warder", "warder", "warder", "warder", "none", "none", "none", "none",
+                        "none", "none", "none", "none", "rogue", "rogue", "rogue", "rogue"),
+                Elements("m_items", 8).With("thief_17_item").Each("thief_17_item.m_colorChip", "rogue", "rogue", "rogue", "rogue", "warder", "warder", "warder", "warder")
+                    .Each("thief_17_item.m_cell", Ref("m_cells", 0), Ref("m_cells", 1), Ref("m_cells", 2), Ref("m_cells", 3),
+                        Ref("m_cells", 12), Ref("m_cells", 13), Ref("m_cells", 14), Ref("m_cells", 15))) },
 
             // levels whose objects carried more components than their field's
             // 25_zoom_storeroom: each password element is its own zone (m_selfElement), linked to the one before it;

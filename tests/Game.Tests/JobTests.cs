@@ -42,11 +42,37 @@ public class JobTests
 		{ "tool_found_screen", () => Playing("01_prison", () => ToolFoundScreen.Show(Tools.Add("01_stud"))) },
 		{ "slingshot", () => Playing("02_prison_corridor", () => Application.LoadLevelAdditive(App.GetLevelName("slingshot"))) },
 		{ "dressing_room", () => Playing("01_prison", () => App.LoadLevel("dressing_room")) },
+		// the coach's animation layer: a scene loads it over itself (Scene.LoadAnimationLayer); 14_mg_coach is its scene
+		{ "14_mg_coach_anim", () => Playing("14_mg_coach", () => ((Scene)App.screenStack.Top()).LoadAnimationLayer("14_mg_coach_anim")) },
+		// the water labyrinth's stages: a stage's portal goes to a labyrinth location (NavigateToNextStage); from the
+		// first stage, the first location that each scene shows (LabirintLocations_101_mg_water_labirint)
+		{ "101_mg_water_labirint_2", () => WaterLabirint(2) }, { "101_mg_water_labirint_3", () => WaterLabirint(3) },
+		{ "101_mg_water_labirint_4", () => WaterLabirint(4) }, { "101_mg_water_labirint_5", () => WaterLabirint(10) },
+		{ "101_mg_water_labirint_6", () => WaterLabirint(21) }, { "101_mg_water_labirint_7", () => WaterLabirint(13) },
+		{ "101_mg_water_labirint_8", () => WaterLabirint(22) },
+		// a stage of the labyrinth, walked to from the first one as a portal of a stage does (mg06_mainScene.LoadStage(from, to));
+		// not the exit stage 8: reaching it completes the labyrinth for the profile that the other rows play on
+		{ "labirint_stage_2", () => Playing("06_mg_labirint", () => mg06_mainScene.Instance.LoadStage(mg06_mainScene.Instance.m_currentStage.CurrentLevelNumber, 2)) },
 	};
+
+	// What a job shows on top when it is not itself: 06_mg_labirint shows its first stage over itself at once (Start -> LoadStage).
+	static readonly Dictionary<string, string> s_top = new Dictionary<string, string> { { "06_mg_labirint", "labirint_stage_1" } };
+
+	static void WaterLabirint(int location)
+	{
+		Playing("101_mg_water_labirint", () => ((LabirintScene_101_mg_water_labirint)App.screenStack.Top()).NavigateToNextStage(location, Vector3.zero));
+	}
+
+	// The ids that only ScenesList has (its consts are never referenced: the game loads these ids by string).
+	static IEnumerable<string> OnlyInScenesList()
+	{
+		return typeof(ScenesList).GetFields().Select(f => (string)f.GetRawConstantValue()).Where(id => !Levels.List().ContainsKey(id));
+	}
 
 	public static IEnumerable<object[]> Jobs()
 	{
-		return s_screens.Concat(Levels.List().Keys.Where(id => ClassOf(id) != null)).Select(id => new object[] { id });
+		return s_screens.Concat(Levels.List().Keys.Concat(OnlyInScenesList()).Where(id => ClassOf(id) != null))
+			.Concat(new[] { "labirint_stage_2" }).Select(id => new object[] { id });
 	}
 
 	[Theory]
@@ -61,15 +87,15 @@ public class JobTests
 		try
 		{
 			Action open;
-			if (panel)
+			if (s_open.TryGetValue(id, out open))
+				open();
+			else if (panel)
 			{
 				// the game loads the other panels after the ingame panel (App.StartPlaying, App.InitEx)
 				if (IngamePanel.instance == null && id != "ingame_panel")
 					Application.LoadLevelAdditive(App.GetLevelName("ingame_panel"));
 				Application.LoadLevelAdditive(App.GetLevelName(id));
 			}
-			else if (s_open.TryGetValue(id, out open))
-				open();
 			else if (OpensAsScreen(id, type))
 				Playing(Location(id), () => App.LoadScreen(id));
 			else
@@ -80,12 +106,12 @@ public class JobTests
 		{
 			thrown = "[error] thrown to the test: " + e;
 		}
-		string expected = id;
+		string expected = s_top.ContainsKey(id) ? s_top[id] : id;
 		string shown = panel ? (GameObject.Find(id) != null ? id : "(no active " + id + ")") : GameRun.Top();
 		try
 		{
 			// leaving it as App.LoadLevel does
-			if (!panel && thrown == null)
+			if ((!panel || s_open.ContainsKey(id)) && thrown == null)
 				App.screenStack.Clear();
 			Wait(0.1f);
 		}
