@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -61,7 +62,7 @@ namespace UnityEngine
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -197,6 +198,14 @@ namespace UnityEngine
                             SetPath(script, items[i], v.Key, v.Value[i]);
                         }
                     }
+                } else if (f.Value is LevelTable.Position) {
+                    // where the scene put the field's object (what is not given stays as its place on the grid put it)
+                    Component c = GetPath(script, f.Key) as Component;
+                    if (c != null) {
+                        Vector3 at = ((LevelTable.Position)f.Value).position;
+                        Vector3 p = c.transform.position;
+                        c.transform.position = new Vector3(float.IsNaN(at.x) ? p.x : at.x, float.IsNaN(at.y) ? p.y : at.y, float.IsNaN(at.z) ? p.z : at.z);
+                    }
                 } else if (f.Key.IndexOf('.') >= 0) {
                     int dot = f.Key.LastIndexOf('.');
                     SetPath(script, GetPath(script, f.Key.Substring(0, dot)), f.Key.Substring(dot + 1), f.Value);
@@ -265,6 +274,13 @@ namespace UnityEngine
                 }
             } else if (f.FieldType.IsEnum && value != null) {
                 value = value is string ? Enum.Parse(f.FieldType, (string)value) : Enum.ToObject(f.FieldType, value);
+            } else if (value is string[] && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0].IsEnum) {
+                // a list of enum values, by name
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                foreach (string name in (string[])value) {
+                    list.Add(Enum.Parse(f.FieldType.GetGenericArguments()[0], name));
+                }
+                value = list;
             } else if (value != null && f.FieldType.IsPrimitive && value.GetType() != f.FieldType) {
                 value = Convert.ChangeType(value, f.FieldType);
             }
@@ -350,6 +366,9 @@ namespace UnityEngine
                         FillElements(current as Array, f.Name, holder, depth, ctx);
                         continue;
                     }
+                    if (object.ReferenceEquals(target, ctx.rootScript) && LevelTable.LeftEmpty(t.Name, f.Name, target.GetType().Name)) {
+                        continue;
+                    }
                     object value = IsSiblingLink(f) ? null : SelfValue(target, f, depth, ctx) ?? MakeValue(f.FieldType, f.Name, holder, depth, ctx);
                     if (value != null) {
                         f.SetValue(target, value);
@@ -383,14 +402,15 @@ namespace UnityEngine
             return f.FieldType == f.DeclaringType && typeof(Component).IsAssignableFrom(f.FieldType);
         }
 
-        // A field named for the object itself (m_selfElement, m_layerSelf, m_buttonSelf, m_selfSprite): the code
-        // means a component of that type on the same object (some of them look it up there with GetComponent
-        // when the field is empty): the one the object holds, else one added to it (at any depth: no new object).
+        // A field named for the object itself (m_selfElement, m_layerSelf, m_buttonSelf, m_selfSprite: "self" as a word
+        // of the name, not m_zoneApplyChiselFirst): the code means a component of that type on the same object (some of
+        // them look it up there with GetComponent when the field is empty): the one the object holds, else one added
+        // to it (at any depth: no new object).
         static object SelfValue(object target, FieldInfo f, int depth, Context ctx)
         {
             Component self = target as Component;
             Type type = f.FieldType;
-            if (self == null || f.Name.IndexOf("self", StringComparison.OrdinalIgnoreCase) < 0 || !typeof(Component).IsAssignableFrom(type)) {
+            if (self == null || !Regex.IsMatch(f.Name, "(^|_)self|Self") || !typeof(Component).IsAssignableFrom(type)) {
                 return null;
             }
             Component c = self.GetComponent(type);

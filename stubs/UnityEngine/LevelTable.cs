@@ -124,6 +124,25 @@ namespace UnityEngine
             return Field(name, new Carrying(classNames));
         }
 
+        // Where the scene put the object of a field (x, y), where its place on the grid would give a wrong result:
+        // At("m_buttonBack", 1860f, 150f); or only its depth, where an object of the code stands over its place:
+        // InFront("m_zoneShot", -700f). A coordinate not given (NaN) stays as the grid put it.
+        internal sealed class Position
+        {
+            public readonly Vector3 position;
+            public Position(Vector3 position) { this.position = position; }
+        }
+
+        static KeyValuePair<string, object> At(string name, float x, float y)
+        {
+            return Field(name, new Position(new Vector3(x, y, float.NaN)));
+        }
+
+        static KeyValuePair<string, object> InFront(string name, float z)
+        {
+            return Field(name, new Position(new Vector3(float.NaN, float.NaN, z)));
+        }
+
         // The circles of a lock-crack scene (LockCrackScene.m_layerCircles): the scene's count is not in the code; three,
         // each knowing its index, none at the stick's rest tilt, so that the lock opens only when the stick is turned.
         static ElementCount Circles()
@@ -134,6 +153,44 @@ namespace UnityEngine
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
         // that type refers to the level's own root script, never to an object of its own.
         internal const string ScreenClass = "Screen";
+
+        // A serialized field of a level's root class ("Scene.m_note") that the scene files left empty (None), except
+        // those of the level classes named, whose code uses it.
+        internal sealed class EmptyField
+        {
+            public readonly string declaringClass;
+            public readonly string field;
+            public readonly HashSet<string> heldBy;
+            public EmptyField(string declaringClass, string field, params string[] heldBy)
+            {
+                this.declaringClass = declaringClass;
+                this.field = field;
+                this.heldBy = new HashSet<string>(heldBy);
+            }
+        }
+
+        internal static readonly EmptyField[] EmptyFields = {
+            // a scene's popup note (PopupNote): only in the scenes whose code shows, hides or moves it; in another
+            // scene it would stand over the scene and take the first click of the hint button (IngamePanel.OnHintButton)
+            new EmptyField("Scene", "m_note",
+                "Scene_01_zoom_note", "Scene_02_zoom_costume", "Scene_02_zoom_guard", "Scene_04_zoom_chest", "Scene_04_zoom_flootgate",
+                "Scene_05_zoom_ledder", "Scene_06_zoom_box", "Scene_07_zoom_bandit", "Scene_07_zoom_window", "Scene_09_mg_single_way",
+                "Scene_09_zoom_bag", "Scene_101_zoom_basket", "Scene_102_backstreet", "Scene_103_zoom_prison", "Scene_105_zoom_bed",
+                "Scene_105_zoom_chest", "Scene_10_zoom_table", "Scene_10_zoom_window", "Scene_11_zoom_avalanche",
+                "Scene_11_zoom_moragana_home", "Scene_14_zoom_chest", "Scene_15_courtyard_stables", "Scene_15_zoom_tethering_post",
+                "Scene_16_zoom_wood_sledge", "Scene_17_zoom_bag", "Scene_24_zoom_astrolog", "Scene_24_zoom_telescope", "Scene_28_zoom_target",
+                "Scene_29_zoom_casket", "Scene_29_zoom_hollow", "Scene_31_zoom_footpath", "Scene_31_zoom_tree", "Scene_32_zoom_bonfire"),
+        };
+
+        internal static bool LeftEmpty(string declaringClass, string field, string levelClass)
+        {
+            foreach (EmptyField e in EmptyFields) {
+                if (e.declaringClass == declaringClass && e.field == field && !e.heldBy.Contains(levelClass)) {
+                    return true;
+                }
+            }
+            return false;
+        }
 
         internal static readonly Dictionary<string, Entry> Levels = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase)
         {
@@ -170,9 +227,15 @@ namespace UnityEngine
             { "pause_screen", new Entry("PauseScreen") },
 
             // in-game panels and screens
-            { "ingame_panel", new Entry("IngamePanel") { objects = { { "diary_on_panel", "DiaryOnPanel" } } } },
-            { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
-            { "inventory_panel_small", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button")) { objects = { { "item_slot_ex", "InventorySlot" } } } },
+            // the mini-game panel (skip and help buttons) is an object of the ingame panel's scene: no level of its own loads it
+            // the knowledge box on the panel makes itself known in its Awake (KnowledgeBoxOnPanel.s_instance)
+            // the back button is on the panel at the screen's edge, outside every zoom (a zoom takes a click inside
+            // itself for its own: ZoomScene.Close)
+            { "ingame_panel", new Entry("IngamePanel", At("m_buttonBack", 1860f, 150f)) { objects = { { "diary_on_panel", "DiaryOnPanel" }, { "minigame_panel", "MinigamePanel" },
+                { "knowledge_box_on_panel", "KnowledgeBoxOnPanel" } } } },
+            // the inventory's slots (m_slotsEx): the scene's count is not in the code; eight
+            { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button"), Elements("m_slotsEx", 8)) { objects = { { "item_slot_ex", "InventorySlot" } } } },
+            { "inventory_panel_small", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button"), Elements("m_slotsEx", 8)) { objects = { { "item_slot_ex", "InventorySlot" } } } },
             { "hidden_object_panel", new Entry("HiddenObjectPanel") { objects = { { "ho_panel_background", "Sprite" } } } },
             { "shadows_panel", new Entry("ShadowsPanel") },
             { "journal", new Entry("ThiefJournal") },
@@ -183,7 +246,10 @@ namespace UnityEngine
                     "15_stone", "17_stone", "19_gem", "21_gem", "23_gem", "25_gem", "26_gem", "29_gem", "30_gem", "31_gem", "32_gem", "102_gem",
                     "103_gem", "104_gem", "105_gem", "106_gem", "107_gem", "109_gem"),
                 Elements("m_containers", 5).Named("layer_door_1", "layer_door_2", "layer_door_3", "layer_door_4", "layer_door_5")
-                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7)) },
+                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7)) {
+                // the paper that shows a container's pages (KnowledgePaper makes itself known in Start; a container shows
+                // it, and closes it when the box fades out)
+                objects = { { "knowledge_paper", "KnowledgePaper" } } } },
             { "strategy_guide", new Entry("StrategyGuideScreen") },
             { "dressing_room", new Entry("DressingRoom") },
             { "tool_found_screen", new Entry("ToolFoundScreen") },
@@ -206,12 +272,21 @@ namespace UnityEngine
             { "labirint_stage_8", new Entry("mg06_thief_exitstage", Field("m_levelnum", 8)) },
             { "labirint_stage_9", new Entry("mg06_thief_stages", Field("m_levelnum", 9)) },
             { "labirint_stage_10", new Entry("mg06_thief_stages", Field("m_levelnum", 10)) },
-            { "08_mg_kult_logo", new Entry("Scene_mg_08_cult") },
+            // its game fields, played one after another (ActivateGame shows the spits of the second and third), each
+            // between the player and the enemy (the teams that Reset puts in the corners)
+            { "08_mg_kult_logo", new Entry("Scene_mg_08_cult", Elements("m_fields", 3)
+                .Each("m_teams", new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" })) },
             { "11_zoom_morgana_home", new Entry("Scene_11_zoom_moragana_home") },
             { "14_mg_books_shelf", new Entry("scene_14_mg", Elements("m_books", 12).With("book_14_mg")) },
             { "17_mg_lock", new Entry("minigame_17_lock", Circles()) },
             { "24_zoom_book_desk", new Entry("Scene_24_book_desk") },
             { "31_stonetree_ho", new Entry("Scene_31_stontetree_ho") },
+            // the shot at the guard is the first thing done there: its zone stands before the input blocker (z -650) that
+            // the location shows until the shot
+            { "31_stonetree", new Entry("Scene_31_stonetree", InFront("m_zoneShot", -700f)) },
+            // the hidden objects of a hidden-object scene are HOItem objects that no field refers to (HiddenObjectScene
+            // lists them, PrepareTaskList): the one the code and the scene's text table name
+            { "08_cabinet_ho", new Entry("Scene_08_cabinet_ho") { objects = { { "item_shark", "HOItem" } } } },
             { "105_mg_flowers", new Entry("scene_105_mg_flpwers",
                 Elements("m_cells_0", 9).With("cell"), Elements("m_cells_1", 9).With("cell"), Elements("m_cells_2", 9).With("cell"),
                 Elements("m_cells_3", 9).With("cell"), Elements("m_cells_4", 9).With("cell"), Elements("m_cells_5", 9).With("cell"),
@@ -229,6 +304,8 @@ namespace UnityEngine
             { "103_zoom_hammers", new Entry("Scene_103_zoom_hammers",
                 Elements("m_animHammer1", 4), Elements("m_animHammer2", 4), Elements("m_animHammer3", 4), Elements("m_animHammer4", 4)) },
             { "105_zoom_fake_book", new Entry("Scene_105_zoom_fake_book", Elements("m_zoneOpenBook", 5), Elements("m_containers", 5)) },
+            // the balls' animations, played when the sphere is applied (the code waits for the first): one
+            { "103_zoom_barrel", new Entry("Scene_103_zoom_barrel", Elements("m_animation_bol", 1)) },
             { "14_mg_prog", new Entry("Scene_14_mg_prog",
                 // the 5 x 11 field (m_pole_cells); a command slot for each column (the code indexes the slots by the
                 // player's column), empty at the start; the four direction buttons
@@ -279,6 +356,11 @@ namespace UnityEngine
                 Field("m_zoneEnterPassword4.m_prev", LinkTo("m_zoneEnterPassword3")),
                 Field("m_zoneEnterPassword4.m_isFinalElement", true),
                 Field("m_pass.m_elements", LinkTo("m_zoneEnterPassword1", "m_zoneEnterPassword2", "m_zoneEnterPassword3", "m_zoneEnterPassword4"))) },
+            // 16_zoom_statue: the arrow's sprite in the applying animation, found by name (the chain follows it)
+            { "16_zoom_statue", new Entry("Scene_16_zoom_statue") { objects = { { "arrow_2", "Sprite" } } } },
+            // 01_zoom_straw: each straw zone shows its straw (the sprite that AddTriggerForStraw hides with the zone)
+            { "01_zoom_straw", new Entry("Scene_01_zoom_straw", FieldCarrying("m_zoneRemoveStraw1", "Sprite"),
+                FieldCarrying("m_zoneRemoveStraw2", "Sprite"), FieldCarrying("m_zoneRemoveStraw3", "Sprite")) },
             { "11_mg_the_wall", new Entry("Scene_11_mg_the_wall", FieldCarrying("m_layerRedBarLeft", "GameContainer"), FieldCarrying("m_layerRedBarRight", "GameContainer")) },
         };
     }

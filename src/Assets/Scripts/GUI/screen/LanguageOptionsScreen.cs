@@ -332,7 +332,7 @@ public class LanguageOptionsScreen : Screen
 	private void OnBtnOk(MouseResponder responder)
 	{
 		Profiles.current.Save();
-		ini.Save(appIniPath);
+		ini.Save(appIniPath, true);
 		MessageDialog.DoShow("message_dialog", "Language will be changed after restarting the game.");
 		Close(responder);
 	}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Menus, dialogs and in-game panels used as the player uses them on the running game (clicks by name through the
+// Player's host), checking the game's own state after each step. The profile's game state comes back afterwards.
+[Collection("game")]
+public class UiTests
+{
+	static Host Player { get { return GameRun.Host; } }
+
+	static void Play(string level)
+	{
+		Profiles.current.lastLevel = level;
+		App.StartPlaying();
+		Player.Wait(2);
+	}
+
+	static void AssertNoErrors()
+	{
+		List<string> errors = GameRun.Errors();
+		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+	}
+
+	// Runs a test on the running game; the profile's game state is put back and the next test starts afresh.
+	static void OnTheGame(Action test)
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			test();
+		}
+		finally
+		{
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			GameRun.Dirty = true;
+		}
+	}
+
+	[Fact]
+	public void LanguageOkWritesAppIniAndCloses()
+	{
+		OnTheGame(() =>
+		{
+			// app.ini is written beside the data folder: a temporary install folder, not build/
+			string dataPath = Engine.DataPath;
+			string install = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(install, "Data"));
+			int language = Profiles.current.options.language;
+			try
+			{
+				Engine.DataPath = Path.Combine(install, "Data");
+				Player.Wait(1);
+				GameRun.ClearLog();
+				Player.Move(Host.CentreOf("m_regionOptionsClosed"));
+				Player.Click("m_regionOptionsOpened");
+				Player.Wait(1);
+				Player.Click("m_buttonLanguage");
+				Player.Wait(1);
+				Assert.Equal("language_options", GameRun.Top());
+
+				Player.Click("m_langFr");
+				Player.Click("m_buttonOK");
+				Player.Wait(1);
+				Assert.Equal("message_dialog", GameRun.Top());
+				Assert.Equal("language = FR", File.ReadAllText(Path.Combine(install, "app.ini")).Trim());
+				Player.Click("m_btnOk");
+				Player.Wait(1);
+				Assert.Equal("options", GameRun.Top());
+				AssertNoErrors();
+			}
+			finally
+			{
+				Engine.DataPath = dataPath;
+				Profiles.current.options.language = language;
+				Profiles.current.Save();
+				Directory.Delete(install, true);
+			}
+		});
+	}
+
+	[Fact]
+	public void HintFliesToTheCandidateOnTheFirstClick()
+	{
+		OnTheGame(() =>
+		{
+			Play("01_prison");
+			GameState.Set("01_prison_ferret_found", true);
+			IngamePanel.Reload();
+			IngamePanel.instance.hintCooldown = 0;
+			Player.Wait(0.5f);
+			Vector2? candidate = ((Scene)App.screenStack.Top()).HintCandidate();
+			Assert.NotNull(candidate);
+
+			// the ferret, the sparkles' flight, then the circle on the candidate for a while
+			GameRun.ClearLog();
+			Player.Click("m_hintButton");
+			Player.Wait(3.5f);
+			Sprite circle = (Sprite)typeof(IngamePanel).GetField("m_hintCircle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(IngamePanel.instance);
+			Assert.True(circle.visible);
+			Assert.Equal(candidate.Value, (Vector2)circle.transform.position);
+			AssertNoErrors();
+		});
+	}
+
+	[Fact]
+	public void BackButtonClosesAZoom()
+	{
+		OnTheGame(() =>
+		{
+			Play("01_prison");
+			App.LoadScreen("01_zoom_mattress");
+			Player.Wait(2);
+			Assert.Equal("01_zoom_mattress", GameRun.Top());
+
+			GameRun.ClearLog();
+			Player.Click("m_buttonBack");
+			Player.Wait(2);
+			Assert.Equal("01_prison", GameRun.Top());
+			AssertNoErrors();
+		});
+	}
+
+	[Fact]
+	public void StrategyGuideOpensOverTheKnowledgeBox()
+	{
+		OnTheGame(() =>
+		{
+			Play("01_prison");
+			Player.Click("m_regionKnowledgeBoxPortal");
+			Player.Wait(1.5f);
+			Assert.Equal("knowledge_pieces", GameRun.Top());
+
+			// the box fades out under the guide (its paper closes), and comes back
+			GameRun.ClearLog();
+			Player.Click("m_buttonStrategyGuide");
+			Player.Wait(1.5f);
+			Assert.Equal("strategy_guide", GameRun.Top());
+			Player.Click("m_btnClose");
+			Player.Wait(1.5f);
+			Assert.Equal("knowledge_pieces", GameRun.Top());
+			AssertNoErrors();
+		});
+	}
+
+	[Fact]
+	public void HiddenObjectIsFoundByClickingIt()
+	{
+		OnTheGame(() =>
+		{
+			// the note that opens the cabinet's list was found
+			GameState.Set("07_zoom_window_ho_note_found", true);
+			Play("08_cabinet_ho");
+			Assert.True(HiddenObjectPanel.visible);
+			Assert.Contains("item_shark", HiddenObjectPanel.instance.taskDescriptions.Keys);
+
+			GameRun.ClearLog();
+			Player.Click("item_shark");
+			Player.Wait(4);
+			Assert.Equal(1f, (float)GameState.Get("08_cabinet_ho[item_shark]fnd", 0f));
+			Assert.True(GameState.Has("08_cabinet_ho_complete"));
+			AssertNoErrors();
+		});
+	}
+}
