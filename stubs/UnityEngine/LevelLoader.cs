@@ -499,10 +499,11 @@ namespace UnityEngine
             return false;
         }
 
-        // The grid: 15 x 10 places over the screen, each held by the placeholder put there (levels loaded together,
-        // such as the in-game panels and a location, share it; a place is free again when its placeholder is gone).
+        // The grid: 15 x 9 places over the screen above the in-game panel's bottom strip (its fades, inventory and
+        // back strip cover y < 200), each held by the placeholder put there (levels loaded together, such as the
+        // in-game panels and a location, share it; a place is free again when its placeholder is gone).
         const int GridColumns = 15;
-        const int GridRows = 10;
+        const int GridRows = 9;
         static readonly GameObject[] s_gridPlaces = new GameObject[GridColumns * GridRows];
 
         // The first free place on the grid; when every place is taken, the next place for this level (they overlap).
@@ -529,7 +530,7 @@ namespace UnityEngine
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
             int i = GridPlace(child, ctx);
-            child.transform.position = new Vector3(80f + 120f * (i % GridColumns), 1000f - 110f * (i / GridColumns), 0f);
+            child.transform.position = new Vector3(80f + 120f * (i % GridColumns), 1000f - 100f * (i / GridColumns), 0f);
             BoxCollider box = child.AddComponent<BoxCollider>();
             box.size = new Vector3(100f, 100f, 1f);
             box.center = Vector3.zero;
