@@ -62,7 +62,7 @@ namespace UnityEngine
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position)) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -206,11 +206,27 @@ namespace UnityEngine
                         Vector3 p = c.transform.position;
                         c.transform.position = new Vector3(float.IsNaN(at.x) ? p.x : at.x, float.IsNaN(at.y) ? p.y : at.y, float.IsNaN(at.z) ? p.z : at.z);
                     }
+                } else if (f.Value is LevelTable.Parented) {
+                    // the field's object was a child of another object of the level, at a place of its own there
+                    LevelTable.Parented under = (LevelTable.Parented)f.Value;
+                    Transform child = TransformOf(GetPath(script, f.Key));
+                    Transform parent = TransformOf(GetPath(script, under.parent));
+                    if (child != null && parent != null) {
+                        child.SetParent(parent, false);
+                        child.localPosition = under.localPosition;
+                    }
                 } else if (f.Key.IndexOf('.') >= 0) {
                     int dot = f.Key.LastIndexOf('.');
                     SetPath(script, GetPath(script, f.Key.Substring(0, dot)), f.Key.Substring(dot + 1), f.Value);
                 }
             }
+        }
+
+        static Transform TransformOf(object o)
+        {
+            Component c = o as Component;
+            GameObject go = o as GameObject;
+            return c != null ? c.transform : go != null ? go.transform : null;
         }
 
         // Follows a path of field names from target; a name that is no field of a component is the class of
@@ -222,8 +238,13 @@ namespace UnityEngine
                     return null;
                 }
                 FieldInfo f = FindField(target.GetType(), name);
+                int index;
                 if (f != null) {
                     target = f.GetValue(target);
+                } else if (target is System.Collections.IList && int.TryParse(name, out index)) {
+                    // an element of an array or list field ("m_portals.0")
+                    System.Collections.IList list = (System.Collections.IList)target;
+                    target = index < list.Count ? list[index] : null;
                 } else {
                     Component c = target as Component;
                     Component other = null;

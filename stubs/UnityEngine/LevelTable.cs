@@ -124,7 +124,8 @@ namespace UnityEngine
             return Field(name, new Carrying(classNames));
         }
 
-        // Where the scene put the object of a field (x, y), where its place on the grid would give a wrong result:
+        // Where the scene put the object of a field or of an element ("m_portals.0") (x, y), where its place on the grid
+        // would give a wrong result:
         // At("m_buttonBack", 1860f, 150f); or only its depth, where an object of the code stands over its place:
         // InFront("m_zoneShot", -700f). A coordinate not given (NaN) stays as the grid put it.
         internal sealed class Position
@@ -141,6 +142,20 @@ namespace UnityEngine
         static KeyValuePair<string, object> InFront(string name, float z)
         {
             return Field(name, new Position(new Vector3(float.NaN, float.NaN, z)));
+        }
+
+        // A field whose object the scene held as a child of another field's object, at a place of its own there (from
+        // that object, x y z): it moves and turns with it. Under("otherEnd", "m_stick", 0f, 0f, -200f).
+        internal sealed class Parented
+        {
+            public readonly string parent;
+            public readonly Vector3 localPosition;
+            public Parented(string parent, Vector3 localPosition) { this.parent = parent; this.localPosition = localPosition; }
+        }
+
+        static KeyValuePair<string, object> Under(string name, string parent, float x, float y, float z)
+        {
+            return Field(name, new Parented(parent, new Vector3(x, y, z)));
         }
 
         // The circles of a lock-crack scene (LockCrackScene.m_layerCircles): the scene's count is not in the code; three,
@@ -261,14 +276,16 @@ namespace UnityEngine
             // its stages, which mg06_mainScene.LoadStage loads as screens "labirint_stage_<N>": 1 to 10 (mg06_thief_stages.Start
             // names them), each knowing its number N (m_levelnum: the main scene keeps the way back by it; stage 1 shows the
             // way out); 8 is the exit (loaded once the labyrinth is complete, and on Skip; it opens the lock-crack). Where
-            // each stage's portals lead was only in the scene files: none is given.
-            { "labirint_stage_1", new Entry("mg06_thief_stages", Field("m_levelnum", 1)) },
-            { "labirint_stage_2", new Entry("mg06_thief_stages", Field("m_levelnum", 2)) },
-            { "labirint_stage_3", new Entry("mg06_thief_stages", Field("m_levelnum", 3)) },
-            { "labirint_stage_4", new Entry("mg06_thief_stages", Field("m_levelnum", 4)) },
-            { "labirint_stage_5", new Entry("mg06_thief_stages", Field("m_levelnum", 5)) },
-            { "labirint_stage_6", new Entry("mg06_thief_stages", Field("m_levelnum", 6)) },
-            { "labirint_stage_7", new Entry("mg06_thief_stages", Field("m_levelnum", 7)) },
+            // each stage's portals lead was only in the scene files: stages 1 to 7 each have one forward portal (m_loadlevel), to
+            // the next number, the way to the exit 8 that the stages' bookkeeping numbers in that order (GS_CURR_STAGE_NUMBER);
+            // it stands on the screen once the stage is put at its centre (SetBestPos), where the grid would put it outside.
+            { "labirint_stage_1", new Entry("mg06_thief_stages", Field("m_levelnum", 1), Elements("m_portals", 1).Each("m_loadlevel", 2), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_2", new Entry("mg06_thief_stages", Field("m_levelnum", 2), Elements("m_portals", 1).Each("m_loadlevel", 3), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_3", new Entry("mg06_thief_stages", Field("m_levelnum", 3), Elements("m_portals", 1).Each("m_loadlevel", 4), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_4", new Entry("mg06_thief_stages", Field("m_levelnum", 4), Elements("m_portals", 1).Each("m_loadlevel", 5), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_5", new Entry("mg06_thief_stages", Field("m_levelnum", 5), Elements("m_portals", 1).Each("m_loadlevel", 6), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_6", new Entry("mg06_thief_stages", Field("m_levelnum", 6), Elements("m_portals", 1).Each("m_loadlevel", 7), At("m_portals.0", -600f, -440f)) },
+            { "labirint_stage_7", new Entry("mg06_thief_stages", Field("m_levelnum", 7), Elements("m_portals", 1).Each("m_loadlevel", 8), At("m_portals.0", -600f, -440f)) },
             { "labirint_stage_8", new Entry("mg06_thief_exitstage", Field("m_levelnum", 8)) },
             { "labirint_stage_9", new Entry("mg06_thief_stages", Field("m_levelnum", 9)) },
             { "labirint_stage_10", new Entry("mg06_thief_stages", Field("m_levelnum", 10)) },
@@ -326,6 +343,15 @@ namespace UnityEngine
             { "26_mg_lockcrack", new Entry("Scene_26_mg_lockcrack", Circles()) },
             { "30_mg_lock", new Entry("Scene_30_mg_lock", Circles()) },
             { "105_mg_lockcrack", new Entry("Scene_105_mg_lockcrack", Circles()) },
+            // the lock of the prison's door: the stick's other end (otherEnd, the end the player holds) is its child, 200 out
+            // of the lock toward the player, so that the stick tilted by the mouse (asin(distance / 200)) brings it over the
+            // mouse. Three circles (each with the "shiny" sprite that shows it set), turned in turn, each when that end is
+            // held at its place, 100 from the stick (a tilt of 30 degrees, inside its range of 20 to 40): none at rest.
+            // The places are on the screen, where the zoom shows the stick (50 higher than in its scene: PositionShift).
+            { "01_zoom_lock", new Entry("Scene_01_zoom_lock", At("m_stick", 960f, 490f), Under("otherEnd", "m_stick", 0f, 0f, -200f),
+                Elements("m_circles", 3).Child("shiny", "Sprite")
+                    .Each("m_winPos", new Vector2(1060f, 540f), new Vector2(960f, 640f), new Vector2(860f, 540f))
+                    .Each("m_angleBorders", new Vector2(20f, 40f), new Vector2(20f, 40f), new Vector2(20f, 40f))) },
             { "10_mg_spider", new Entry("Scene_10_mg_spider",
                 Elements("m_items", 8).With("mg_10_item"), Elements("m_beetleLegAction_1", 8), Elements("m_beetleLegAction_2", 8),
                 Elements("m_winPair", 4).Each("a", 0, 2, 4, 6).Each("b", 1, 3, 5, 7)) },
@@ -335,14 +361,18 @@ namespace UnityEngine
                 Elements("m_connections", 3).Each("a", 0, 1, 2).Each("b", 1, 2, 0)) },
             // 16 cells and 8 chips (SetWinPos: chips 0-3 end on cells 12-15, chips 4-7 on cells 0-3), each chip on a cell of
             // its colour when solved; they start on the other side (0-3 on cells 0-3, 4-7 on 12-15), the cells between of no
-            // colour. The paths between the cells (m_connections) were only in the scene file: none is given.
+            // colour. The paths between the cells (m_connections): the cells in four rows of four (0-3, 4-7, 8-11, 12-15), each
+            // joined to the cells diagonally below it (a, the upper cell: rogue chips move down a path, warder chips up;
+            // straight down only, a column's chips could not pass each other; GoToLine bounds a path by x: none is upright).
             { "17_mg_hatch", new Entry("scene_17_mg_hatch",
                 Elements("m_cells", 16).With("thief_17_cell").Each("thief_17_cell.m_index", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15)
                     .Each("thief_17_cell.m_colorCell", "warder", "warder", "warder", "warder", "none", "none", "none", "none",
                         "none", "none", "none", "none", "rogue", "rogue", "rogue", "rogue"),
                 Elements("m_items", 8).With("thief_17_item").Each("thief_17_item.m_colorChip", "rogue", "rogue", "rogue", "rogue", "warder", "warder", "warder", "warder")
                     .Each("thief_17_item.m_cell", Ref("m_cells", 0), Ref("m_cells", 1), Ref("m_cells", 2), Ref("m_cells", 3),
-                        Ref("m_cells", 12), Ref("m_cells", 13), Ref("m_cells", 14), Ref("m_cells", 15))) },
+                        Ref("m_cells", 12), Ref("m_cells", 13), Ref("m_cells", 14), Ref("m_cells", 15)),
+                Elements("m_connections", 18).Each("a", 0, 1, 1, 2, 2, 3, 4, 5, 5, 6, 6, 7, 8, 9, 9, 10, 10, 11)
+                    .Each("b", 5, 4, 6, 5, 7, 6, 9, 8, 10, 9, 11, 10, 13, 12, 14, 13, 15, 14)) },
 
             // levels whose objects carried more components than their field's
             // 25_zoom_storeroom: each password element is its own zone (m_selfElement), linked to the one before it;

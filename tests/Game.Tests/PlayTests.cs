@@ -149,4 +149,165 @@ public class PlayTests
 			GameRun.Dirty = true;
 		}
 	}
+
+	// The prison door's lock, opened from the prison: the spoon opens its cover, the stud goes in; the lock is not open
+	// yet. The player holds the stick's end and moves it over each circle's place in turn, holding it there while the
+	// circle turns: the lock opens, the zoom closes back to the prison, whose gate opens.
+	[Fact]
+	public void PrisonLockIsPickedWithTheStick()
+	{
+		GameRun.Ready(fresh: true);
+		string[] tools = { "01_spoon", "01_stud" };
+		try
+		{
+			Profiles.current.lastLevel = "01_prison";
+			App.StartPlaying();
+			Wait(1);
+			// the look through the window (its video) shows the lock's zone
+			GameRun.Host.Click("m_zoneLookInWindow");
+			Wait(14);
+			GameRun.Host.Click("m_zoneMgLock");
+			Wait(1.5f);
+			Assert.Equal("01_zoom_lock", GameRun.Top());
+			Scene_01_zoom_lock zoom = (Scene_01_zoom_lock)App.screenStack.Top();
+			foreach (string tool in tools)
+			{
+				Tools.Add(tool);
+				InventoryPanel.Reload();
+				Wait(0.3f);
+				GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
+				GameRun.Host.Click(tool == "01_spoon" ? "m_zoneApplyRod" : "m_zoneApplyPin");
+				Wait(2);
+			}
+			GameRun.ClearLog();
+			Assert.True(Tools.AlreadyBeenUsed("01_stud"));
+			Wait(1);
+			Assert.False(zoom.IsWin());
+
+			// the stick's end, held and moved over each circle's place
+			Vector2 stick = zoom.Stick.transform.position;
+			GameRun.Host.Move(stick);
+			Engine.MouseButton(0, true);
+			foreach (Vector2 place in zoom.Circles.Select(c => c.winPoses))
+			{
+				for (int i = 1; i <= 10; i++)
+					GameRun.Host.Move(Vector2.Lerp(stick, place, i / 10f));
+				Wait(1.5f);
+				stick = place;
+			}
+			Engine.MouseButton(0, false);
+			Wait(0.5f);
+			Assert.True(zoom.IsWin());
+			Wait(3);
+
+			Assert.True(GameState.Has(Scene_01_zoom_lock.GS_LOCK_CRACKED));
+			Assert.Equal("01_prison", GameRun.Top());
+			Assert.True(GameState.Has(Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED));
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			foreach (string tool in tools)
+				Tools.Remove(tool);
+			foreach (string state in new[] { ApplyToolTask.GameStateName("01_zoom_lock", "01_spoon", "m_zoneApplyRod"),
+				ApplyToolTask.GameStateName("01_zoom_lock", "01_stud", "m_zoneApplyPin"), Scene_01_zoom_lock.GS_SPOON_USED,
+				"01_prisonm_zoneLookInWindow_trg", Scene_01_prison.GS_INTRO_VIDEO_PLAYED,
+				Scene_01_zoom_lock.GS_LOCK_CRACKED, Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED })
+				GameState.Remove(state);
+			GameRun.Dirty = true;
+		}
+	}
+
+	// The hatch, its tables put in place with the element: the player drags each chip along the paths, one cell at a
+	// time, until the rogue chips are on the far side's cells and the warder chips on the near side's: it is complete,
+	// and the game goes on to the bastard's room.
+	[Fact]
+	public void HatchIsSolvedByDraggingItsChips()
+	{
+		GameRun.Ready(fresh: true);
+		string task = ApplyToolTask.GameStateName("17_mg_hatch", "15_element", "m_zoneApplyTables");
+		try
+		{
+			Profiles.current.lastLevel = "17_mg_hatch";
+			App.StartPlaying();
+			Wait(1.5f);
+			Tool element = Tools.Add("15_element");
+			element.piecesFound = element.pieces;
+			InventoryPanel.Reload();
+			Wait(0.3f);
+			GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == "15_element").name);
+			GameRun.Host.Click("m_zoneApplyTables");
+			Wait(1);
+			Assert.True(GameState.Has(task));
+			GameRun.ClearLog();
+
+			// (chip, cell): each chip pressed, moved along its path onto the next cell, released
+			int[,] moves = { { 0, 5 }, { 0, 8 }, { 1, 4 }, { 1, 9 }, { 2, 5 }, { 3, 6 }, { 6, 11 }, { 1, 14 }, { 4, 9 }, { 4, 4 }, { 3, 9 },
+				{ 3, 12 }, { 4, 1 }, { 6, 6 }, { 6, 3 }, { 7, 10 }, { 7, 7 }, { 2, 10 }, { 2, 15 }, { 5, 10 }, { 0, 13 }, { 5, 5 }, { 5, 0 }, { 7, 2 } };
+			Transform hatch = GameObject.Find("17_mg_hatch").transform;
+			for (int m = 0; m < moves.GetLength(0); m++)
+			{
+				thief_17_item chip = hatch.Find("m_items_" + moves[m, 0]).GetComponent<thief_17_item>();
+				Vector2 from = chip.transform.position;
+				Vector2 to = hatch.Find("m_cells_" + moves[m, 1]).position;
+				GameRun.Host.Move(from);
+				Engine.MouseButton(0, true);
+				GameRun.Host.Move(from);
+				for (int i = 1; i <= 10; i++)
+					GameRun.Host.Move(Vector2.Lerp(from, to, i / 10f));
+				Engine.MouseButton(0, false);
+				Wait(0.2f);
+				Assert.Equal(moves[m, 1], chip.cell.index);
+			}
+			Wait(3);
+
+			Assert.True(GameState.Has("17_mg_hatch_complete"));
+			Assert.Equal("18_bastard_room", GameRun.Top());
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			Tools.Remove("15_element");
+			GameState.Remove(task);
+			GameState.Remove("17_mg_hatch_complete");
+			GameRun.Dirty = true;
+		}
+	}
+
+	// The labyrinth, walked from its first stage by clicking each stage's forward portal: the exit stage (8) is reached,
+	// and the labyrinth is complete.
+	[Fact]
+	public void LabyrinthIsWalkedToItsExitByItsPortals()
+	{
+		GameRun.Ready(fresh: true);
+		try
+		{
+			Profiles.current.lastLevel = "06_mg_labirint";
+			App.StartPlaying();
+			Wait(1.5f);
+			Assert.Equal("labirint_stage_1", GameRun.Top());
+			GameRun.ClearLog();
+
+			for (int stage = 2; stage <= 8; stage++)
+			{
+				GameRun.Host.Click("m_portals_0");
+				Wait(3);
+				Assert.Equal("labirint_stage_" + stage, GameRun.Top());
+				Assert.Equal(stage - 1, mg06_mainScene.Instance.m_BackLevels[stage]);
+			}
+
+			Assert.True(GameState.Has("06_mg_labirint_complete"));
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			foreach (string state in new[] { "06_mg_labirint_complete", mg06_mainScene.GS_CURRENTLY_IN_LABYRINTH,
+				mg06_thief_stages.GS_CURR_STAGE_NUMBER })
+				GameState.Remove(state);
+			GameRun.Dirty = true;
+		}
+	}
 }
