@@ -63,6 +63,12 @@ namespace UnityEngine
 
         [ThreadStatic] internal static GameObject s_constructingFor;
 
+        // What OnGUI drew in the last frame's repaint (the host prints it).
+        public static IList<GUI.Drawn> Gui
+        {
+            get { return GUI.drawn.AsReadOnly(); }
+        }
+
         // Every live GameObject in the scene.
         public static IEnumerable<GameObject> Objects
         {
@@ -435,6 +441,10 @@ namespace UnityEngine
                 Event.current = e;
                 SendToLive("OnGUI", false);
             }
+            // then the repaint, which draws
+            GUI.drawn.Clear();
+            Event.current = new Event { type = EventType.Repaint };
+            SendToLive("OnGUI", false);
             Event.current = null;
 
             RunCoroutines(true);
@@ -570,6 +580,7 @@ namespace UnityEngine
             s_destroyQueue.Clear();
             QuitRequested = false;
             Event.current = null;
+            GUI.drawn.Clear();
             Time.Reset();
             Input.Reset();
             Screen.Reset();

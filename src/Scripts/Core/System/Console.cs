@@ -70,19 +70,39 @@ public class Console : MonoBehaviour {
         return answer;
     }
 
+    /// <summary>
+    /// Draws the upper half of the screen: the last lines of the log that fit, then the command line being typed.
+    /// </summary>
+    private void Draw() {
+        const float lineHeight = 20.0f;
+        float width = UnityEngine.Screen.width;
+        float height = UnityEngine.Screen.height / 2;
+        GUI.Box(new Rect(0, 0, width, height), string.Empty);
+
+        int count = Mathf.Min(s_lines.Count, (int)(height / lineHeight) - 2);
+        for(int i = 0; i < count; ++i) {
+            GUI.Label(new Rect(10, 5 + i * lineHeight, width - 20, lineHeight), s_lines[s_lines.Count - count + i]);
+        }
+        GUI.Label(new Rect(10, height - lineHeight - 5, width - 20, lineHeight), "> " + s_input + "_");
+    }
+
     private void OnGUI() {
         Event e = Event.current;
+        if(e != null && e.type == EventType.Repaint && s_visible) {
+            Draw();
+        }
         if(e == null || e.type != EventType.KeyDown) {
             return;
         }
 
-        if(e.keyCode == KeyCode.BackQuote) {
+        // the console is a cheat: it opens only when App.CHEATS_ENABLED
+        if(e.keyCode == KeyCode.BackQuote && App.CHEATS_ENABLED) {
             s_visible = !s_visible;
             s_input = string.Empty;
             return;
         }
 
-        if(!s_visible) {
+        if(!s_visible || e.keyCode == KeyCode.BackQuote) {
             return;
         }
 
