@@ -62,7 +62,7 @@ namespace UnityEngine
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented)) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -214,6 +214,12 @@ namespace UnityEngine
                     if (child != null && parent != null) {
                         child.SetParent(parent, false);
                         child.localPosition = under.localPosition;
+                    }
+                } else if (f.Value is LevelTable.Naming) {
+                    // the name the scene gave the field's object
+                    Component c = GetPath(script, f.Key) as Component;
+                    if (c != null) {
+                        c.gameObject.name = ((LevelTable.Naming)f.Value).name;
                     }
                 } else if (f.Key.IndexOf('.') >= 0) {
                     int dot = f.Key.LastIndexOf('.');

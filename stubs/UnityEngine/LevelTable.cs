@@ -158,6 +158,19 @@ namespace UnityEngine
             return Field(name, new Parented(parent, new Vector3(x, y, z)));
         }
 
+        // The name the scene gave a field's object, where the code looks the object up by that name and not the field's:
+        // Called("m_itemFur", "fur").
+        internal sealed class Naming
+        {
+            public readonly string name;
+            public Naming(string name) { this.name = name; }
+        }
+
+        static KeyValuePair<string, object> Called(string name, string objectName)
+        {
+            return Field(name, new Naming(objectName));
+        }
+
         // The circles of a lock-crack scene (LockCrackScene.m_layerCircles): the scene's count is not in the code; three,
         // each knowing its index, none at the stick's rest tilt, so that the lock opens only when the stick is turned.
         static ElementCount Circles()
@@ -304,6 +317,23 @@ namespace UnityEngine
             // the hidden objects of a hidden-object scene are HOItem objects that no field refers to (HiddenObjectScene
             // lists them, PrepareTaskList): the one the code and the scene's text table name
             { "08_cabinet_ho", new Entry("Scene_08_cabinet_ho") { objects = { { "item_shark", "HOItem" } } } },
+            // where the code names none, a handful (their titles are in the scene's text table); the stonetree's is opened
+            // as 31_stontetree_ho (Scene_31_stonetree's link)
+            { "15_courtyard_stables_ho", new Entry("Scene_15_courtyard_stables_ho") { objects = { { "item_horseshoe", "HOItem" },
+                { "item_bucket", "HOItem" }, { "item_pitchfork", "HOItem" }, { "item_saddle", "HOItem" }, { "item_lantern", "HOItem" } } } },
+            { "31_stontetree_ho", new Entry("Scene_31_stontetree_ho") { objects = { { "item_acorn", "HOItem" }, { "item_feather", "HOItem" },
+                { "item_skull", "HOItem" }, { "item_candle", "HOItem" }, { "item_ring", "HOItem" } } } },
+            { "107_castle_basement_ho", new Entry("Scene_107_castle_basement_ho") { objects = { { "item_torch", "HOItem" },
+                { "item_chain", "HOItem" }, { "item_goblet", "HOItem" }, { "item_shield", "HOItem" }, { "item_keys", "HOItem" } } } },
+            // the items of a dressing hidden-object scene are its DressingItem objects (DressingScene, ShadowsPanel): named as
+            // the code looks them up (05: the barrel opens once glue, needle and cape_button_1 are found; the location looks up
+            // boot_1, 102's armor_1, helmet and jacket), a handful where it names none
+            { "05_under_house_ho", new Entry("Scene_05_under_house_ho", Called("m_itemFur", "fur"), Called("m_itemCoal", "coal"), Called("m_itemFish", "fish")) {
+                objects = { { "glue", "DressingItem" }, { "needle", "DressingItem" }, { "cape_button_1", "DressingItem" }, { "boot_1", "DressingItem" } } } },
+            { "28_bastartd_home_ho", new Entry("Scene_28_bastartd_home_ho") { objects = { { "hood", "DressingItem" }, { "cloak", "DressingItem" },
+                { "belt", "DressingItem" }, { "gloves", "DressingItem" }, { "boots", "DressingItem" } } } },
+            { "102_backstreet_ho", new Entry("Scene_102_backstreet_ho") { objects = { { "armor_1", "DressingItem" }, { "helmet", "DressingItem" },
+                { "jacket", "DressingItem" } } } },
             { "105_mg_flowers", new Entry("scene_105_mg_flpwers",
                 Elements("m_cells_0", 9).With("cell"), Elements("m_cells_1", 9).With("cell"), Elements("m_cells_2", 9).With("cell"),
                 Elements("m_cells_3", 9).With("cell"), Elements("m_cells_4", 9).With("cell"), Elements("m_cells_5", 9).With("cell"),
