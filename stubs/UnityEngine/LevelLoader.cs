@@ -533,7 +533,8 @@ namespace UnityEngine
         const int GridRows = 9;
         static readonly GameObject[] s_gridPlaces = new GameObject[GridColumns * GridRows];
 
-        // The first free place on the grid; when every place is taken, the next place for this level (they overlap).
+        // The first free place on the grid; when every place is taken, the next place for this level that none of its own
+        // objects holds (levels loaded together overlap).
         static int GridPlace(GameObject child, Context ctx)
         {
             int place = -1;
@@ -541,6 +542,12 @@ namespace UnityEngine
                 if (!Object.IsAlive(s_gridPlaces[i])) {
                     place = i;
                     break;
+                }
+            }
+            for (int k = 0; place < 0 && k < s_gridPlaces.Length; ++k) {
+                int i = (ctx.index + k) % s_gridPlaces.Length;
+                if (s_gridPlaces[i].transform.root != child.transform.root) {
+                    place = i;
                 }
             }
             if (place < 0) {
