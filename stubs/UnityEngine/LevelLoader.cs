@@ -62,7 +62,7 @@ namespace UnityEngine
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented)) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -214,6 +214,12 @@ namespace UnityEngine
                     if (child != null && parent != null) {
                         child.SetParent(parent, false);
                         child.localPosition = under.localPosition;
+                    }
+                } else if (f.Value is LevelTable.Naming) {
+                    // the name the scene gave the field's object
+                    Component c = GetPath(script, f.Key) as Component;
+                    if (c != null) {
+                        c.gameObject.name = ((LevelTable.Naming)f.Value).name;
                     }
                 } else if (f.Key.IndexOf('.') >= 0) {
                     int dot = f.Key.LastIndexOf('.');
@@ -527,7 +533,8 @@ namespace UnityEngine
         const int GridRows = 9;
         static readonly GameObject[] s_gridPlaces = new GameObject[GridColumns * GridRows];
 
-        // The first free place on the grid; when every place is taken, the next place for this level (they overlap).
+        // The first free place on the grid; when every place is taken, the next place for this level that none of its own
+        // objects holds (levels loaded together overlap).
         static int GridPlace(GameObject child, Context ctx)
         {
             int place = -1;
@@ -535,6 +542,12 @@ namespace UnityEngine
                 if (!Object.IsAlive(s_gridPlaces[i])) {
                     place = i;
                     break;
+                }
+            }
+            for (int k = 0; place < 0 && k < s_gridPlaces.Length; ++k) {
+                int i = (ctx.index + k) % s_gridPlaces.Length;
+                if (s_gridPlaces[i].transform.root != child.transform.root) {
+                    place = i;
                 }
             }
             if (place < 0) {
