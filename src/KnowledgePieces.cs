@@ -62,22 +62,23 @@ public class KnowledgePieces : Screen
 			m_inventoryMustBeReload = true;
 
 			bool foundGem = false;
+			List<Tool> aliveTools = Tools.GetAllAlive ();
 			
-			for (int toolIndex = 0; toolIndex < Tools.GetAllAlive ().Count; toolIndex++)
+			for (int toolIndex = 0; toolIndex < aliveTools.Count; toolIndex++)
 			{
 				//find newly-added gems
-				if (GemsList.IsGem (Tools.GetAllAlive () [toolIndex]))
+				if (GemsList.IsGem (aliveTools [toolIndex]))
 				{
 					foundGem = true;
 					
-					Tools.GetAllAlive () [toolIndex].state = 0;//set new state to prevent double showing
+					aliveTools [toolIndex].state = 0;//set new state to prevent double showing
 					
 					GemElement
 						currentGem = null;
 					
 					foreach (var element in m_gemElements)
 					{
-						if (element.ToolName == Tools.GetAllAlive () [toolIndex].name)
+						if (element.ToolName == aliveTools [toolIndex].name)
 						{
 							GemElement.s_inFlyingList.Add (element);
 							element.HideAll ();
@@ -86,7 +87,7 @@ public class KnowledgePieces : Screen
 						}
 					}
 					
-					var tool_gameobj = GameObject.Find ("tool_" + Tools.GetAllAlive () [toolIndex].name);
+					var tool_gameobj = GameObject.Find ("tool_" + aliveTools [toolIndex].name);
 					Sprite
 						toolSprite = null;
 					

@@ -62,7 +62,7 @@ namespace UnityEngine
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Sizing) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -205,6 +205,14 @@ namespace UnityEngine
                         Vector3 at = ((LevelTable.Position)f.Value).position;
                         Vector3 p = c.transform.position;
                         c.transform.position = new Vector3(float.IsNaN(at.x) ? p.x : at.x, float.IsNaN(at.y) ? p.y : at.y, float.IsNaN(at.z) ? p.z : at.z);
+                    }
+                } else if (f.Value is LevelTable.Sizing) {
+                    // the size the scene gave the field's zone
+                    Component c = GetPath(script, f.Key) as Component;
+                    BoxCollider box = c != null ? c.GetComponent<BoxCollider>() : null;
+                    if (box != null) {
+                        Vector2 size = ((LevelTable.Sizing)f.Value).size;
+                        box.size = new Vector3(size.x, size.y, box.size.z);
                     }
                 } else if (f.Value is LevelTable.Parented) {
                     // the field's object was a child of another object of the level, at a place of its own there

@@ -127,21 +127,35 @@ namespace UnityEngine
         // Where the scene put the object of a field or of an element ("m_portals.0") (x, y), where its place on the grid
         // would give a wrong result:
         // At("m_buttonBack", 1860f, 150f); or only its depth, where an object of the code stands over its place:
-        // InFront("m_zoneShot", -700f). A coordinate not given (NaN) stays as the grid put it.
+        // InFront("m_zoneShot", -700f); or both: At("m_zoneGemResponder", 960f, 540f, -600f). A coordinate not given (NaN)
+        // stays as the grid put it.
         internal sealed class Position
         {
             public readonly Vector3 position;
             public Position(Vector3 position) { this.position = position; }
         }
 
-        static KeyValuePair<string, object> At(string name, float x, float y)
+        static KeyValuePair<string, object> At(string name, float x, float y, float z = float.NaN)
         {
-            return Field(name, new Position(new Vector3(x, y, float.NaN)));
+            return Field(name, new Position(new Vector3(x, y, z)));
         }
 
         static KeyValuePair<string, object> InFront(string name, float z)
         {
             return Field(name, new Position(new Vector3(float.NaN, float.NaN, z)));
+        }
+
+        // The size of a field's zone (its box collider, centred on its place), where the grid's 100 x 100 would give a
+        // wrong result: Sized("m_zoneGemResponder", 1920f, 1080f).
+        internal sealed class Sizing
+        {
+            public readonly Vector2 size;
+            public Sizing(Vector2 size) { this.size = size; }
+        }
+
+        static KeyValuePair<string, object> Sized(string name, float width, float height)
+        {
+            return Field(name, new Sizing(new Vector2(width, height)));
         }
 
         // A field whose object the scene held as a child of another field's object, at a place of its own there (from
@@ -274,7 +288,18 @@ namespace UnityEngine
                     "15_stone", "17_stone", "19_gem", "21_gem", "23_gem", "25_gem", "26_gem", "29_gem", "30_gem", "31_gem", "32_gem", "102_gem",
                     "103_gem", "104_gem", "105_gem", "106_gem", "107_gem", "109_gem"),
                 Elements("m_containers", 5).Named("layer_door_1", "layer_door_2", "layer_door_3", "layer_door_4", "layer_door_5")
-                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7)) {
+                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7).Each("m_layerGrid.m_size", new Vector2(200f, 400f), new Vector2(200f, 400f),
+                        new Vector2(200f, 400f), new Vector2(200f, 400f), new Vector2(200f, 400f)),
+                // each door's grid (where a gem released lands: GemContainer.IsActive) around its places (GemTargerPositions),
+                // behind the gems lying in the box
+                At("m_containers.0.m_layerGrid", 456f, 835f, 10f), At("m_containers.1.m_layerGrid", 702f, 835f, 10f),
+                At("m_containers.2.m_layerGrid", 948f, 835f, 10f), At("m_containers.3.m_layerGrid", 1196f, 835f, 10f),
+                At("m_containers.4.m_layerGrid", 1442f, 835f, 10f),
+                // the zone that takes a held gem's release (shown while a gem is held): over the whole box, before the held
+                // gem (GemElement.POSITION_Z_IN_MOVING_MODE, -2505: the box stands at -2000)
+                At("m_zoneGemResponder", 960f, 540f, -600f), Sized("m_zoneGemResponder", 1920f, 1080f),
+                // the gem the tutorial has the player take (AddTutorial: the one held in the normal world, 04_gem)
+                Called("m_gemElements.1.m_bigGem", "layer_gem_18")) {
                 // the paper that shows a container's pages (KnowledgePaper makes itself known in Start; a container shows
                 // it, and closes it when the box fades out)
                 objects = { { "knowledge_paper", "KnowledgePaper" } } } },

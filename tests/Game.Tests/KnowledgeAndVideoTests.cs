@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The knowledge box's gems dragged into its doors, and the bonus menu's Video tab, on the running game as a player
+// uses them. The profile's game state comes back afterwards.
+[Collection("game")]
+public class KnowledgeAndVideoTests
+{
+	static Host Player { get { return GameRun.Host; } }
+
+	static void OnTheGame(Action test)
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			test();
+		}
+		finally
+		{
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			GameRun.Dirty = true;
+		}
+	}
+
+	static void AssertNoErrors()
+	{
+		List<string> errors = GameRun.Errors();
+		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+	}
+
+	// The left button pressed at a point, held to another and let up there.
+	static void Drag(Vector2 from, Vector2 to)
+	{
+		Player.Move(from);
+		Engine.MouseButton(0, true);
+		Engine.Frame(Engine.FixedStep);
+		Player.Move(to);
+		Engine.MouseButton(0, false);
+		Engine.Frame(Engine.FixedStep);
+		Player.Wait(1);
+	}
+
+	// Where the gem of an element of the box lies.
+	static Vector2 BigGem(int element)
+	{
+		return Engine.Objects.First(o => o.name == "m_bigGem" && o.transform.parent.name == "m_gemElements_" + element).transform.position;
+	}
+
+	// Three gems brought to the box (04_gem, held before the tutorial is done, at the tutorial's step in the box) are
+	// dragged one by one onto the first door, which holds three: each lands in it, and the door opens.
+	[Fact]
+	public void GemsDraggedIntoADoorOpenIt()
+	{
+		string[] gems = { "01_stone", "04_gem", "08_gem" };
+		OnTheGame(() =>
+		{
+			Profiles.current.lastLevel = "01_prison";
+			App.StartPlaying();
+			Player.Wait(2);
+			foreach (string gem in gems)
+				Tools.Add(gem);
+			InventoryPanel.Reload();
+			GameState.Set("tutorial_is_complete", false);
+			GameState.Set("tutorial_choise_window_showed", true);
+			Tutorial2.currentStep = 16;
+			Profiles.current.options.gameType = 0;
+			try
+			{
+				GameRun.ClearLog();
+				Player.Click("m_regionKnowledgeBoxPortal");
+				Player.Wait(4);
+				Assert.Equal("knowledge_pieces", GameRun.Top());
+
+				Vector2 door = new Vector2(456, 835);
+				Drag(Host.CentreOf("layer_gem_18"), door);
+				Assert.Equal(17, Tutorial2.currentStep);
+				Drag(BigGem(0), door);
+				Assert.False(GemContainer.WasOpened("layer_door_1"));
+				Drag(BigGem(2), door);
+
+				Assert.All(gems, gem => Assert.True(GameState.Has("gem_" + gem + "_already_used")));
+				Assert.True(GemContainer.WasOpened("layer_door_1"));
+				AssertNoErrors();
+			}
+			finally
+			{
+				Profiles.current.options.gameType = 1;
+				foreach (string gem in gems)
+					Tools.Remove(gem);
+			}
+		});
+	}
+}
