@@ -193,6 +193,14 @@ namespace UnityEngine
                 LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
                 if (counted != null) {
                     System.Collections.IList items = GetPath(script, counted.field) as System.Collections.IList;
+                    // the elements' objects were children of another object of the level (they stay where they are)
+                    Transform parent = counted.parent != null ? TransformOf(GetPath(script, counted.parent)) : null;
+                    for (int i = 0; parent != null && items != null && i < items.Count; ++i) {
+                        Transform child = TransformOf(items[i]);
+                        if (child != null) {
+                            child.SetParent(parent, true);
+                        }
+                    }
                     foreach (KeyValuePair<string, object[]> v in counted.values) {
                         for (int i = 0; items != null && i < items.Count && i < v.Value.Length; ++i) {
                             SetPath(script, items[i], v.Key, v.Value[i]);

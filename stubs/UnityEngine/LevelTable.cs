@@ -64,6 +64,8 @@ namespace UnityEngine
             public readonly List<KeyValuePair<string, object[]>> values = new List<KeyValuePair<string, object[]>>();
             // the elements were empty references (None)
             public bool none;
+            // the field whose object held the elements' objects as its children (null: the level's root)
+            public string parent;
 
             public ElementCount(string field, int[] counts) { this.field = field; this.counts = counts; }
 
@@ -72,6 +74,7 @@ namespace UnityEngine
             public ElementCount Named(params string[] elementNames) { names = elementNames; return this; }
             public ElementCount Each(string name, params object[] elementValues) { values.Add(new KeyValuePair<string, object[]>(name, elementValues)); return this; }
             public ElementCount None() { none = true; return this; }
+            public ElementCount In(string parentField) { parent = parentField; return this; }
 
             public static implicit operator KeyValuePair<string, object>(ElementCount e)
             {
@@ -264,7 +267,17 @@ namespace UnityEngine
                 Field("m_nameTracks", new List<string> { "prison", "day", "night", "menu", "bandit", "forest", "castle" }),
                 // each viewer shows at least its first image (ImageViewer.Initialize)
                 Field("m_imageConceptViewer.m_imageCount", 1), Field("m_imageWallpaperstViewer.m_imageCount", 1),
-                Field("m_imageScreensaversViewer.m_imageCount", 1)) },
+                Field("m_imageScreensaversViewer.m_imageCount", 1),
+                // the Video tab: a button and a lock (each in the container that shows or hides them with the tab) for each
+                // movie N that the game unlocks (movie_unlock_N, 1 to 9, as the cheat that unlocks them all counts them),
+                // and the movie each plays, as the scene that unlocks it plays it; 3, 4 and 6 are unlocked nowhere: blank
+                Elements("m_movieButtons", 9).In("m_movieButtonsContainer"), Elements("m_movieLocks", 9).In("m_movieLocksContainer"),
+                Field("m_movieName", new List<string> { "00_intro", "11_guard", "", "", "31_cultist_shoot", "", "101_alchemist", "108_outro", "32_kinder_jail" }),
+                Field("m_movieTime", new List<float> { 108f, 22.66f, 0f, 0f, 21f, 0f, 63f, 55f, 21f }),
+                Field("m_movieSound", new List<string> { "movie_sound/00_intro", "movie_sound/11_guard", "", "", "movie_sound/31_cultist_shoot", "",
+                    "movie_sound/101_alchemist", "movie_sound/108_outro", "movie_sound/32_kinder_jail" }),
+                Field("m_movieVoice", new List<string> { "movie_voice/00_intro", "movie_voice/11_guard", "", "", "movie_voice/31_cultist_shoot", "",
+                    "movie_voice/101_alchemist", "movie_voice/108_outro", "movie_voice/32_kinder_jail" })) },
             { "ingame_menu", new Entry("IngameMenuScreen") },
             { "pause_screen", new Entry("PauseScreen") },
 

@@ -97,4 +97,33 @@ public class KnowledgeAndVideoTests
 			}
 		});
 	}
+
+	// The intro seen (it sets movie_unlock_1), the bonus menu opened from the main menu: its Video tab lists the intro,
+	// the movies not seen locked, and plays the intro on a click.
+	[Fact]
+	public void VideoTabPlaysTheIntroSeen()
+	{
+		OnTheGame(() =>
+		{
+			GameState.Set("extras_unlocked");
+			GameState.Set("movie_unlock_1");
+			App.LoadLevel("main_menu");
+			Player.Wait(2);
+			GameRun.ClearLog();
+			Player.Move(Host.CentreOf("m_regionUnlockClosed"));
+			Player.Click("m_regionUnlockOpened");
+			Player.Wait(2);
+			Assert.Equal("ce_menu", GameRun.Top());
+
+			Player.Click("m_btnVideo");
+			Player.Wait(1);
+			Assert.True(GameObject.Find("m_movieButtons_0").GetComponent<Button>().visible);
+			Assert.False(GameObject.Find("m_movieLocks_0").GetComponent<Sprite>().visible);
+			Assert.True(GameObject.Find("m_movieLocks_1").GetComponent<Sprite>().visible);
+			Player.Click("m_movieButtons_0");
+			Player.Wait(1);
+			Assert.True(GameObject.Find("00_intro").GetComponent<Movie>().isPlaying);
+			AssertNoErrors();
+		});
+	}
 }
