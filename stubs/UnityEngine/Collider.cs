@@ -72,7 +72,8 @@ namespace UnityEngine
             for (int a = 0; a < 3; ++a) {
                 float oa = o[a], da = d[a], lo = min[a], hi = max[a];
                 if (Math.Abs(da) < 1e-12f) {
-                    if (oa < lo - 1e-4f || oa > hi + 1e-4f) {
+                    // a box with no extent across the ray (size zero) is never hit
+                    if (hi <= lo || oa < lo - 1e-4f || oa > hi + 1e-4f) {
                         return false;
                     }
                     continue;
