@@ -10,8 +10,11 @@ namespace Player
             "usage: Player [--level NAME] [COMMAND_FILE]\n" +
             "  starts the game (or only the level NAME, as the Unity editor plays one scene), then reads commands,\n" +
             "  one a line, from COMMAND_FILE or standard input:\n" +
-            "    move X Y | click X Y | click NAME | rclick X Y | rclick NAME | key NAME | type TEXT | wait SECONDS | show | quit\n" +
-            "  coordinates are the game's (1920x1080); NAME for click is an active object's name (its collider's centre, or the part of it nothing nearer covers);\n" +
+            "    move X Y | click X Y | click NAME | rclick X Y | rclick NAME | press X Y | press NAME | release X Y | release NAME\n" +
+            "    | focus off | focus on | key NAME | type TEXT | wait SECONDS | show | quit\n" +
+            "  press holds the left button down through the moves and waits that follow, release lets it up;\n" +
+            "  focus off / on: the window loses / regains focus (OnApplicationFocus);\n" +
+            "  coordinates are the game's (1920x1080); NAME for click, press, release is an active object's name (its collider's centre, or the part of it nothing nearer covers);\n" +
             "  NAME for key is a KeyCode name (Return, Escape, Space, Backspace ...) or one character.";
 
         public static int Main(string[] args)

@@ -530,6 +530,12 @@ namespace UnityEngine
 
         // ---- input from the host ----
 
+        // The window lost or regained focus.
+        public static void Focus(bool focus)
+        {
+            Broadcast("OnApplicationFocus", focus);
+        }
+
         public static void MouseMove(Vector2 screenPixels)
         {
             Input.QueueMove(new Vector3(screenPixels.x, screenPixels.y, 0f));

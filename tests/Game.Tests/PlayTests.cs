@@ -151,8 +151,9 @@ public class PlayTests
 	}
 
 	// The prison door's lock, opened from the prison: the spoon opens its cover, the stud goes in; the lock is not open
-	// yet. The player holds the stick's end and moves it over each circle's place in turn, holding it there while the
-	// circle turns: the lock opens, the zoom closes back to the prison, whose gate opens.
+	// yet. The player presses the stick and moves its end over each circle's place in turn, holding it there while the
+	// circle turns (the Player's press / move / release): the lock opens, the zoom closes back to the prison, whose gate
+	// opens, and the stairs behind it lead to the corridor.
 	[Fact]
 	public void PrisonLockIsPickedWithTheStick()
 	{
@@ -184,25 +185,26 @@ public class PlayTests
 			Wait(1);
 			Assert.False(zoom.IsWin());
 
-			// the stick's end, held and moved over each circle's place
-			Vector2 stick = zoom.Stick.transform.position;
-			GameRun.Host.Move(stick);
-			Engine.MouseButton(0, true);
+			// the stick pressed, its end moved over each circle's place with the button held, held there while it turns
+			GameRun.Host.Execute("press m_stick");
 			foreach (Vector2 place in zoom.Circles.Select(c => c.winPoses))
 			{
-				for (int i = 1; i <= 10; i++)
-					GameRun.Host.Move(Vector2.Lerp(stick, place, i / 10f));
+				GameRun.Host.Execute("move " + place.x + " " + place.y);
 				Wait(1.5f);
-				stick = place;
 			}
-			Engine.MouseButton(0, false);
-			Wait(0.5f);
+			GameRun.Host.Execute("release 860 540");
 			Assert.True(zoom.IsWin());
 			Wait(3);
 
 			Assert.True(GameState.Has(Scene_01_zoom_lock.GS_LOCK_CRACKED));
 			Assert.Equal("01_prison", GameRun.Top());
 			Assert.True(GameState.Has(Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED));
+			// through the open door: the stairs, then the corridor
+			GameRun.Host.Click("m_zoneZoomStairs");
+			Wait(1.5f);
+			GameRun.Host.Click("m_zoneGetSlingshot");
+			Wait(2);
+			Assert.Equal("02_prison_corridor", GameRun.Top());
 			List<string> errors = GameRun.Errors();
 			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
 		}
@@ -213,7 +215,7 @@ public class PlayTests
 			foreach (string state in new[] { ApplyToolTask.GameStateName("01_zoom_lock", "01_spoon", "m_zoneApplyRod"),
 				ApplyToolTask.GameStateName("01_zoom_lock", "01_stud", "m_zoneApplyPin"), Scene_01_zoom_lock.GS_SPOON_USED,
 				"01_prisonm_zoneLookInWindow_trg", Scene_01_prison.GS_INTRO_VIDEO_PLAYED,
-				Scene_01_zoom_lock.GS_LOCK_CRACKED, Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED })
+				Scene_01_zoom_lock.GS_LOCK_CRACKED, Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED, "01_zoom_stairsm_zoneGetSlingshot_trg" })
 				GameState.Remove(state);
 			GameRun.Dirty = true;
 		}
@@ -242,7 +244,7 @@ public class PlayTests
 			Assert.True(GameState.Has(task));
 			GameRun.ClearLog();
 
-			// (chip, cell): each chip pressed, moved along its path onto the next cell, released
+			// (chip, cell): each chip pressed, moved along its path onto the next cell, released (press / move / release)
 			int[,] moves = { { 0, 5 }, { 0, 8 }, { 1, 4 }, { 1, 9 }, { 2, 5 }, { 3, 6 }, { 6, 11 }, { 1, 14 }, { 4, 9 }, { 4, 4 }, { 3, 9 },
 				{ 3, 12 }, { 4, 1 }, { 6, 6 }, { 6, 3 }, { 7, 10 }, { 7, 7 }, { 2, 10 }, { 2, 15 }, { 5, 10 }, { 0, 13 }, { 5, 5 }, { 5, 0 }, { 7, 2 } };
 			Transform hatch = GameObject.Find("17_mg_hatch").transform;
@@ -251,13 +253,9 @@ public class PlayTests
 				thief_17_item chip = hatch.Find("m_items_" + moves[m, 0]).GetComponent<thief_17_item>();
 				Vector2 from = chip.transform.position;
 				Vector2 to = hatch.Find("m_cells_" + moves[m, 1]).position;
-				GameRun.Host.Move(from);
-				Engine.MouseButton(0, true);
-				GameRun.Host.Move(from);
-				for (int i = 1; i <= 10; i++)
-					GameRun.Host.Move(Vector2.Lerp(from, to, i / 10f));
-				Engine.MouseButton(0, false);
-				Wait(0.2f);
+				GameRun.Host.Execute("press " + from.x + " " + from.y);
+				GameRun.Host.Execute("move " + (from.x + to.x) / 2 + " " + (from.y + to.y) / 2);
+				GameRun.Host.Execute("release " + to.x + " " + to.y);
 				Assert.Equal(moves[m, 1], chip.cell.index);
 			}
 			Wait(3);

@@ -170,4 +170,20 @@ public class UiTests
 			AssertNoErrors();
 		});
 	}
+
+	// The window loses focus (the Player's `focus off`): the game pauses on its pause screen; focus back, it goes on.
+	[Fact]
+	public void FocusLostShowsThePauseScreenUntilRegained()
+	{
+		OnTheGame(() =>
+		{
+			Play("01_prison");
+			GameRun.ClearLog();
+			Player.Execute("focus off");
+			Assert.Equal("pause_screen", GameRun.Top());
+			Player.Execute("focus on");
+			Assert.Equal("01_prison", GameRun.Top());
+			AssertNoErrors();
+		});
+	}
 }
