@@ -38,12 +38,8 @@ public class KnowledgeAndVideoTests
 	// The left button pressed at a point, held to another and let up there.
 	static void Drag(Vector2 from, Vector2 to)
 	{
-		Player.Move(from);
-		Engine.MouseButton(0, true);
-		Engine.Frame(Engine.FixedStep);
-		Player.Move(to);
-		Engine.MouseButton(0, false);
-		Engine.Frame(Engine.FixedStep);
+		Player.Press(from);
+		Player.Release(to);
 		Player.Wait(1);
 	}
 
@@ -114,6 +110,7 @@ public class KnowledgeAndVideoTests
 			Player.Click("m_regionUnlockOpened");
 			Player.Wait(2);
 			Assert.Equal("ce_menu", GameRun.Top());
+			Assert.False(GameObject.Find("m_movieButtons_0").GetComponent<Button>().visible);
 
 			Player.Click("m_btnVideo");
 			Player.Wait(1);
