@@ -245,8 +245,9 @@ namespace UnityEngine
             // the mini-game panel (skip and help buttons) is an object of the ingame panel's scene: no level of its own loads it
             // the knowledge box on the panel makes itself known in its Awake (KnowledgeBoxOnPanel.s_instance)
             // the back button is on the panel at the screen's edge, outside every zoom (a zoom takes a click inside
-            // itself for its own: ZoomScene.Close)
-            { "ingame_panel", new Entry("IngamePanel", At("m_buttonBack", 1860f, 150f)) { objects = { { "diary_on_panel", "DiaryOnPanel" }, { "minigame_panel", "MinigamePanel" },
+            // itself for its own: ZoomScene.Close); so are the menu and strategy guide buttons, on its bottom strip, not over a
+            // screen's own objects (the dressing room's boxes)
+            { "ingame_panel", new Entry("IngamePanel", At("m_buttonBack", 1860f, 150f), At("m_menuButton", 60f, 100f), At("m_buttonStrategyGuide", 180f, 100f)) { objects = { { "diary_on_panel", "DiaryOnPanel" }, { "minigame_panel", "MinigamePanel" },
                 { "knowledge_box_on_panel", "KnowledgeBoxOnPanel" } } } },
             // the inventory's slots (m_slotsEx): the scene's count is not in the code; eight
             { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button"), Elements("m_slotsEx", 8)) { objects = { { "item_slot_ex", "InventorySlot" } } } },

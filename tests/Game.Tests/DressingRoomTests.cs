@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -42,6 +43,81 @@ public class DressingRoomTests
 			GameRun.Host.Wait(0.1f);
 			GameState.Remove(DressingRoom.GS_CURRENT_CHARACTER);
 			GameState.Remove(DressingRoom.GS_CURENT_EXAMPLE);
+		}
+	}
+
+	// The nurse dressed as a player dresses her, through the Player's commands: the wardrobe opened, each box opened and
+	// zoomed, its tools clicked or dragged (press / move / release) until the box's item is ready, and the item dragged
+	// onto her; the seven items on, her costume is complete.
+	[Fact]
+	public void NurseIsDressedByDraggingHerItems()
+	{
+		GameRun.Ready(fresh: true);
+		Profiles.current.lastLevel = "10_order_den";
+		App.StartPlaying();
+		GameRun.Host.Wait(1);
+		DressingRoom.CurrentExample = "nurse";
+		GameState.Set(DressingRoom.GS_CURRENT_CHARACTER, "nurse");
+		GameRun.ClearLog();
+		GameRun.Dirty = true;
+		try
+		{
+			Action<string> run = commands => { foreach (string command in commands.Split(';')) GameRun.Host.Execute(command); };
+			Action<string, string> drag = (tool, to) => run("press " + tool + ";move " + to + ";release " + to + ";wait 0.5");
+			// a box opened by its zone (all the boxes' zones have one name), then zoomed by its item's mini icon
+			Action<string> open = item =>
+			{
+				GameRun.Host.Click(Player.Host.CentreOf(GameObject.Find("slot_" + item).transform.Find("box").Find("zone_open_box").gameObject), 0);
+				run("wait 1;click tool_" + item + "_mini;wait 1");
+			};
+			run("click m_dressingRegion;wait 2;click m_layerCoverClosed;wait 1");
+			open("cross");
+			for (int i = 1; i <= 10; i++)
+				run("click tool_nun_ball_" + i + ";wait 0.5");
+			run("wait 2");
+			drag("tool_cross_icon", "1300 650");
+			open("hat");
+			run("click tool_nun_hat_1;wait 0.5;click tool_nun_hat_2;wait 1.5");
+			drag("tool_hat_icon", "1300 950");
+			open("apron");
+			foreach (string tool in new[] { "stripe_1", "stripe_2", "needle_rope" })
+				drag("tool_nun_" + tool, "700 560");
+			drag("tool_apron_icon", "1300 500");
+			run("click m_layerButtonArrowLeftBottom;wait 2");
+			open("shoe");
+			run("click tool_nun_cork");
+			drag("tool_nun_brush_shoe", "757 792");
+			drag("tool_nun_brush_glue_shoe", "725 744");
+			run("click tool_nun_glue_shoe_layer;wait 1.5");
+			drag("tool_shoe_icon", "1300 150");
+			open("parget");
+			drag("tool_nun_chalk", "700 600");
+			drag("tool_nun_stick", "700 600");
+			run("click tool_nun_stick_2;wait 0.5;click tool_nun_stick_2;wait 0.5;click tool_nun_stick_2;wait 1.5");
+			drag("tool_parget_icon", "1300 850");
+			open("hair");
+			drag("tool_nun_ash", "700 600");
+			drag("tool_nun_hair_1", "700 600");
+			run("click tool_nun_hair_2;wait 2");
+			drag("tool_hair_icon", "1300 900");
+			open("wart");
+			run("click tool_nun_cork_wart");
+			drag("tool_nun_brush_wart", "700 600");
+			run("click tool_nun_wart_1;click tool_nun_wart_2;click tool_nun_wart_3;wait 0.5");
+			drag("tool_nun_brush_wart_glue", "550 400");
+			run("wait 1");
+			drag("tool_wart_icon", "1300 820");
+
+			Assert.True(GameState.Has("dressing_room_nurse_complete"));
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, errors.Count + " errors\n" + string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			App.screenStack.Clear();
+			GameRun.Host.Wait(0.1f);
+			foreach (string state in GameState.GetAll().Keys.Where(k => k.StartsWith("dressing_room")).ToList())
+				GameState.Remove(state);
 		}
 	}
 }

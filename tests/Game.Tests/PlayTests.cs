@@ -159,6 +159,7 @@ public class PlayTests
 	{
 		GameRun.Ready(fresh: true);
 		string[] tools = { "01_spoon", "01_stud" };
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
 		try
 		{
 			Profiles.current.lastLevel = "01_prison";
@@ -212,11 +213,11 @@ public class PlayTests
 		{
 			foreach (string tool in tools)
 				Tools.Remove(tool);
-			foreach (string state in new[] { ApplyToolTask.GameStateName("01_zoom_lock", "01_spoon", "m_zoneApplyRod"),
-				ApplyToolTask.GameStateName("01_zoom_lock", "01_stud", "m_zoneApplyPin"), Scene_01_zoom_lock.GS_SPOON_USED,
-				"01_prisonm_zoneLookInWindow_trg", Scene_01_prison.GS_INTRO_VIDEO_PLAYED,
-				Scene_01_zoom_lock.GS_LOCK_CRACKED, Scene_01_prison.GS_PRISON_GATE_ANIMATION_PLAYED, "01_zoom_stairsm_zoneGetSlingshot_trg" })
-				GameState.Remove(state);
+			// the game state as it was (the prison, its zooms and the corridor leave many), saved as the locations saved it
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			Profiles.current.Save();
 			GameRun.Dirty = true;
 		}
 	}
