@@ -32,7 +32,7 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get { return m_localRotation; }
-            set { m_localRotation = value; m_hasEulerHint = false; }
+            set { m_localRotation = Quaternion.Normalize(value); m_hasEulerHint = false; }
         }
 
         public Vector3 localScale
