@@ -116,7 +116,7 @@ public class DressingRoomTests
 		{
 			App.screenStack.Clear();
 			GameRun.Host.Wait(0.1f);
-			foreach (string state in GameState.GetAll().Keys.Where(k => k.StartsWith("dressing_room")).ToList())
+			foreach (string state in GameState.GetAll().Keys.Where(k => k.StartsWith("dressing_")).ToList())
 				GameState.Remove(state);
 		}
 	}
