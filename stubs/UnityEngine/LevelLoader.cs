@@ -321,14 +321,15 @@ namespace UnityEngine
         }
 
         // A Link value: the objects of other fields of the level's script (paths), the component of the field's type
-        // on each; an array of them for an array field. Any other value as it is.
+        // on each; an array (or a list) of them for an array (or list) field. Any other value as it is.
         static object Linked(Component script, object value, Type fieldType)
         {
             LevelTable.Link link = value as LevelTable.Link;
             if (link == null) {
                 return value;
             }
-            Type type = fieldType.IsArray ? fieldType.GetElementType() : fieldType;
+            bool isList = fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>);
+            Type type = fieldType.IsArray ? fieldType.GetElementType() : isList ? fieldType.GetGenericArguments()[0] : fieldType;
             Array objects = Array.CreateInstance(type, link.paths.Length);
             for (int i = 0; i < link.paths.Length; ++i) {
                 object o = GetPath(script, link.paths[i]);
@@ -337,6 +338,13 @@ namespace UnityEngine
                     o = c.GetComponent(type);
                 }
                 objects.SetValue(o, i);
+            }
+            if (isList) {
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(fieldType);
+                foreach (object o in objects) {
+                    list.Add(o);
+                }
+                return list;
             }
             return fieldType.IsArray ? objects : objects.Length > 0 ? objects.GetValue(0) : null;
         }

@@ -99,7 +99,7 @@ namespace UnityEngine
         }
 
         // A value that is the object of another field of the level's script, named by its path (Link("m_zone1")), or
-        // for an array field the objects of several (Link("m_zone1", "m_zone2")): the links between the scene's objects.
+        // for an array or list field the objects of several (Link("m_zone1", "m_zone2")): the links between the scene's objects.
         internal sealed class Link
         {
             public readonly string[] paths;
@@ -176,6 +176,14 @@ namespace UnityEngine
         static ElementCount Circles()
         {
             return Elements("m_layerCircles", 3).Each("m_index", 0, 1, 2).Each("m_WinAngles", new Vector2(30f, 0f), new Vector2(0f, 30f), new Vector2(330f, 0f));
+        }
+
+        // The locks of a floodgate (scene_108_mg_gate.m_lock): the scene's count is not in the code; four in a ring, a click
+        // turning a lock and the next (mg_108_lock.m_conections), so that only locks 0 and 2 (or 1 and 3) open them all.
+        static ElementCount GateLocks()
+        {
+            return Elements("m_lock", 4).With("mg_108_lock").Each("mg_108_lock.m_conections",
+                LinkTo("m_lock.1"), LinkTo("m_lock.2"), LinkTo("m_lock.3"), LinkTo("m_lock.0"));
         }
 
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
@@ -339,9 +347,9 @@ namespace UnityEngine
                 Elements("m_cells_3", 9).With("cell"), Elements("m_cells_4", 9).With("cell"), Elements("m_cells_5", 9).With("cell"),
                 Elements("m_cells_6", 9).With("cell"), Elements("m_cells_7", 9).With("cell"), Elements("m_cells_8", 9).With("cell"),
                 Elements("m_items", 8).With("item_105_mg_flowers")) },
-            { "108_mg_floodgate_cat", new Entry("scene_108_mg_gate_cat") },
-            { "108_mg_floodgate_lion", new Entry("scene_108_mg_gate_lion") },
-            { "108_mg_floodgate_wolf", new Entry("scene_108_mg_gate_wolf") },
+            { "108_mg_floodgate_cat", new Entry("scene_108_mg_gate_cat", GateLocks()) },
+            { "108_mg_floodgate_lion", new Entry("scene_108_mg_gate_lion", GateLocks()) },
+            { "108_mg_floodgate_wolf", new Entry("scene_108_mg_gate_wolf", GateLocks()) },
 
             // levels whose serialized arrays held a fixed number of pieces that the code indexes
             { "24_mg_planets", new Entry("Scene_24_mg_planets", Elements("m_mapPieces", 10).Each("m_pieceIndex", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9)) { scriptAwakesFirst = true } },

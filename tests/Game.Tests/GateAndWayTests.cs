@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Mini-games whose pieces only the scene files held, each opened from where the game opens it and won by play: the
+// floodgates' locks (108), the single way's field (09).
+[Collection("game")]
+public class GateAndWayTests
+{
+	static void Wait(float seconds) { GameRun.Host.Wait(seconds); }
+
+	static void ApplyTool(string tool, string zone)
+	{
+		Tools.Add(tool);
+		InventoryPanel.Reload();
+		Wait(0.3f);
+		GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
+		GameRun.Host.Click(zone);
+		Wait(1);
+	}
+
+	// A lock turns itself and the next of the ring: one lock leaves the gate shut, the one across opens all; then the
+	// lever (put in first where the gate wants one) is turned and the floodgate opens that gate.
+	[Theory]
+	[InlineData("cat", "m_zoneMgFloodgateCat", null, "m_zoneComplete")]
+	[InlineData("lion", "m_zoneMgFloodgateLion", "105_lever", "m_zoneTurnLever")]
+	[InlineData("wolf", "m_zoneMgFloodgateVolf", "107_lever", "m_zoneTurnHandle")]
+	public void GateLocksOpenedByPlayOpenTheGate(string gate, string zone, string lever, string turn)
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			Profiles.current.lastLevel = "108_floodgate";
+			App.StartPlaying();
+			Wait(2);
+			GameRun.Host.Click(zone);
+			Wait(2);
+			GameRun.ClearLog();
+			Assert.Equal("108_mg_floodgate_" + gate, GameRun.Top());
+
+			GameRun.Host.Click("m_lock_1");
+			Assert.False(GameState.Has("108_mg_floodgate_" + gate + "_complete"));
+			GameRun.Host.Click("m_lock_3");
+			Wait(3);
+			Assert.True(GameState.Has("108_mg_floodgate_" + gate + "_complete"));
+
+			if (lever != null)
+				ApplyTool(lever, "m_zoneApplyLever");
+			GameRun.Host.Click(turn);
+			Wait(5);
+
+			Assert.Equal("108_floodgate", GameRun.Top());
+			Assert.True(GameState.Has("108_floodgate_gate_" + gate + "_opened"));
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			if (lever != null)
+				Tools.Remove(lever);
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			GameRun.Dirty = true;
+		}
+	}
+}
