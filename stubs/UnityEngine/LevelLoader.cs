@@ -59,7 +59,7 @@ namespace UnityEngine
                             if (holding != null) {
                                 SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
                             } else if (counted != null) {
-                                SetField(script, f.Key, MakeElements(script, counted, root, ctx));
+                                SetElements(script, counted, root, ctx);
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
                             } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
@@ -110,18 +110,30 @@ namespace UnityEngine
             return value;
         }
 
-        // The array or list of the field counted.field of target, holding counted.counts[0] elements (rows of
+        // Sets the field counted.field of the level's script, or of a placeholder made before it ("m_fields.0.m_cells":
+        // its elements are children of that placeholder), to its elements (MakeElements).
+        static void SetElements(Component script, LevelTable.ElementCount counted, GameObject root, Context ctx)
+        {
+            int dot = counted.field.LastIndexOf('.');
+            object owner = dot < 0 ? script : GetPath(script, counted.field.Substring(0, dot));
+            string name = counted.field.Substring(dot + 1);
+            if (owner != null) {
+                SetField(owner, name, MakeElements(owner, name, counted, dot < 0 ? root : ((Component)owner).gameObject, ctx));
+            }
+        }
+
+        // The array or list of the field name of target, holding counted.counts[0] elements (rows of
         // counts[1], ...): for Unity objects, placeholder children named <field>_0, <field>_1 ... (or as counted.names
         // says), carrying counted.components and holding counted.children; other elements new (value types default).
-        static object MakeElements(object target, LevelTable.ElementCount counted, GameObject root, Context ctx)
+        static object MakeElements(object target, string name, LevelTable.ElementCount counted, GameObject root, Context ctx)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType) {
-                FieldInfo f = t.GetField(counted.field, Declared);
+                FieldInfo f = t.GetField(name, Declared);
                 if (f != null) {
-                    return MakeCounted(f.FieldType, counted.field, counted, 0, root, ctx);
+                    return MakeCounted(f.FieldType, name, counted, 0, root, ctx);
                 }
             }
-            Debug.LogWarning("Level table: " + target.GetType().Name + " has no field " + counted.field);
+            Debug.LogWarning("Level table: " + target.GetType().Name + " has no field " + name);
             return null;
         }
 

@@ -46,7 +46,8 @@ namespace UnityEngine
             return Field(name, new Holding(className));
         }
 
-        // A serialized array or list field that held `counts[0]` elements in the scene file (for an array of arrays,
+        // A serialized array or list field (of the level's script, or "m_fields.0.m_cells" of a placeholder made before
+        // it, its elements that placeholder's children) that held `counts[0]` elements in the scene file (for an array of arrays,
         // each row held `counts[1]`, and so on): the loader makes that many placeholders for it, Unity objects as
         // children named <field>_0, <field>_1 ... (<field>_0_0 ... in rows), other elements made new. What the scene
         // held in them besides, where the code shows it, is said after it: Elements("m_books", 12).With("book_14_mg").
@@ -186,6 +187,28 @@ namespace UnityEngine
                 LinkTo("m_lock.1"), LinkTo("m_lock.2"), LinkTo("m_lock.3"), LinkTo("m_lock.0"));
         }
 
+        // The single way's paper (Scene_09_mg_single_way.m_fields): the scene's count is not in the code; one of 3 x 3 cells
+        // of 100 (m_index), each where SinglewayField draws its cells (right of and below the field's corner, as its blocker
+        // covers them), its zone on it; played at the top of the screen (m_gamePosition), before the nib's drag zone that
+        // follows the mouse. The nib's joints reach every place its drag zone follows the mouse to (DoUpdate clamps it to x 400-1560,
+        // y 260-1000; from m_node1 in their middle, m_node2 and the zone's rest 350 on each: the nib only turns), and its
+        // end (m_layerEnd) is where the zone rests, behind it: the nib comes home there (ContinueGoHome).
+        static KeyValuePair<string, object>[] SinglewayPaper()
+        {
+            List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>> {
+                Elements("m_fields", 1), Field("m_fields.0.m_width", 3), Field("m_fields.0.m_height", 3),
+                Field("m_fields.0.m_cellSize", new Vector2(100f, 100f)), Field("m_fields.0.m_gamePosition", new Vector3(810f, 1080f, -10f)),
+                Elements("m_fields.0.m_cells", 9).Each("m_index.m_x", 0, 1, 2, 0, 1, 2, 0, 1, 2).Each("m_index.m_y", 0, 0, 0, 1, 1, 1, 2, 2, 2),
+                At("m_nib.m_node1", 980f, 630f), At("m_nib.m_node2", 980f, 980f), At("m_nib.m_zoneDrag", 1330f, 980f),
+                InFront("m_nib.m_zoneDrag", -1f), At("m_nib.m_layerEnd", 1330f, 980f) };
+            for (int i = 0; i < 9; ++i) {
+                string cell = "m_fields.0.m_cells." + i;
+                fields.Add(Under(cell, "m_fields.0", 50f + 100f * (i % 3), -50f - 100f * (i / 3), 0f));
+                fields.Add(Under(cell + ".m_mainResponder", cell, 0f, 0f, -1f));
+            }
+            return fields.ToArray();
+        }
+
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
         // that type refers to the level's own root script, never to an object of its own.
         internal const string ScreenClass = "Screen";
@@ -314,6 +337,7 @@ namespace UnityEngine
             // between the player and the enemy (the teams that Reset puts in the corners)
             { "08_mg_kult_logo", new Entry("Scene_mg_08_cult", Elements("m_fields", 3)
                 .Each("m_teams", new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" })) },
+            { "09_mg_single_way", new Entry("Scene_09_mg_single_way", SinglewayPaper()) },
             { "11_zoom_morgana_home", new Entry("Scene_11_zoom_moragana_home") },
             { "14_mg_books_shelf", new Entry("scene_14_mg", Elements("m_books", 12).With("book_14_mg")) },
             { "17_mg_lock", new Entry("minigame_17_lock", Circles()) },

@@ -12,7 +12,7 @@ public class GateAndWayTests
 
 	static void ApplyTool(string tool, string zone)
 	{
-		Tools.Add(tool);
+		Tools.Add(tool).piecesFound = Tools.Get(tool).pieces;
 		InventoryPanel.Reload();
 		Wait(0.3f);
 		GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
@@ -60,10 +60,71 @@ public class GateAndWayTests
 		{
 			if (lever != null)
 				Tools.Remove(lever);
-			GameState.GetAll().Clear();
-			foreach (KeyValuePair<string, object> state in states)
-				GameState.GetAll().Add(state.Key, state.Value);
-			GameRun.Dirty = true;
+			Restore(states);
+		}
+	}
+
+	static void Restore(Dictionary<string, object> states)
+	{
+		GameState.GetAll().Clear();
+		foreach (KeyValuePair<string, object> state in states)
+			GameState.GetAll().Add(state.Key, state.Value);
+		GameRun.Dirty = true;
+	}
+
+	// The paper laid on, the nib taken up: a cell not beside the last drops the nib (the paper is reset); then its cells
+	// crossed one by one, each beside the last (a snake through the 3 x 3): the last one completes the paper, and the
+	// game gives the decipher and returns to the secret room.
+	[Fact]
+	public void SingleWayCrossedCellByCellIsWon()
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			Profiles.current.lastLevel = "09_secret_room";
+			App.StartPlaying();
+			Wait(2);
+			GameRun.Host.Click("m_zoneMgDecipher");
+			Wait(2);
+			GameRun.ClearLog();
+			Assert.Equal("09_mg_single_way", GameRun.Top());
+			ApplyTool("08_paper", "m_zoneApplyPapers");
+
+			GameRun.Host.Click("m_zoneDrag");
+			Wait(0.5f);
+			GameRun.Host.Click("m_cells_0");
+			GameRun.Host.Click("m_cells_2");
+			Wait(2);
+			Assert.True(Object.FindObjectsOfType<SinglewayCell>().First(c => c.name == "m_cells_2").IsActive);
+			GameRun.Host.Click("m_buttonReset");
+			Wait(0.5f);
+			GameRun.Host.Click("m_zoneDrag");
+			Wait(0.5f);
+			foreach (int cell in new[] { 0, 1, 2, 5, 4, 3, 6, 7, 8 })
+			{
+				Assert.False(GameState.Has("09_mg_single_way_complete"));
+				GameRun.Host.Click("m_cells_" + cell);
+				Wait(0.6f);
+			}
+			Assert.True(GameState.Has("09_mg_single_way_complete"));
+			Wait(1);
+			GameRun.Host.Click("m_plane");
+			Wait(1);
+			Assert.Equal("tool_found_screen", GameRun.Top());
+			GameRun.Host.Click("m_closeButton");
+			Wait(4);
+
+			Assert.True(Tools.Have("09_decipher"));
+			Assert.Equal("09_secret_room", GameRun.Top());
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			Tools.Remove("08_paper");
+			Tools.Remove("09_decipher");
+			Restore(states);
 		}
 	}
 }
