@@ -62,7 +62,7 @@ namespace UnityEngine
                                 SetElements(script, counted, root, ctx);
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
+                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Sizing) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
                                 SetField(script, f.Key, f.Value);
                             }
                         }
@@ -205,6 +205,14 @@ namespace UnityEngine
                 LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
                 if (counted != null) {
                     System.Collections.IList items = GetPath(script, counted.field) as System.Collections.IList;
+                    // the elements' objects were children of another object of the level (they stay where they are)
+                    Transform parent = counted.parent != null ? TransformOf(GetPath(script, counted.parent)) : null;
+                    for (int i = 0; parent != null && items != null && i < items.Count; ++i) {
+                        Transform child = TransformOf(items[i]);
+                        if (child != null) {
+                            child.SetParent(parent, true);
+                        }
+                    }
                     foreach (KeyValuePair<string, object[]> v in counted.values) {
                         for (int i = 0; items != null && i < items.Count && i < v.Value.Length; ++i) {
                             SetPath(script, items[i], v.Key, v.Value[i]);
@@ -217,6 +225,14 @@ namespace UnityEngine
                         Vector3 at = ((LevelTable.Position)f.Value).position;
                         Vector3 p = c.transform.position;
                         c.transform.position = new Vector3(float.IsNaN(at.x) ? p.x : at.x, float.IsNaN(at.y) ? p.y : at.y, float.IsNaN(at.z) ? p.z : at.z);
+                    }
+                } else if (f.Value is LevelTable.Sizing) {
+                    // the size the scene gave the field's zone
+                    Component c = GetPath(script, f.Key) as Component;
+                    BoxCollider box = c != null ? c.GetComponent<BoxCollider>() : null;
+                    if (box != null) {
+                        Vector2 size = ((LevelTable.Sizing)f.Value).size;
+                        box.size = new Vector3(size.x, size.y, box.size.z);
                     }
                 } else if (f.Value is LevelTable.Parented) {
                     // the field's object was a child of another object of the level, at a place of its own there
