@@ -528,20 +528,42 @@ namespace UnityEngine
 
         // The grid: 15 x 9 places over the screen above the in-game panel's bottom strip (its fades, inventory and
         // back strip cover y < 200), each held by the placeholder put there (levels loaded together, such as the
-        // in-game panels and a location, share it; a place is free again when its placeholder is gone).
+        // in-game panels and a location, share it; a place is free again when its placeholder is gone). Once they are all
+        // held (the in-game panels, a location and the mini-game opened over it), 14 x 9 more, narrow, in the gaps
+        // between its columns.
         const int GridColumns = 15;
         const int GridRows = 9;
-        static readonly GameObject[] s_gridPlaces = new GameObject[GridColumns * GridRows];
+        static readonly GameObject[] s_gridPlaces = new GameObject[(2 * GridColumns - 1) * GridRows];
 
-        // The first free place on the grid; when every place is taken, the next place for this level that none of its own
-        // objects holds (levels loaded together overlap).
-        static int GridPlace(GameObject child, Context ctx)
+        static bool InGap(int place)
+        {
+            return place >= GridColumns * GridRows;
+        }
+
+        static Vector3 GridPosition(int place)
+        {
+            if (InGap(place)) {
+                place -= GridColumns * GridRows;
+                return new Vector3(140f + 120f * (place % (GridColumns - 1)), 1000f - 100f * (place / (GridColumns - 1)), 0f);
+            }
+            return new Vector3(80f + 120f * (place % GridColumns), 1000f - 100f * (place / GridColumns), 0f);
+        }
+
+        // The first free place on the grid; for an object inside another placeholder, first one in that one's column (the
+        // code moves such parts along their holder: a slider's knob to its value). When every place is taken, the next
+        // place for this level that none of its own objects holds (levels loaded together overlap).
+        static int GridPlace(GameObject child, GameObject holder, Context ctx)
         {
             int place = -1;
-            for (int i = 0; i < s_gridPlaces.Length; ++i) {
+            int held = Array.IndexOf(s_gridPlaces, holder);
+            for (int i = 0; held >= 0 && place < 0 && i < s_gridPlaces.Length; ++i) {
+                if (!Object.IsAlive(s_gridPlaces[i]) && GridPosition(i).x == GridPosition(held).x) {
+                    place = i;
+                }
+            }
+            for (int i = 0; place < 0 && i < s_gridPlaces.Length; ++i) {
                 if (!Object.IsAlive(s_gridPlaces[i])) {
                     place = i;
-                    break;
                 }
             }
             for (int k = 0; place < 0 && k < s_gridPlaces.Length; ++k) {
@@ -558,15 +580,15 @@ namespace UnityEngine
             return place;
         }
 
-        // A child named after the field, with a 100x100 box collider, at a free place on the grid.
+        // A child named after the field, with a 100x100 box collider (20x100 in a gap), at a free place on the grid.
         static GameObject MakeChild(string name, GameObject holder, Context ctx)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
-            int i = GridPlace(child, ctx);
-            child.transform.position = new Vector3(80f + 120f * (i % GridColumns), 1000f - 100f * (i / GridColumns), 0f);
+            int i = GridPlace(child, holder, ctx);
+            child.transform.position = GridPosition(i);
             BoxCollider box = child.AddComponent<BoxCollider>();
-            box.size = new Vector3(100f, 100f, 1f);
+            box.size = new Vector3(InGap(i) ? 20f : 100f, 100f, 1f);
             box.center = Vector3.zero;
             return child;
         }

@@ -299,7 +299,8 @@ namespace UnityEngine
             { "labirint_stage_5", new Entry("mg06_thief_stages", Field("m_levelnum", 5), Elements("m_portals", 1).Each("m_loadlevel", 6), At("m_portals.0", -600f, -440f)) },
             { "labirint_stage_6", new Entry("mg06_thief_stages", Field("m_levelnum", 6), Elements("m_portals", 1).Each("m_loadlevel", 7), At("m_portals.0", -600f, -440f)) },
             { "labirint_stage_7", new Entry("mg06_thief_stages", Field("m_levelnum", 7), Elements("m_portals", 1).Each("m_loadlevel", 8), At("m_portals.0", -600f, -440f)) },
-            { "labirint_stage_8", new Entry("mg06_thief_exitstage", Field("m_levelnum", 8)) },
+            // the exit's lock-crack zone, which opens 06_mg_labirinth_lockcrack, stands on the screen as the portals do
+            { "labirint_stage_8", new Entry("mg06_thief_exitstage", Field("m_levelnum", 8), At("m_zoneMgLockcrack", 0f, -440f)) },
             { "labirint_stage_9", new Entry("mg06_thief_stages", Field("m_levelnum", 9)) },
             { "labirint_stage_10", new Entry("mg06_thief_stages", Field("m_levelnum", 10)) },
             // its game fields, played one after another (ActivateGame shows the spits of the second and third), each
