@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// What the player clicks where levels loaded together share the screen, each reached by the mouse: a mini-game's zone
+// beside the in-game panels' objects, the options' check box and sound knob, the labyrinth exit's lock-crack zone.
+[Collection("game")]
+public class PlacementTests
+{
+	static Host Player { get { return GameRun.Host; } }
+
+	static void AssertNoErrors()
+	{
+		List<string> errors = GameRun.Errors();
+		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+	}
+
+	// A mini-game that takes a tool, opened under the in-game panels: the tool taken from its slot is applied by a click
+	// on the mini-game's zone.
+	[Theory]
+	[InlineData("14_mg_prog", "11_minigame_4_element_1", "m_zoneApplyElement1")]
+	[InlineData("105_mg_flowers", "106_flower", "m_zoneApplyFlowers")]
+	public void MinigameZoneUnderThePanelsTakesItsTool(string level, string tool, string zone)
+	{
+		GameRun.Ready(fresh: true);
+		string task = ApplyToolTask.GameStateName(level, tool, zone);
+		try
+		{
+			Profiles.current.lastLevel = level;
+			App.StartPlaying();
+			Player.Wait(1.5f);
+			Tool found = Tools.Add(tool);
+			found.piecesFound = found.pieces;
+			InventoryPanel.Reload();
+			Player.Wait(0.3f);
+			GameRun.ClearLog();
+
+			Player.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
+			Player.Click(zone);
+			Player.Wait(1);
+
+			Assert.True(GameState.Has(task));
+			Assert.Null(InventoryPanel.instance.activeTool);
+			AssertNoErrors();
+		}
+		finally
+		{
+			Tools.Remove(tool);
+			GameState.Remove(task);
+			Profiles.current.Save();
+			GameRun.Dirty = true;
+		}
+	}
+
+	// Options from the main menu: the widescreen check box is clicked (it turns) and the sound slider's knob is dragged (the
+	// volume follows it).
+	[Fact]
+	public void OptionsKnobAndCheckBoxTakeTheirClicks()
+	{
+		GameRun.Ready(fresh: true);
+		float sound = Profiles.current.options.soundVolume;
+		bool wide = AppState.widescreen;
+		try
+		{
+			Player.Wait(1);
+			Player.Move(Host.CentreOf("m_regionOptionsClosed"));
+			Player.Click("m_regionOptionsOpened");
+			Player.Wait(1);
+			Assert.Equal("options", GameRun.Top());
+			GameRun.ClearLog();
+
+			Player.Click("m_wideScreenCheckBox");
+			Assert.Equal(!wide, AppState.widescreen);
+
+			Transform slider = GameObject.Find("options").transform.Find("m_sliderSoundVolume");
+			Vector2 knob = slider.Find("slider").position;
+			Player.Move(knob);
+			Engine.MouseButton(0, true);
+			Player.Move(knob);
+			Player.Move(new Vector2(slider.position.x - 50f, knob.y));
+			Engine.MouseButton(0, false);
+			Player.Wait(0.2f);
+			Assert.Equal(0.25f, Profiles.current.options.soundVolume, 3);
+			AssertNoErrors();
+		}
+		finally
+		{
+			Profiles.current.options.soundVolume = sound;
+			AppState.widescreen = wide;
+			App.widescreen = wide;
+			GameRun.Dirty = true;
+		}
+	}
+
+	// The labyrinth's exit stage (8): its lock-crack zone is clicked and the lock-crack opens over it.
+	[Fact]
+	public void LabyrinthExitOpensItsLockCrack()
+	{
+		GameRun.Ready(fresh: true);
+		try
+		{
+			Profiles.current.lastLevel = "06_mg_labirint";
+			App.StartPlaying();
+			Player.Wait(1.5f);
+			mg06_mainScene.Instance.LoadStage(1, 8);
+			Player.Wait(3);
+			Assert.Equal("labirint_stage_8", GameRun.Top());
+			GameRun.ClearLog();
+
+			Player.Click("m_zoneMgLockcrack");
+			Player.Wait(2);
+
+			Assert.Equal("06_mg_labirinth_lockcrack", GameRun.Top());
+			AssertNoErrors();
+		}
+		finally
+		{
+			foreach (string state in new[] { "06_mg_labirint_complete", mg06_mainScene.GS_CURRENTLY_IN_LABYRINTH,
+				mg06_thief_stages.GS_CURR_STAGE_NUMBER })
+				GameState.Remove(state);
+			// the game saved the profile with them: the next boot loads it
+			Profiles.current.Save();
+			GameRun.Dirty = true;
+		}
+	}
+}
