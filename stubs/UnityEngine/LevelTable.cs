@@ -64,6 +64,8 @@ namespace UnityEngine
             public readonly List<KeyValuePair<string, object[]>> values = new List<KeyValuePair<string, object[]>>();
             // the elements were empty references (None)
             public bool none;
+            // the field whose object held the elements' objects as its children (null: the level's root)
+            public string parent;
 
             public ElementCount(string field, int[] counts) { this.field = field; this.counts = counts; }
 
@@ -72,6 +74,7 @@ namespace UnityEngine
             public ElementCount Named(params string[] elementNames) { names = elementNames; return this; }
             public ElementCount Each(string name, params object[] elementValues) { values.Add(new KeyValuePair<string, object[]>(name, elementValues)); return this; }
             public ElementCount None() { none = true; return this; }
+            public ElementCount In(string parentField) { parent = parentField; return this; }
 
             public static implicit operator KeyValuePair<string, object>(ElementCount e)
             {
@@ -127,21 +130,35 @@ namespace UnityEngine
         // Where the scene put the object of a field or of an element ("m_portals.0") (x, y), where its place on the grid
         // would give a wrong result:
         // At("m_buttonBack", 1860f, 150f); or only its depth, where an object of the code stands over its place:
-        // InFront("m_zoneShot", -700f). A coordinate not given (NaN) stays as the grid put it.
+        // InFront("m_zoneShot", -700f); or both: At("m_zoneGemResponder", 960f, 540f, -600f). A coordinate not given (NaN)
+        // stays as the grid put it.
         internal sealed class Position
         {
             public readonly Vector3 position;
             public Position(Vector3 position) { this.position = position; }
         }
 
-        static KeyValuePair<string, object> At(string name, float x, float y)
+        static KeyValuePair<string, object> At(string name, float x, float y, float z = float.NaN)
         {
-            return Field(name, new Position(new Vector3(x, y, float.NaN)));
+            return Field(name, new Position(new Vector3(x, y, z)));
         }
 
         static KeyValuePair<string, object> InFront(string name, float z)
         {
             return Field(name, new Position(new Vector3(float.NaN, float.NaN, z)));
+        }
+
+        // The size of a field's zone (its box collider, centred on its place), where the grid's 100 x 100 would give a
+        // wrong result: Sized("m_zoneGemResponder", 1920f, 1080f).
+        internal sealed class Sizing
+        {
+            public readonly Vector2 size;
+            public Sizing(Vector2 size) { this.size = size; }
+        }
+
+        static KeyValuePair<string, object> Sized(string name, float width, float height)
+        {
+            return Field(name, new Sizing(new Vector2(width, height)));
         }
 
         // A field whose object the scene held as a child of another field's object, at a place of its own there (from
@@ -250,7 +267,17 @@ namespace UnityEngine
                 Field("m_nameTracks", new List<string> { "prison", "day", "night", "menu", "bandit", "forest", "castle" }),
                 // each viewer shows at least its first image (ImageViewer.Initialize)
                 Field("m_imageConceptViewer.m_imageCount", 1), Field("m_imageWallpaperstViewer.m_imageCount", 1),
-                Field("m_imageScreensaversViewer.m_imageCount", 1)) },
+                Field("m_imageScreensaversViewer.m_imageCount", 1),
+                // the Video tab: a button and a lock (each in the container that shows or hides them with the tab) for each
+                // movie N that the game unlocks (movie_unlock_N, 1 to 9, as the cheat that unlocks them all counts them),
+                // and the movie each plays, as the scene that unlocks it plays it; 3, 4 and 6 are unlocked nowhere: blank
+                Elements("m_movieButtons", 9).In("m_movieButtonsContainer"), Elements("m_movieLocks", 9).In("m_movieLocksContainer"),
+                Field("m_movieName", new List<string> { "00_intro", "11_guard", "", "", "31_cultist_shoot", "", "101_alchemist", "108_outro", "32_kinder_jail" }),
+                Field("m_movieTime", new List<float> { 108f, 22.66f, 0f, 0f, 21f, 0f, 63f, 55f, 21f }),
+                Field("m_movieSound", new List<string> { "movie_sound/00_intro", "movie_sound/11_guard", "", "", "movie_sound/31_cultist_shoot", "",
+                    "movie_sound/101_alchemist", "movie_sound/108_outro", "movie_sound/32_kinder_jail" }),
+                Field("m_movieVoice", new List<string> { "movie_voice/00_intro", "movie_voice/11_guard", "", "", "movie_voice/31_cultist_shoot", "",
+                    "movie_voice/101_alchemist", "movie_voice/108_outro", "movie_voice/32_kinder_jail" })) },
             { "ingame_menu", new Entry("IngameMenuScreen") },
             { "pause_screen", new Entry("PauseScreen") },
 
@@ -274,7 +301,18 @@ namespace UnityEngine
                     "15_stone", "17_stone", "19_gem", "21_gem", "23_gem", "25_gem", "26_gem", "29_gem", "30_gem", "31_gem", "32_gem", "102_gem",
                     "103_gem", "104_gem", "105_gem", "106_gem", "107_gem", "109_gem"),
                 Elements("m_containers", 5).Named("layer_door_1", "layer_door_2", "layer_door_3", "layer_door_4", "layer_door_5")
-                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7)) {
+                    .Each("m_elementsQuantity", 3, 4, 5, 6, 7).Each("m_layerGrid.m_size", new Vector2(200f, 400f), new Vector2(200f, 400f),
+                        new Vector2(200f, 400f), new Vector2(200f, 400f), new Vector2(200f, 400f)),
+                // each door's grid (where a gem released lands: GemContainer.IsActive) around its places (GemTargerPositions),
+                // behind the gems lying in the box
+                At("m_containers.0.m_layerGrid", 456f, 835f, 10f), At("m_containers.1.m_layerGrid", 702f, 835f, 10f),
+                At("m_containers.2.m_layerGrid", 948f, 835f, 10f), At("m_containers.3.m_layerGrid", 1196f, 835f, 10f),
+                At("m_containers.4.m_layerGrid", 1442f, 835f, 10f),
+                // the zone that takes a held gem's release (shown while a gem is held): over the whole box, before the held
+                // gem (GemElement.POSITION_Z_IN_MOVING_MODE, -2505: the box stands at -2000)
+                At("m_zoneGemResponder", 960f, 540f, -600f), Sized("m_zoneGemResponder", 1920f, 1080f),
+                // the gem the tutorial has the player take (AddTutorial: the one held in the normal world, 04_gem)
+                Called("m_gemElements.1.m_bigGem", "layer_gem_18")) {
                 // the paper that shows a container's pages (KnowledgePaper makes itself known in Start; a container shows
                 // it, and closes it when the box fades out)
                 objects = { { "knowledge_paper", "KnowledgePaper" } } } },
