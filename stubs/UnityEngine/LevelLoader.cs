@@ -58,7 +58,7 @@ namespace UnityEngine
                             LevelTable.Carrying carrying = f.Value as LevelTable.Carrying;
                             if (holding != null) {
                                 SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
-                            } else if (counted != null) {
+                            } else if (counted != null && counted.field.IndexOf('.') < 0) {
                                 SetField(script, f.Key, MakeElements(script, counted, root, ctx));
                             } else if (carrying != null) {
                                 SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
@@ -71,7 +71,7 @@ namespace UnityEngine
                         }
                     }
                     Fill(script, root, 0, ctx);
-                    SetHeldValues(script, entry, type);
+                    SetHeldValues(script, entry, type, ctx);
                 }
                 if (entry != null && entry.scriptAwakesFirst && script is MonoBehaviour) {
                     Engine.Refresh((MonoBehaviour)script);
@@ -168,6 +168,10 @@ namespace UnityEngine
                     Debug.LogWarning("Level table: cannot add " + className + " to " + go.name);
                     continue;
                 }
+                if (counted.first.Contains(className)) {
+                    go.m_components.Remove(extra);
+                    go.m_components.Insert(1, extra);
+                }
                 Fill(extra, go, 1, ctx);
                 MonoBehaviour b = extra as MonoBehaviour;
                 if (b != null && !ctx.toAwake.Contains(b)) {
@@ -184,10 +188,21 @@ namespace UnityEngine
 
         // Once every placeholder is made: the values the table gives inside them (ElementCount.Each, and fields
         // named with a path, "m_viewer.m_imageCount").
-        static void SetHeldValues(Component script, LevelTable.Entry entry, Type type)
+        static void SetHeldValues(Component script, LevelTable.Entry entry, Type type, Context ctx)
         {
             if (entry == null || entry.className != type.Name) {
                 return;
+            }
+            foreach (KeyValuePair<string, object> f in entry.fields) {
+                LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
+                int dot = counted != null ? counted.field.LastIndexOf('.') : -1;
+                Component holder = dot >= 0 ? GetPath(script, counted.field.Substring(0, dot)) as Component : null;
+                if (holder != null) {
+                    // the elements of a field of a placeholder ("m_field.m_operrands"), its object's children
+                    string name = counted.field.Substring(dot + 1);
+                    FieldInfo field = FindField(holder.GetType(), name);
+                    field.SetValue(holder, MakeCounted(field.FieldType, name, counted, 0, holder.gameObject, ctx));
+                }
             }
             foreach (KeyValuePair<string, object> f in entry.fields) {
                 LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
@@ -308,6 +323,14 @@ namespace UnityEngine
                     list.Add(Enum.Parse(f.FieldType.GetGenericArguments()[0], name));
                 }
                 value = list;
+            } else if (value is string[] && f.FieldType.IsArray && f.FieldType.GetElementType().IsEnum) {
+                // an array of enum values, by name
+                string[] names = (string[])value;
+                Array array = Array.CreateInstance(f.FieldType.GetElementType(), names.Length);
+                for (int i = 0; i < names.Length; ++i) {
+                    array.SetValue(Enum.Parse(f.FieldType.GetElementType(), names[i]), i);
+                }
+                value = array;
             } else if (value != null && f.FieldType.IsPrimitive && value.GetType() != f.FieldType) {
                 value = Convert.ChangeType(value, f.FieldType);
             }

@@ -46,7 +46,8 @@ namespace UnityEngine
             return Field(name, new Holding(className));
         }
 
-        // A serialized array or list field that held `counts[0]` elements in the scene file (for an array of arrays,
+        // A serialized array or list field (of the level's script, or of a placeholder's: "m_field.m_operrands", made as
+        // children of that placeholder) that held `counts[0]` elements in the scene file (for an array of arrays,
         // each row held `counts[1]`, and so on): the loader makes that many placeholders for it, Unity objects as
         // children named <field>_0, <field>_1 ... (<field>_0_0 ... in rows), other elements made new. What the scene
         // held in them besides, where the code shows it, is said after it: Elements("m_books", 12).With("book_14_mg").
@@ -56,6 +57,8 @@ namespace UnityEngine
             public readonly int[] counts;
             // the game classes that each element's object carries besides the element's own
             public readonly List<string> components = new List<string>();
+            // of those, the ones that came before the element's own on its object (the first one takes its clicks)
+            public readonly List<string> first = new List<string>();
             // child objects that each element's object holds: name -> game class
             public readonly List<KeyValuePair<string, string>> children = new List<KeyValuePair<string, string>>();
             // the names the elements' objects had (null: <field>_<i>)
@@ -68,6 +71,7 @@ namespace UnityEngine
             public ElementCount(string field, int[] counts) { this.field = field; this.counts = counts; }
 
             public ElementCount With(params string[] classes) { components.AddRange(classes); return this; }
+            public ElementCount WithFirst(params string[] classes) { first.AddRange(classes); return With(classes); }
             public ElementCount Child(string name, string className) { children.Add(new KeyValuePair<string, string>(name, className)); return this; }
             public ElementCount Named(params string[] elementNames) { names = elementNames; return this; }
             public ElementCount Each(string name, params object[] elementValues) { values.Add(new KeyValuePair<string, object[]>(name, elementValues)); return this; }
@@ -178,6 +182,17 @@ namespace UnityEngine
             return Elements("m_layerCircles", 3).Each("m_index", 0, 1, 2).Each("m_WinAngles", new Vector2(30f, 0f), new Vector2(0f, 30f), new Vector2(330f, 0f));
         }
 
+        // A puzzle's part of the secret's pipe puzzle (mg12_pazle.m_parts): one straight pipe, upright at the start, the
+        // starting cap (the water enters it from the left), that lets the water through once turned across (its win angle,
+        // 90, or 270 for a straight pipe); the cell of its puzzle's field (Cells_mg) that it stands in.
+        static ElementCount Pipe(string puzzle)
+        {
+            return Elements(puzzle + ".m_parts", 1).WithFirst("Sprite").With("Cells_mg").Each("Cells_mg.m_cellPos", Vector2.zero)
+                .Each("m_rotateable", true).Each("m_isStartingCap", true).Each("m_startEntering", "left")
+                .Each("m_goToFromTop", new object[] { new[] { "buttom" } }).Each("m_goToFromButtom", new object[] { new[] { "top" } })
+                .Each("m_winAngle", 90f).Each("m_isLinear", true);
+        }
+
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
         // that type refers to the level's own root script, never to an object of its own.
         internal const string ScreenClass = "Screen";
@@ -208,6 +223,8 @@ namespace UnityEngine
                 "Scene_11_zoom_moragana_home", "Scene_14_zoom_chest", "Scene_15_courtyard_stables", "Scene_15_zoom_tethering_post",
                 "Scene_16_zoom_wood_sledge", "Scene_17_zoom_bag", "Scene_24_zoom_astrolog", "Scene_24_zoom_telescope", "Scene_28_zoom_target",
                 "Scene_29_zoom_casket", "Scene_29_zoom_hollow", "Scene_31_zoom_footpath", "Scene_31_zoom_tree", "Scene_32_zoom_bonfire"),
+            // the secret's pipe puzzle: the puzzle being played, which its Start sets
+            new EmptyField("minigame_12_secret", "currentPazle"),
         };
 
         internal static bool LeftEmpty(string declaringClass, string field, string levelClass)
@@ -307,6 +324,18 @@ namespace UnityEngine
             { "08_mg_kult_logo", new Entry("Scene_mg_08_cult", Elements("m_fields", 3)
                 .Each("m_teams", new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" }, new[] { "Player", "Enemy" })) },
             { "11_zoom_morgana_home", new Entry("Scene_11_zoom_moragana_home") },
+            // 12_mg_secret: the secret's pipe puzzle, minigame_12_secret (the fuller of the level's two scripts: the lab waits for
+            // its 12_mg_secret_complete, "..._after_minigame_12_secret_complete"), with the three puzzles its Start shows in turn
+            // by their index, each a field of one cell (Field_component) holding its pipe; the zone that blocks the puzzle until
+            // the orange retort is applied stands over the first
+            { "12_mg_secret", new Entry("minigame_12_secret", Elements("m_pazles", 3).With("Sprite").Each("m_index", 0, 1, 2),
+                Pipe("m_pazles.0"), Pipe("m_pazles.1"), Pipe("m_pazles.2"),
+                Under("m_pazles.0.m_parts.0", "m_pazles.0.m_fieldComponent", 0f, 0f, -1f),
+                Under("m_pazles.1.m_parts.0", "m_pazles.1.m_fieldComponent", 0f, 0f, -1f),
+                Under("m_pazles.2.m_parts.0", "m_pazles.2.m_fieldComponent", 0f, 0f, -1f),
+                Under("m_zoneStartBlocker", "m_pazles.0.m_fieldComponent", 0f, 0f, -2f)) },
+            // 12_zoom_secret, which the lab opens on the return from it: its script is not in the tree; a blank zoom
+            { "12_zoom_secret", new Entry("ZoomSceneWide") },
             { "14_mg_books_shelf", new Entry("scene_14_mg", Elements("m_books", 12).With("book_14_mg")) },
             { "17_mg_lock", new Entry("minigame_17_lock", Circles()) },
             { "24_zoom_book_desk", new Entry("Scene_24_book_desk") },
@@ -342,6 +371,9 @@ namespace UnityEngine
             { "108_mg_floodgate_cat", new Entry("scene_108_mg_gate_cat") },
             { "108_mg_floodgate_lion", new Entry("scene_108_mg_gate_lion") },
             { "108_mg_floodgate_wolf", new Entry("scene_108_mg_gate_wolf") },
+            // the lever's password: each of its cylinders (STATES_COUNT of them, each turned through STATES_COUNT states from
+            // 0) right at a state of its own, none at the start state 0
+            { "108_zoom_lever", new Entry("Scene_108_zoom_lever", Elements("m_cylinders", 4).Each("m_winState", 1, 2, 3, 1)) },
 
             // levels whose serialized arrays held a fixed number of pieces that the code indexes
             { "24_mg_planets", new Entry("Scene_24_mg_planets", Elements("m_mapPieces", 10).Each("m_pieceIndex", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9)) { scriptAwakesFirst = true } },
@@ -371,6 +403,12 @@ namespace UnityEngine
             { "14_mg_lockcrack", new Entry("Scene_14_mg_lockcrack", Circles()) },
             { "101_mg_lockcrack", new Entry("Scene_101_mg_lockcrack", Circles()) },
             { "26_mg_lockcrack", new Entry("Scene_26_mg_lockcrack", Circles()) },
+            // the calculations' field: numbers (operands) taken two at a time, a product and a sum (its two operations), a
+            // result for each, reached from two of the numbers, and a fuse that each result found removes
+            { "26_mg_calculations", new Entry("Scene_26_mg_calculations",
+                Elements("m_field.m_operrands", 4).Each("m_value", 2, 3, 4, 5),
+                Elements("m_field.m_operations", 2).Each("m_type", "Production", "Summa"),
+                Elements("m_field.m_results", 2).Each("m_value", 6, 9), Elements("m_field.m_fuses", 2)) },
             { "30_mg_lock", new Entry("Scene_30_mg_lock", Circles()) },
             { "105_mg_lockcrack", new Entry("Scene_105_mg_lockcrack", Circles()) },
             // the lock of the prison's door: the stick's other end (otherEnd, the end the player holds) is its child, 200 out
