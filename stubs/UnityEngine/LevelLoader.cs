@@ -20,6 +20,7 @@ namespace UnityEngine
             public int index;
             public Component rootScript;
             public readonly List<MonoBehaviour> toAwake = new List<MonoBehaviour>();
+            public readonly HashSet<LevelTable.ElementCount> counted = new HashSet<LevelTable.ElementCount>();
         }
 
         internal static string LevelId(string name)
@@ -71,7 +72,7 @@ namespace UnityEngine
                         }
                     }
                     Fill(script, root, 0, ctx);
-                    SetHeldValues(script, entry, type);
+                    SetHeldValues(script, entry, type, ctx);
                 }
                 if (entry != null && entry.scriptAwakesFirst && script is MonoBehaviour) {
                     Engine.Refresh((MonoBehaviour)script);
@@ -110,14 +111,16 @@ namespace UnityEngine
             return value;
         }
 
-        // Sets the field counted.field of the level's script, or of a placeholder made before it ("m_fields.0.m_cells":
-        // its elements are children of that placeholder), to its elements (MakeElements).
+        // Sets the field counted.field of the level's script, or of a placeholder ("m_fields.0.m_cells": its elements are
+        // children of that placeholder; one that the table did not make is there once the level is filled), to its
+        // elements (MakeElements).
         static void SetElements(Component script, LevelTable.ElementCount counted, GameObject root, Context ctx)
         {
             int dot = counted.field.LastIndexOf('.');
             object owner = dot < 0 ? script : GetPath(script, counted.field.Substring(0, dot));
             string name = counted.field.Substring(dot + 1);
             if (owner != null) {
+                ctx.counted.Add(counted);
                 SetField(owner, name, MakeElements(owner, name, counted, dot < 0 ? root : ((Component)owner).gameObject, ctx));
             }
         }
@@ -180,6 +183,10 @@ namespace UnityEngine
                     Debug.LogWarning("Level table: cannot add " + className + " to " + go.name);
                     continue;
                 }
+                if (counted.first.Contains(className)) {
+                    go.m_components.Remove(extra);
+                    go.m_components.Insert(1, extra);
+                }
                 Fill(extra, go, 1, ctx);
                 MonoBehaviour b = extra as MonoBehaviour;
                 if (b != null && !ctx.toAwake.Contains(b)) {
@@ -196,10 +203,17 @@ namespace UnityEngine
 
         // Once every placeholder is made: the values the table gives inside them (ElementCount.Each, and fields
         // named with a path, "m_viewer.m_imageCount").
-        static void SetHeldValues(Component script, LevelTable.Entry entry, Type type)
+        static void SetHeldValues(Component script, LevelTable.Entry entry, Type type, Context ctx)
         {
             if (entry == null || entry.className != type.Name) {
                 return;
+            }
+            foreach (KeyValuePair<string, object> f in entry.fields) {
+                // the elements of a field of a placeholder that the table did not make ("m_field.m_operrands")
+                LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
+                if (counted != null && !ctx.counted.Contains(counted)) {
+                    SetElements(script, counted, null, ctx);
+                }
             }
             foreach (KeyValuePair<string, object> f in entry.fields) {
                 LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
@@ -336,6 +350,14 @@ namespace UnityEngine
                     list.Add(Enum.Parse(f.FieldType.GetGenericArguments()[0], name));
                 }
                 value = list;
+            } else if (value is string[] && f.FieldType.IsArray && f.FieldType.GetElementType().IsEnum) {
+                // an array of enum values, by name
+                string[] names = (string[])value;
+                Array array = Array.CreateInstance(f.FieldType.GetElementType(), names.Length);
+                for (int i = 0; i < names.Length; ++i) {
+                    array.SetValue(Enum.Parse(f.FieldType.GetElementType(), names[i]), i);
+                }
+                value = array;
             } else if (value != null && f.FieldType.IsPrimitive && value.GetType() != f.FieldType) {
                 value = Convert.ChangeType(value, f.FieldType);
             }

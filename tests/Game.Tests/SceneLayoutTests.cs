@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Mini-games whose layout only the scene files held (the level table gives it), won by play through the game's own code.
+[Collection("game")]
+public class SceneLayoutTests
+{
+	static void Wait(float seconds) { GameRun.Host.Wait(seconds); }
+
+	static void ApplyTool(string tool, string zone)
+	{
+		Tools.Add(tool);
+		InventoryPanel.Reload();
+		Wait(0.3f);
+		GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
+		GameRun.Host.Click(zone);
+		Wait(1);
+	}
+
+	// Plays a level as Play / Continue does, with the states given set; afterwards the profile has the states and
+	// tools it had before.
+	static void Play(string level, string[] states, string[] tools, Action play)
+	{
+		GameRun.Ready(fresh: true);
+		HashSet<string> before = new HashSet<string>(GameState.GetAll().Keys);
+		try
+		{
+			foreach (string state in states)
+				GameState.Set(state);
+			Profiles.current.lastLevel = level;
+			App.StartPlaying();
+			Wait(1.5f);
+			Assert.Equal(level, GameRun.Top());
+			play();
+			List<string> errors = GameRun.Errors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+		}
+		finally
+		{
+			foreach (string tool in tools)
+				Tools.Remove(tool);
+			foreach (string state in GameState.GetAll().Keys.Where(k => !before.Contains(k)).ToList())
+				GameState.Remove(state);
+			GameRun.Dirty = true;
+		}
+	}
+
+	// 12_mg_secret, the secret's pipes: the orange retort starts them; each of the three puzzles' pipe is turned until
+	// the water runs through; the last solved, the player is back in the lab, which shows the secret's zoom.
+	[Fact]
+	public void SecretPipesAreTurnedUntilTheWaterRunsThrough()
+	{
+		Play("12_mg_secret", new string[0], new[] { "12_orange_retort" }, () =>
+		{
+			ApplyTool("12_orange_retort", "m_zoneApplyGreenRetorta");
+			GameRun.ClearLog();
+			minigame_12_secret mg = (minigame_12_secret)App.screenStack.Top();
+			List<mg12_pazle> played = new List<mg12_pazle>();
+			for (int turns = 0; GameRun.Top() == "12_mg_secret" && turns < 15; turns++)
+			{
+				if (!played.Contains(mg.currentPazle))
+					played.Add(mg.currentPazle);
+				GameRun.Host.Click(mg.currentPazle.FindeCapByIndex(0).transform.position, 0);
+				Wait(3);
+			}
+
+			Assert.Equal(3, played.Count);
+			Assert.True(GameState.Has("12_mg_secret_complete"));
+			// back in the lab, which opens 12_zoom_secret (a level with no script in the tree)
+			Assert.NotNull(GameObject.Find("12_alchemy_lab_day"));
+		});
+	}
+
+	// 108_zoom_lever: the password is wrong until each cylinder is turned to its state; then the lever opens the outro.
+	[Fact]
+	public void LeverPasswordIsTurnedRightThenTheOutroPlays()
+	{
+		Play("108_floodgate", new[] { "106_zoom_mini_tower_visited" }, new string[0], () =>
+		{
+			GameRun.Host.Click("m_zoneZoomLever");
+			Wait(1.5f);
+			Assert.Equal("108_zoom_lever", GameRun.Top());
+			GameRun.ClearLog();
+			GameRun.Host.Click("m_zoneFinalTip");
+			Assert.Contains("The password is wrong.", GameRun.Host.Show());
+			Assert.False(GameState.Has(Scene_108_zoom_lever.GS_PASS_CYLINDERS));
+
+			foreach (CylinderComponent cylinder in App.screenStack.Top().GetComponentsInChildren<CylinderComponent>())
+			{
+				for (int turns = 0; cylinder.m_currentState != cylinder.m_winState && turns < 4; turns++)
+				{
+					// its lower part: the in-game panel's placeholders may cover its top (the grid is full)
+					GameRun.Host.Click(cylinder.ZoneControl.transform.position - new Vector3(0, 40), 0);
+					Wait(0.5f);
+				}
+			}
+			Wait(1);
+			Assert.True(GameState.Has(Scene_108_zoom_lever.GS_PASS_CYLINDERS));
+			GameRun.Host.Click("m_zoneFinal");
+			Wait(2);
+			Assert.Equal("199_outro_screen", GameRun.Top());
+		});
+	}
+
+	// 26_mg_calculations: the five signs applied open the field; two numbers and an operation that gives no result mark
+	// none; every result found, the mini-game is complete.
+	[Fact]
+	public void CalculationsAreWonByTheirResults()
+	{
+		string[] signs = { "26_alchemik", "25_univer", "26_librarium", "25_castl", "26_king" };
+		Play("26_mg_calculations", new string[0], signs, () =>
+		{
+			foreach (string sign in signs)
+				ApplyTool(sign, "m_zoneApplyTools");
+			GameRun.ClearLog();
+
+			// operands 2 3 4 5, operations product and sum, results 6 and 9: 2 x 4, then 2 x 3 and 4 + 5
+			foreach (string[] step in new[] { new[] { "m_operrands_0", "m_operrands_2", "m_operations_0" },
+				new[] { "m_operrands_0", "m_operrands_1", "m_operations_0" }, new[] { "m_operrands_2", "m_operrands_3", "m_operations_1" } })
+			{
+				Assert.False(GameState.Has("26_mg_calculations_complete"));
+				foreach (string name in step)
+				{
+					GameRun.Host.Click(name);
+					Wait(0.5f);
+				}
+			}
+			Wait(1);
+			Assert.True(GameState.Has("26_mg_calculations_complete"));
+		});
+	}
+}
