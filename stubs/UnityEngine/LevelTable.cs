@@ -352,7 +352,21 @@ namespace UnityEngine
                     "103_gem", "104_gem", "105_gem", "106_gem", "107_gem", "109_gem"),
                 Elements("m_containers", 5).Named("layer_door_1", "layer_door_2", "layer_door_3", "layer_door_4", "layer_door_5")
                     .Each("m_elementsQuantity", 3, 4, 5, 6, 7).Each("m_layerGrid.m_size", new Vector2(200f, 400f), new Vector2(200f, 400f),
-                        new Vector2(200f, 400f), new Vector2(200f, 400f), new Vector2(200f, 400f)),
+                        new Vector2(200f, 400f), new Vector2(200f, 400f), new Vector2(200f, 400f))
+                    // where an opened door slides to (GemContainer.PlayOpeningAnimation moves the door, its grid and gems to
+                    // it): up by its height, off the box, at the box's depth (KnowledgePieces.Start: z = -2000)
+                    .Each("m_endPosition", new Vector3(456f, 1235f, -2000f), new Vector3(702f, 1235f, -2000f),
+                        new Vector3(948f, 1235f, -2000f), new Vector3(1196f, 1235f, -2000f), new Vector3(1442f, 1235f, -2000f)),
+                // each door at its grid's place (RewindOpeningAnimation puts the grid where the door goes), and the note
+                // behind it (GemContainer.m_zoneOpenNote, shown once it opens; a child of the door, a door's height below
+                // it) where the door stood once it has slid up
+                At("m_containers.0", 456f, 835f), At("m_containers.1", 702f, 835f), At("m_containers.2", 948f, 835f),
+                At("m_containers.3", 1196f, 835f), At("m_containers.4", 1442f, 835f),
+                Under("m_containers.0.m_zoneOpenNote", "m_containers.0", 0f, -400f, 0f),
+                Under("m_containers.1.m_zoneOpenNote", "m_containers.1", 0f, -400f, 0f),
+                Under("m_containers.2.m_zoneOpenNote", "m_containers.2", 0f, -400f, 0f),
+                Under("m_containers.3.m_zoneOpenNote", "m_containers.3", 0f, -400f, 0f),
+                Under("m_containers.4.m_zoneOpenNote", "m_containers.4", 0f, -400f, 0f),
                 // each door's grid (where a gem released lands: GemContainer.IsActive) around its places (GemTargerPositions),
                 // behind the gems lying in the box
                 At("m_containers.0.m_layerGrid", 456f, 835f, 10f), At("m_containers.1.m_layerGrid", 702f, 835f, 10f),

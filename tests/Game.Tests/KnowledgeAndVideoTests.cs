@@ -50,7 +50,8 @@ public class KnowledgeAndVideoTests
 	}
 
 	// Three gems brought to the box (04_gem, held before the tutorial is done, at the tutorial's step in the box) are
-	// dragged one by one onto the first door, which holds three: each lands in it, and the door opens.
+	// dragged one by one onto the first door, which holds three: each lands in it, and the door opens, sliding off the
+	// note behind it, which a click on the door's place shows.
 	[Fact]
 	public void GemsDraggedIntoADoorOpenIt()
 	{
@@ -83,6 +84,9 @@ public class KnowledgeAndVideoTests
 
 				Assert.All(gems, gem => Assert.True(GameState.Has("gem_" + gem + "_already_used")));
 				Assert.True(GemContainer.WasOpened("layer_door_1"));
+				Player.Click(door, 0);
+				Player.Wait(1);
+				Assert.True(GameObject.Find("knowledge_paper").transform.Find("m_layerPaper").GetComponent<Sprite>().visible);
 				AssertNoErrors();
 			}
 			finally
