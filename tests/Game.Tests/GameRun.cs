@@ -156,6 +156,24 @@ public static class GameRun
 		Until(() => Top() == "main_menu", 3);
 	}
 
+	/// <summary>Runs a test on the running game; the profile's game state is put back and the next test starts afresh.</summary>
+	public static void OnTheGame(Action test)
+	{
+		Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			test();
+		}
+		finally
+		{
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			Dirty = true;
+		}
+	}
+
 	static bool Click(string name) { s_host.Click(name); return true; }
 
 	static void Until(Func<bool> done, float seconds)

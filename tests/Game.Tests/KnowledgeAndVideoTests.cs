@@ -12,23 +12,6 @@ public class KnowledgeAndVideoTests
 {
 	static Host Player { get { return GameRun.Host; } }
 
-	static void OnTheGame(Action test)
-	{
-		GameRun.Ready(fresh: true);
-		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
-		try
-		{
-			test();
-		}
-		finally
-		{
-			GameState.GetAll().Clear();
-			foreach (KeyValuePair<string, object> state in states)
-				GameState.GetAll().Add(state.Key, state.Value);
-			GameRun.Dirty = true;
-		}
-	}
-
 	static void AssertNoErrors()
 	{
 		List<string> errors = GameRun.Errors();
@@ -56,7 +39,7 @@ public class KnowledgeAndVideoTests
 	public void GemsDraggedIntoADoorOpenIt()
 	{
 		string[] gems = { "01_stone", "04_gem", "08_gem" };
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			Profiles.current.lastLevel = "01_prison";
 			App.StartPlaying();
@@ -103,7 +86,7 @@ public class KnowledgeAndVideoTests
 	[Fact]
 	public void VideoTabPlaysTheIntroSeen()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			GameState.Set("extras_unlocked");
 			GameState.Set("movie_unlock_1");

@@ -27,28 +27,10 @@ public class UiTests
 		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
 	}
 
-	// Runs a test on the running game; the profile's game state is put back and the next test starts afresh.
-	static void OnTheGame(Action test)
-	{
-		GameRun.Ready(fresh: true);
-		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
-		try
-		{
-			test();
-		}
-		finally
-		{
-			GameState.GetAll().Clear();
-			foreach (KeyValuePair<string, object> state in states)
-				GameState.GetAll().Add(state.Key, state.Value);
-			GameRun.Dirty = true;
-		}
-	}
-
 	[Fact]
 	public void LanguageOkWritesAppIniAndCloses()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			// app.ini is written beside the data folder: a temporary install folder, not build/
 			string dataPath = Engine.DataPath;
@@ -90,7 +72,7 @@ public class UiTests
 	[Fact]
 	public void HintFliesToTheCandidateOnTheFirstClick()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			Play("01_prison");
 			GameState.Set("01_prison_ferret_found", true);
@@ -114,7 +96,7 @@ public class UiTests
 	[Fact]
 	public void BackButtonClosesAZoom()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			Play("01_prison");
 			App.LoadScreen("01_zoom_mattress");
@@ -132,7 +114,7 @@ public class UiTests
 	[Fact]
 	public void StrategyGuideOpensOverTheKnowledgeBox()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			Play("01_prison");
 			Player.Click("m_regionKnowledgeBoxPortal");
@@ -154,7 +136,7 @@ public class UiTests
 	[Fact]
 	public void HiddenObjectIsFoundByClickingIt()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			// the note that opens the cabinet's list was found
 			GameState.Set("07_zoom_window_ho_note_found", true);
@@ -175,7 +157,7 @@ public class UiTests
 	[Fact]
 	public void FocusLostShowsThePauseScreenUntilRegained()
 	{
-		OnTheGame(() =>
+		GameRun.OnTheGame(() =>
 		{
 			Play("01_prison");
 			GameRun.ClearLog();
