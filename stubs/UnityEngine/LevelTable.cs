@@ -373,7 +373,8 @@ namespace UnityEngine
 
             // gameplay levels whose class name differs from the level id
             { "02_prison_corridor", new Entry("Scene_02_prisson_corridor") },
-            { "06_mg_labirint", new Entry("mg06_mainScene") },
+            // its way out (shown once the lock-crack is won), where the stages' forward portals stand once put at its centre
+            { "06_mg_labirint", new Entry("mg06_mainScene", At("m_zoneExitLabirinth", -600f, -440f)) },
             // its stages, which mg06_mainScene.LoadStage loads as screens "labirint_stage_<N>": 1 to 10 (mg06_thief_stages.Start
             // names them), each knowing its number N (m_levelnum: the main scene keeps the way back by it; stage 1 shows the
             // way out); 8 is the exit (loaded once the labyrinth is complete, and on Skip; it opens the lock-crack). Where
@@ -468,7 +469,13 @@ namespace UnityEngine
                 FieldCarrying("m_player", "player"), FieldCarrying("m_evil_spirit", "player")) },
 
             // puzzles whose pieces were in the scene (with them empty, the puzzle counts as solved at once)
-            { "06_mg_labirinth_lockcrack", new Entry("Scene_06_mg_labirinth_lockcrack", Circles(), Elements("m_paskeyPositions", 4)) },
+            // the labyrinth's lock-crack puts itself at the screen's centre (its Start): from there, the stick, with the jimmy's
+            // zone just before it, and the zone that closes the lock stand on the screen's bottom strip as the exit's lock-crack
+            // zone does, the stick's other end 200 toward the player (a tilt of 30 degrees 100 from the stick); the circles above
+            { "06_mg_labirinth_lockcrack", new Entry("Scene_06_mg_labirinth_lockcrack", Circles(), Elements("m_paskeyPositions", 4),
+                At("m_layerCircles.0", -200f, -190f), At("m_layerCircles.1", 0f, -190f), At("m_layerCircles.2", 200f, -190f),
+                At("m_modelStick", 0f, -440f), Under("otherEnd", "m_modelStick", 0f, 0f, -200f), At("m_zoneApplyJimmy", 0f, -440f, -1f),
+                At("m_HidingDetal", 400f, -190f), At("m_planeFade", -300f, -440f)) },
             { "04_mg_lockcrack", new Entry("Scene_04_mg_lockcrack", Circles()) },
             { "10_mg_lockcrack", new Entry("Scene_10_mg_lockcrack", Circles()) },
             { "14_mg_lockcrack", new Entry("Scene_14_mg_lockcrack", Circles()) },

@@ -105,7 +105,7 @@ public static class GameRun
 		Engine.Reset();
 		NewProcess();
 		foreach (global::Screen screen in Host.ScreenStackContents())
-			App.screenStack.Remove(screen);
+			TakeOut(screen);
 		s_host = new Host();
 		Engine.LevelLoaded += BootLevels.Add;
 		s_host.Boot();
@@ -148,12 +148,20 @@ public static class GameRun
 	{
 		// a broken screen may throw in OnLeave: the screens are only taken out, and destroyed with their objects
 		foreach (global::Screen screen in Host.ScreenStackContents())
-			App.screenStack.Remove(screen);
+			TakeOut(screen);
 		foreach (GameObject obj in Engine.Objects.Where(o => o.transform.parent == null && !s_base.Contains(o)).ToList())
 			UnityEngine.Object.Destroy(obj);
 		s_host.Wait(0.1f);
 		App.LoadLevel("main_menu");
 		Until(() => Top() == "main_menu", 3);
+	}
+
+	// A screen taken out without OnLeave keeps the lock-cracks' observer it drops there (Scene.OnLeaveEx): dropped here.
+	static void TakeOut(global::Screen screen)
+	{
+		App.screenStack.Remove(screen);
+		if (screen is Scene)
+			NotificationCenter.RemoveObserver(((Scene)screen).MGLockStarted);
 	}
 
 	static bool Click(string name) { s_host.Click(name); return true; }

@@ -94,7 +94,8 @@ public class PlacementTests
 		}
 	}
 
-	// The labyrinth's exit stage (8): its lock-crack zone is clicked and the lock-crack opens over it.
+	// The labyrinth's exit stage (8): its lock-crack zone is clicked and the lock-crack opens over it; the jimmy applied, its
+	// stick is tilted by a drag (up, left, down) until the lock opens, back on the stage, which shows the way out.
 	[Fact]
 	public void LabyrinthExitOpensItsLockCrack()
 	{
@@ -113,12 +114,31 @@ public class PlacementTests
 			Player.Wait(2);
 
 			Assert.Equal("06_mg_labirinth_lockcrack", GameRun.Top());
+			Tools.Add("03_pick");
+			InventoryPanel.Reload();
+			Player.Wait(0.3f);
+			Player.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == "03_pick").name);
+			Player.Click("m_zoneApplyJimmy");
+			Player.Wait(1);
+			Player.Execute("press m_modelStick");
+			foreach (string place in new[] { "960 200", "860 100", "960 0" })
+			{
+				Player.Execute("move " + place);
+				Player.Wait(2.5f);
+			}
+			Player.Execute("release 960 0");
+			Player.Wait(4);
+
+			Assert.True(GameState.Has("06_mg_labirinth_lockcrack_complete"));
+			Assert.Equal("labirint_stage_8", GameRun.Top());
+			Assert.True(mg06_mainScene.Instance.ZomeExit.visible);
 			AssertNoErrors();
 		}
 		finally
 		{
+			Tools.Remove("03_pick");
 			foreach (string state in new[] { "06_mg_labirint_complete", mg06_mainScene.GS_CURRENTLY_IN_LABYRINTH,
-				mg06_thief_stages.GS_CURR_STAGE_NUMBER })
+				mg06_thief_stages.GS_CURR_STAGE_NUMBER, "06_mg_labirinth_lockcrack_complete" })
 				GameState.Remove(state);
 			// the game saved the profile with them: the next boot loads it
 			Profiles.current.Save();
