@@ -614,8 +614,9 @@ namespace UnityEngine
         {
             int place = -1;
             int held = Array.IndexOf(s_gridPlaces, holder);
+            float column = held >= 0 ? GridPosition(held).x : float.NaN;
             for (int i = 0; held >= 0 && place < 0 && i < s_gridPlaces.Length; ++i) {
-                if (!Object.IsAlive(s_gridPlaces[i]) && GridPosition(i).x == GridPosition(held).x) {
+                if (!Object.IsAlive(s_gridPlaces[i]) && GridPosition(i).x == column) {
                     place = i;
                 }
             }

@@ -174,6 +174,23 @@ public static class GameRun
 		}
 	}
 
+	public static void AssertNoErrors()
+	{
+		List<string> errors = Errors();
+		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
+	}
+
+	/// <summary>The tool, whole, put in the inventory, taken from its slot and applied by a click on the zone.</summary>
+	public static void ApplyTool(string tool, string zone)
+	{
+		Tools.Add(tool).piecesFound = Tools.Get(tool).pieces;
+		InventoryPanel.Reload();
+		s_host.Wait(0.3f);
+		s_host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
+		s_host.Click(zone);
+		s_host.Wait(1);
+	}
+
 	// A screen taken out without OnLeave keeps the lock-cracks' observer it drops there (Scene.OnLeaveEx): dropped here.
 	static void TakeOut(global::Screen screen)
 	{

@@ -10,16 +10,6 @@ public class GateAndWayTests
 {
 	static void Wait(float seconds) { GameRun.Host.Wait(seconds); }
 
-	static void ApplyTool(string tool, string zone)
-	{
-		Tools.Add(tool).piecesFound = Tools.Get(tool).pieces;
-		InventoryPanel.Reload();
-		Wait(0.3f);
-		GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
-		GameRun.Host.Click(zone);
-		Wait(1);
-	}
-
 	// A lock turns itself and the next of the ring: one lock leaves the gate shut, the one across opens all; then the
 	// lever (put in first where the gate wants one) is turned and the floodgate opens that gate.
 	[Theory]
@@ -47,7 +37,7 @@ public class GateAndWayTests
 			Assert.True(GameState.Has("108_mg_floodgate_" + gate + "_complete"));
 
 			if (lever != null)
-				ApplyTool(lever, "m_zoneApplyLever");
+				GameRun.ApplyTool(lever, "m_zoneApplyLever");
 			GameRun.Host.Click(turn);
 			Wait(5);
 
@@ -89,7 +79,7 @@ public class GateAndWayTests
 			Wait(2);
 			GameRun.ClearLog();
 			Assert.Equal("09_mg_single_way", GameRun.Top());
-			ApplyTool("08_paper", "m_zoneApplyPapers");
+			GameRun.ApplyTool("08_paper", "m_zoneApplyPapers");
 
 			GameRun.Host.Click("m_zoneDrag");
 			Wait(0.5f);

@@ -12,12 +12,6 @@ public class KnowledgeAndVideoTests
 {
 	static Host Player { get { return GameRun.Host; } }
 
-	static void AssertNoErrors()
-	{
-		List<string> errors = GameRun.Errors();
-		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
-	}
-
 	// The left button pressed at a point, held to another and let up there.
 	static void Drag(Vector2 from, Vector2 to)
 	{
@@ -70,7 +64,7 @@ public class KnowledgeAndVideoTests
 				Player.Click(door, 0);
 				Player.Wait(1);
 				Assert.True(GameObject.Find("knowledge_paper").transform.Find("m_layerPaper").GetComponent<Sprite>().visible);
-				AssertNoErrors();
+				GameRun.AssertNoErrors();
 			}
 			finally
 			{
@@ -107,7 +101,7 @@ public class KnowledgeAndVideoTests
 			Player.Click("m_movieButtons_0");
 			Player.Wait(1);
 			Assert.True(GameObject.Find("00_intro").GetComponent<Movie>().isPlaying);
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 }

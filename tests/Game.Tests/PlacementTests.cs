@@ -11,12 +11,6 @@ public class PlacementTests
 {
 	static Host Player { get { return GameRun.Host; } }
 
-	static void AssertNoErrors()
-	{
-		List<string> errors = GameRun.Errors();
-		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
-	}
-
 	// A mini-game that takes a tool, opened under the in-game panels: the tool taken from its slot is applied by a click
 	// on the mini-game's zone.
 	[Theory]
@@ -43,7 +37,7 @@ public class PlacementTests
 
 			Assert.True(GameState.Has(task));
 			Assert.Null(InventoryPanel.instance.activeTool);
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		}
 		finally
 		{
@@ -83,7 +77,7 @@ public class PlacementTests
 			Engine.MouseButton(0, false);
 			Player.Wait(0.2f);
 			Assert.Equal(0.25f, Profiles.current.options.soundVolume, 3);
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		}
 		finally
 		{
@@ -132,7 +126,7 @@ public class PlacementTests
 			Assert.True(GameState.Has("06_mg_labirinth_lockcrack_complete"));
 			Assert.Equal("labirint_stage_8", GameRun.Top());
 			Assert.True(mg06_mainScene.Instance.ZomeExit.visible);
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		}
 		finally
 		{

@@ -10,16 +10,6 @@ public class SceneLayoutTests
 {
 	static void Wait(float seconds) { GameRun.Host.Wait(seconds); }
 
-	static void ApplyTool(string tool, string zone)
-	{
-		Tools.Add(tool);
-		InventoryPanel.Reload();
-		Wait(0.3f);
-		GameRun.Host.Click(InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name);
-		GameRun.Host.Click(zone);
-		Wait(1);
-	}
-
 	// Plays a level as Play / Continue does, with the states given set; afterwards the profile has the states and
 	// tools it had before.
 	static void Play(string level, string[] states, string[] tools, Action play)
@@ -55,7 +45,7 @@ public class SceneLayoutTests
 	{
 		Play("12_mg_secret", new string[0], new[] { "12_orange_retort" }, () =>
 		{
-			ApplyTool("12_orange_retort", "m_zoneApplyGreenRetorta");
+			GameRun.ApplyTool("12_orange_retort", "m_zoneApplyGreenRetorta");
 			GameRun.ClearLog();
 			minigame_12_secret mg = (minigame_12_secret)App.screenStack.Top();
 			List<mg12_pazle> played = new List<mg12_pazle>();
@@ -114,7 +104,7 @@ public class SceneLayoutTests
 		Play("26_mg_calculations", new string[0], signs, () =>
 		{
 			foreach (string sign in signs)
-				ApplyTool(sign, "m_zoneApplyTools");
+				GameRun.ApplyTool(sign, "m_zoneApplyTools");
 			GameRun.ClearLog();
 
 			// operands 2 3 4 5, operations product and sum, results 6 and 9: 2 x 4, then 2 x 3 and 4 + 5

@@ -21,12 +21,6 @@ public class UiTests
 		Player.Wait(2);
 	}
 
-	static void AssertNoErrors()
-	{
-		List<string> errors = GameRun.Errors();
-		Assert.True(errors.Count == 0, string.Join("\n", errors.Take(3)));
-	}
-
 	[Fact]
 	public void LanguageOkWritesAppIniAndCloses()
 	{
@@ -57,7 +51,7 @@ public class UiTests
 				Player.Click("m_btnOk");
 				Player.Wait(1);
 				Assert.Equal("options", GameRun.Top());
-				AssertNoErrors();
+				GameRun.AssertNoErrors();
 			}
 			finally
 			{
@@ -89,7 +83,7 @@ public class UiTests
 			Sprite circle = (Sprite)typeof(IngamePanel).GetField("m_hintCircle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(IngamePanel.instance);
 			Assert.True(circle.visible);
 			Assert.Equal(candidate.Value, (Vector2)circle.transform.position);
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 
@@ -107,7 +101,7 @@ public class UiTests
 			Player.Click("m_buttonBack");
 			Player.Wait(2);
 			Assert.Equal("01_prison", GameRun.Top());
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 
@@ -129,7 +123,7 @@ public class UiTests
 			Player.Click("m_btnClose");
 			Player.Wait(1.5f);
 			Assert.Equal("knowledge_pieces", GameRun.Top());
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 
@@ -149,7 +143,7 @@ public class UiTests
 			Player.Wait(4);
 			Assert.Equal(1f, (float)GameState.Get("08_cabinet_ho[item_shark]fnd", 0f));
 			Assert.True(GameState.Has("08_cabinet_ho_complete"));
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 
@@ -165,7 +159,7 @@ public class UiTests
 			Assert.Equal("pause_screen", GameRun.Top());
 			Player.Execute("focus on");
 			Assert.Equal("01_prison", GameRun.Top());
-			AssertNoErrors();
+			GameRun.AssertNoErrors();
 		});
 	}
 }
