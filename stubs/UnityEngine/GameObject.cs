@@ -48,11 +48,12 @@ namespace UnityEngine
 
         internal static GameObject CreateAsset(string name)
         {
+            bool asset = s_createAsAsset;
             s_createAsAsset = true;
             try {
                 return new GameObject(name);
             } finally {
-                s_createAsAsset = false;
+                s_createAsAsset = asset;
             }
         }
 

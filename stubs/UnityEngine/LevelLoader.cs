@@ -21,6 +21,8 @@ namespace UnityEngine
             public Component rootScript;
             public readonly List<MonoBehaviour> toAwake = new List<MonoBehaviour>();
             public readonly HashSet<LevelTable.ElementCount> counted = new HashSet<LevelTable.ElementCount>();
+            // a prefab's parts: outside the scene, at the prefab's place
+            public bool prefab;
         }
 
         internal static string LevelId(string name)
@@ -52,27 +54,7 @@ namespace UnityEngine
                 Component script = Engine.CreateComponent(root, type, false);
                 if (script != null) {
                     ctx.rootScript = script;
-                    if (entry != null && entry.className == type.Name) {
-                        foreach (KeyValuePair<string, object> f in entry.fields) {
-                            LevelTable.Holding holding = f.Value as LevelTable.Holding;
-                            LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
-                            LevelTable.Carrying carrying = f.Value as LevelTable.Carrying;
-                            if (holding != null) {
-                                SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
-                            } else if (counted != null) {
-                                SetElements(script, counted, root, ctx);
-                            } else if (carrying != null) {
-                                SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
-                            } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Sizing) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
-                                SetField(script, f.Key, f.Value);
-                            }
-                        }
-                        foreach (KeyValuePair<string, string> o in entry.objects) {
-                            MakeHeldObject(o.Key, o.Value, root, ctx);
-                        }
-                    }
-                    Fill(script, root, 0, ctx);
-                    SetHeldValues(script, entry, type, ctx);
+                    Build(script, entry, type, root, ctx);
                 }
                 if (entry != null && entry.scriptAwakesFirst && script is MonoBehaviour) {
                     Engine.Refresh((MonoBehaviour)script);
@@ -85,6 +67,51 @@ namespace UnityEngine
             }
             Engine.RaiseLevelLoaded(id);
             return id;
+        }
+
+        // The level's script filled as the scene file held it (the level table's values and objects, placeholders).
+        static void Build(Component script, LevelTable.Entry entry, Type type, GameObject root, Context ctx)
+        {
+            if (entry != null && entry.className == type.Name) {
+                foreach (KeyValuePair<string, object> f in entry.fields) {
+                    LevelTable.Holding holding = f.Value as LevelTable.Holding;
+                    LevelTable.ElementCount counted = f.Value as LevelTable.ElementCount;
+                    LevelTable.Carrying carrying = f.Value as LevelTable.Carrying;
+                    if (holding != null) {
+                        SetField(script, f.Key, MakeHeldObject(f.Key, holding.className, root, ctx));
+                    } else if (counted != null) {
+                        SetElements(script, counted, root, ctx);
+                    } else if (carrying != null) {
+                        SetField(script, f.Key, MakeCarrying(script, f.Key, carrying.classNames, root, ctx));
+                    } else if (f.Key.IndexOf('.') < 0 && !(f.Value is LevelTable.Position) && !(f.Value is LevelTable.Sizing) && !(f.Value is LevelTable.Parented) && !(f.Value is LevelTable.Naming)) {
+                        SetField(script, f.Key, f.Value);
+                    }
+                }
+                foreach (KeyValuePair<string, string> o in entry.objects) {
+                    MakeHeldObject(o.Key, o.Value, root, ctx);
+                }
+            }
+            Fill(script, root, 0, ctx);
+            SetHeldValues(script, entry, type, ctx);
+        }
+
+        // A prefab that the level table gives (LevelTable.Prefabs): its root holds the prefab's script, filled as a
+        // level's, all outside the scene (Instantiate copies it in); its parts stand at its own place, off the grid.
+        internal static GameObject MakePrefab(string name, LevelTable.Entry entry)
+        {
+            bool asset = GameObject.s_createAsAsset;
+            GameObject.s_createAsAsset = true;
+            try {
+                GameObject root = new GameObject(name);
+                Type type = FindScript(entry.className, false);
+                Component script = type != null ? Engine.CreateComponent(root, type, false) : null;
+                if (script != null) {
+                    Build(script, entry, type, root, new Context { rootScript = script, prefab = true });
+                }
+                return root;
+            } finally {
+                GameObject.s_createAsAsset = asset;
+            }
         }
 
         static void SetField(object target, string name, object value)
@@ -155,7 +182,8 @@ namespace UnityEngine
                 string elementName = last && counted.names != null && i < counted.names.Length && counted.names[i] != null ? counted.names[i] : name + "_" + i;
                 object value = null;
                 if (!(last && counted.none)) {
-                    value = MakeCounted(element, elementName, counted, level + 1, root, ctx);
+                    Type made = last && counted.of != null ? FindScript(counted.of, false) ?? element : element;
+                    value = MakeCounted(made, elementName, counted, level + 1, root, ctx);
                 }
                 if (value == null && element.IsValueType) {
                     value = Activator.CreateInstance(element);
@@ -644,6 +672,10 @@ namespace UnityEngine
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
+            if (ctx.prefab) {
+                child.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+                return child;
+            }
             int i = GridPlace(child, holder, ctx);
             child.transform.position = GridPosition(i);
             BoxCollider box = child.AddComponent<BoxCollider>();

@@ -67,6 +67,8 @@ namespace UnityEngine
             public readonly List<KeyValuePair<string, object[]>> values = new List<KeyValuePair<string, object[]>>();
             // the elements were empty references (None)
             public bool none;
+            // the game class that the elements' objects held, more derived than the array's (a page's layers: Sprites)
+            public string of;
             // the field whose object held the elements' objects as its children (null: the level's root)
             public string parent;
 
@@ -78,6 +80,7 @@ namespace UnityEngine
             public ElementCount Named(params string[] elementNames) { names = elementNames; return this; }
             public ElementCount Each(string name, params object[] elementValues) { values.Add(new KeyValuePair<string, object[]>(name, elementValues)); return this; }
             public ElementCount None() { none = true; return this; }
+            public ElementCount Of(string className) { of = className; return this; }
             public ElementCount In(string parentField) { parent = parentField; return this; }
 
             public static implicit operator KeyValuePair<string, object>(ElementCount e)
@@ -380,7 +383,8 @@ namespace UnityEngine
                 // the paper that shows a container's pages (KnowledgePaper makes itself known in Start; a container shows
                 // it, and closes it when the box fades out)
                 objects = { { "knowledge_paper", "KnowledgePaper" } } } },
-            { "strategy_guide", new Entry("StrategyGuideScreen") },
+            // the guide's chapters, which SGChapters lays out around their middle: in the screen's middle
+            { "strategy_guide", new Entry("StrategyGuideScreen", At("m_chapters", 960f, 540f)) },
             { "dressing_room", new Entry("DressingRoom") },
             { "tool_found_screen", new Entry("ToolFoundScreen") },
             { "slingshot", new Entry("Slingshot") },
@@ -553,5 +557,24 @@ namespace UnityEngine
                 FieldCarrying("m_zoneRemoveStraw2", "Sprite"), FieldCarrying("m_zoneRemoveStraw3", "Sprite")) },
             { "11_mg_the_wall", new Entry("Scene_11_mg_the_wall", FieldCarrying("m_layerRedBarLeft", "GameContainer"), FieldCarrying("m_layerRedBarRight", "GameContainer")) },
         };
+
+        // The prefabs that Resources.Load gives as GameObjects (by their path), where a job needs what only the prefab file
+        // held: the diary's pages made of layers (ThiefJournal shows a copy over the page's picture), each holding its
+        // page logic and the layers it shows, two a step as the logics show them. The pages are named as the scenes add
+        // them ("tabel", "bag"); the flag note's page is added by 19_zoom_flag, which has no script.
+        internal static readonly Dictionary<string, Entry> Prefabs = new Dictionary<string, Entry>(StringComparer.Ordinal)
+        {
+            { "journal/chapter_02/12_alchemy_lab_day_note", new Entry("PageLogic_12_alchemy_lab_day_note", PageLayers(4)) },
+            { "journal/chapter_02/12_zoom_alchemist_note", new Entry("PageLogic_12_zoom_alchemist_note", PageLayers(2)) },
+            { "journal/chapter_03/25_zoom_storeroom_note", new Entry("PageLogic_25_zoom_storeroom_note", PageLayers(4)) },
+            { "journal/chapter_04/10_zoom_tabel_glove_note", new Entry("PageLogic_10_zoom_table_glove_note", PageLayers(4)) },
+            { "journal/chapter_04/27_zoom_bag_chest_note", new Entry("PageLogic_27_zoom_back_chest_note", PageLayers(4)) },
+            { "journal/chapter_04/27_zoom_cart_note_1", new Entry("PageLogic_27_zoom_cart_note_1", PageLayers(4)) },
+        };
+
+        static ElementCount PageLayers(int count)
+        {
+            return Elements("m_elements", count).Of("Sprite");
+        }
     }
 }

@@ -168,6 +168,10 @@ namespace UnityEngine
                 return null;
             }
             Type type = systemTypeInstance ?? typeof(Object);
+            LevelTable.Entry prefab;
+            if (type == typeof(GameObject) && LevelTable.Prefabs.TryGetValue(path, out prefab)) {
+                return Cached("prefab|" + path, () => LevelLoader.MakePrefab(LastPart(path), prefab));
+            }
             string file = FindFile(path);
             if (file != null) {
                 Object loaded = Cached("file|" + path, () => LoadFile(file, path));

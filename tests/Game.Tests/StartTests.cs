@@ -83,6 +83,11 @@ public class StartTests
 			host.Wait(1);
 			Assert.Equal(0, Profiles.current.options.gameType);
 			Assert.Equal("00_intro", GameRun.Top());
+			// its subtitle shows while it plays
+			host.Wait(1);
+			GameObject subtitle = Host.FindActive("Subtitle text");
+			Assert.True(subtitle.GetComponent<Renderer>().enabled);
+			Assert.Equal("The New Age has fallen.", subtitle.GetComponent<TextMesh>().text);
 
 			// the movie skipped -> 01_prison, the first location
 			host.Click("skip_button");

@@ -127,6 +127,64 @@ public class UiTests
 		});
 	}
 
+	// The guide's chapter opened on its first page, and Next turns to the second.
+	[Fact]
+	public void StrategyGuideNextTurnsThePage()
+	{
+		GameRun.OnTheGame(() =>
+		{
+			Play("01_prison");
+			GameRun.ClearLog();
+			Player.Click("m_buttonStrategyGuide");
+			Player.Wait(1.5f);
+			Player.Click(Host.CentreOf(GameObject.Find("m_chapters").transform.Find("text").gameObject), 0);
+			Player.Wait(1);
+			Assert.Equal("1", GameObject.Find("m_pageIndexText").GetComponent<TextMesh>().text);
+			Player.Click("m_buttonNext");
+			Player.Wait(1);
+			Assert.Equal("2", GameObject.Find("m_pageIndexText").GetComponent<TextMesh>().text);
+			GameRun.AssertNoErrors();
+		});
+	}
+
+	// The glove note (added by the table at night) shows its first two layers in the diary, and four once the glued
+	// glove is had.
+	[Fact]
+	public void DiaryShowsThePageLayersReached()
+	{
+		const string page = "chapter_04/10_zoom_tabel_glove_note";
+		Func<int> layersShown = () => Engine.Objects.Count(o => o.name.StartsWith("m_elements_") && o.GetComponent<Sprite>().visible);
+		GameRun.OnTheGame(() =>
+		{
+			GameState.Set("10_location_in_night", true);
+			Play("01_prison");
+			App.LoadLevel("10_zoom_table");
+			Player.Wait(2);
+			try
+			{
+				GameRun.ClearLog();
+				Player.Click("m_zoneOpenDiary");
+				Player.Wait(2);
+				Assert.Equal("journal", GameRun.Top());
+				Assert.Equal(page, ThiefJournal.Instance.currentPage);
+				Assert.Equal(2, layersShown());
+
+				Player.Click("m_buttonClose");
+				Player.Wait(1);
+				Tools.Add("12_glu_glove");
+				Player.Click("m_zoneOpenDiary");
+				Player.Wait(2);
+				Assert.Equal(4, layersShown());
+				GameRun.AssertNoErrors();
+			}
+			finally
+			{
+				Tools.Remove("12_glu_glove");
+				Profiles.current.journal.RemovePage(page);
+			}
+		});
+	}
+
 	[Fact]
 	public void HiddenObjectIsFoundByClickingIt()
 	{

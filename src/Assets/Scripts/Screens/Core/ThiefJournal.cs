@@ -6,7 +6,8 @@ using UnityEngine;
 /// The diary screen (level "journal"), opened from the diary on the in-game panel. It shows the pages of the
 /// player's journal one at a time, in two parts: the chapters (the notes of the story) and the map. It opens on
 /// the part and page of the last page added (Screen.AddPageToJournal), or on the last page of the part.
-/// Page pictures are the textures "journal/&lt;page name&gt;".
+/// Page pictures are the textures "journal/&lt;page name&gt;"; a page made of layers is also a prefab there, holding
+/// its DiaryPageLogic, which shows the layers the player has reached.
 /// </summary>
 public class ThiefJournal : Screen
 {
@@ -37,6 +38,7 @@ public class ThiefJournal : Screen
 
     private List<string> m_pages = new List<string>();
     private int m_index = -1;
+    private GameObject m_pageLayers;
 
     #region static properties
     public static ThiefJournal Instance
@@ -153,6 +155,12 @@ public class ThiefJournal : Screen
 
     public void ShowPage(int index)
     {
+        if (m_pageLayers != null)
+        {
+            Destroy(m_pageLayers);
+            m_pageLayers = null;
+        }
+
         if (m_pages.Count == 0)
         {
             m_index = -1;
@@ -175,6 +183,13 @@ public class ThiefJournal : Screen
 
         m_page.texture = Resources.Load(PAGES_FOLDER + page) as Texture;
         m_page.Show();
+        GameObject layers = Resources.Load(PAGES_FOLDER + page, typeof(GameObject)) as GameObject;
+        if (layers != null && layers.GetComponent<DiaryPageLogic>() != null)
+        {
+            m_pageLayers = Instantiate(layers) as GameObject;
+            m_pageLayers.transform.parent = m_page.transform;
+            m_pageLayers.transform.localPosition = new Vector3(0f, 0f, -1f);
+        }
         m_buttonPrev.visible = m_index > 0;
         m_buttonNext.visible = m_index < m_pages.Count - 1;
     }
