@@ -27,16 +27,17 @@ namespace Microsoft.Win32
 
         public static void SetValue(string keyName, string valueName, object value, RegistryValueKind valueKind)
         {
+            string file = FilePath;
             List<string> lines = new List<string>();
-            if (File.Exists(FilePath)) {
-                foreach (string line in File.ReadAllLines(FilePath)) {
+            if (File.Exists(file)) {
+                foreach (string line in File.ReadAllLines(file)) {
                     if (!line.StartsWith(keyName + "\t" + valueName + "\t", StringComparison.OrdinalIgnoreCase)) {
                         lines.Add(line);
                     }
                 }
             }
             lines.Add(keyName + "\t" + valueName + "\t" + valueKind + "\t" + value);
-            File.WriteAllLines(FilePath, lines);
+            File.WriteAllLines(file, lines);
         }
     }
 }

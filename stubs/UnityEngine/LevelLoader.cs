@@ -667,19 +667,20 @@ namespace UnityEngine
             return place;
         }
 
-        // A child named after the field, with a 100x100 box collider (20x100 in a gap), at a free place on the grid.
+        // A child named after the field, with a 100x100 box collider (20x100 in a gap), at a free place on the grid (a
+        // prefab's part: at the prefab's place).
         static GameObject MakeChild(string name, GameObject holder, Context ctx)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
-            if (ctx.prefab) {
-                child.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-                return child;
+            bool narrow = false;
+            if (!ctx.prefab) {
+                int i = GridPlace(child, holder, ctx);
+                child.transform.position = GridPosition(i);
+                narrow = InGap(i);
             }
-            int i = GridPlace(child, holder, ctx);
-            child.transform.position = GridPosition(i);
             BoxCollider box = child.AddComponent<BoxCollider>();
-            box.size = new Vector3(InGap(i) ? 20f : 100f, 100f, 1f);
+            box.size = new Vector3(narrow ? 20f : 100f, 100f, 1f);
             box.center = Vector3.zero;
             return child;
         }
