@@ -306,7 +306,7 @@ namespace UnityEngine
         }
 
         // Follows a path of field names from target; a name that is no field of a component is the class of
-        // another component on its object.
+        // another component on its object, or the name of a child object.
         static object GetPath(object target, string path)
         {
             foreach (string name in path.Split('.')) {
@@ -330,6 +330,9 @@ namespace UnityEngine
                                 other = k;
                             }
                         }
+                        // else an object of the level that no field refers to (LevelTable.Entry.objects), by its name: its script
+                        Transform child = other == null ? c.transform.Find(name) : null;
+                        other = child != null ? child.GetComponent<MonoBehaviour>() : other;
                     }
                     target = other;
                 }

@@ -245,6 +245,53 @@ namespace UnityEngine
                 .Each("m_winAngle", 90f).Each("m_isLinear", true);
         }
 
+        // The in-game panel's pieces (its own, its diary's, mini-game panel's and knowledge box's), where the scene had them:
+        // on the panel's strips at the screen's edges, off the grid, so that no screen opened over the panel has one of its
+        // objects under them. On the bottom strip, each under the half that HideDynamically slides off the screen (and
+        // ShowDynamically back), a place's zone or button before its layers: on the left the menu, the strategy guide, the
+        // hint, with the mini-game panel's skip before it (the hint's fill shows the skip's cooldown: UpdateHintFillIdx) and
+        // its help beside it, and the diary; on the right the dressing region, the knowledge box and the back button, outside
+        // every zoom (a zoom takes a click inside itself for its own: ZoomScene.Close). The tip's text on its background,
+        // which ShowTip slides down from above the top edge, where HideTip puts it. The movie's fades, bars as wide as the
+        // screen that MovieFadeIn brings in at its top and bottom edges (a height of their own), beyond those edges, where
+        // MovieFadeOut leaves them.
+        static KeyValuePair<string, object>[] PanelPieces()
+        {
+            List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>> {
+                Under("m_menuButton", "m_panelLeft", 60f, 100f, 0f), Under("m_buttonStrategyGuide", "m_panelLeft", 180f, 100f, -1f),
+                Under("m_hintButton", "m_panelLeft", 300f, 100f, -1f), Under("minigame_panel.m_skipButton", "minigame_panel", 0f, 0f, -2f),
+                Under("minigame_panel.m_helpButton", "minigame_panel", 120f, 0f, 0f), Under("m_zoneOpenDiary", "m_panelLeft", 540f, 100f, -1f),
+                Under("m_dressingRegion", "m_panelRight", 1620f, 100f, 0f), Under("m_regionKnowledgeBoxPortal", "m_panelRight", 1740f, 100f, -1f),
+                Under("m_buttonBack", "m_panelRight", 1860f, 150f, 0f),
+                At("m_tipBg", 960f, 1143f), Under("m_tipText", "m_tipBg", 0f, 0f, -1f),
+                At("m_tipBgSmall", 960f, 1143f), Under("m_tipTextSmall", "m_tipBgSmall", 0f, 0f, -1f),
+                Field("m_topFade.m_size", new Vector2(1920f, 100f)), Field("m_topFade.m_hotSpot", new Vector2(960f, 50f)), At("m_topFade", 960f, 1130f),
+                Field("m_bottomFade.m_size", new Vector2(1920f, 100f)), Field("m_bottomFade.m_hotSpot", new Vector2(960f, 50f)), At("m_bottomFade", 960f, -50f) };
+            // an object's pieces on it, before it is put under its half (the level's root finds it by its name)
+            Layers(fields, "minigame_panel", 0f, 0f, "minigame_panel.m_buttonHint", "minigame_panel.m_layerOver", "minigame_panel.m_animHintClose");
+            Layers(fields, "diary_on_panel", 0f, 0f, "diary_on_panel.m_diaryCloseSe", "diary_on_panel.m_diaryMouseSe",
+                "diary_on_panel.m_diaryNoActionSe", "diary_on_panel.m_diaryOpenSe", "diary_on_panel.m_newNoteSe");
+            Layers(fields, "knowledge_box_on_panel", 0f, 0f, "knowledge_box_on_panel.m_animKnowledgeBoxIdle",
+                "knowledge_box_on_panel.m_animKnowledgeBoxOpen", "knowledge_box_on_panel.m_animKnowledgeBoxGet",
+                "knowledge_box_on_panel.m_layerClosedLight", "knowledge_box_on_panel.m_layerOpenedLight",
+                "knowledge_box_on_panel.m_layerHintBoxWithKnowladgeBox", "knowledge_box_on_panel.m_blindMaskBeforeKnowladgeBoxFound",
+                "knowledge_box_on_panel.m_regionOpenBox");
+            Layers(fields, "m_panelLeft", 180f, 100f, "m_layerStrategyGuideButtonBg", "m_layerArrow");
+            Layers(fields, "m_panelLeft", 300f, 100f, "m_hintFill", "m_hintReady", "m_animFerretAction", "m_animHintClose", "minigame_panel");
+            Layers(fields, "m_panelLeft", 540f, 100f, "diary_on_panel");
+            Layers(fields, "m_panelRight", 1740f, 100f, "m_blindMaskBeforeKnowladgeBoxFound", "knowledge_box_on_panel");
+            return fields.ToArray();
+        }
+
+        // Pieces of the in-game panel (fields, or an object of the panel and its fields: "diary_on_panel.m_diaryOpenSe") that
+        // lie at one place (x, y) of the object named parent, behind what stands before them there.
+        static void Layers(List<KeyValuePair<string, object>> fields, string parent, float x, float y, params string[] pieces)
+        {
+            foreach (string piece in pieces) {
+                fields.Add(Under(piece, parent, x, y, 0f));
+            }
+        }
+
         // The game's class for a level's root (screens, scenes, dialogs derive from it). A serialized field of
         // that type refers to the level's own root script, never to an object of its own.
         internal const string ScreenClass = "Screen";
@@ -336,10 +383,8 @@ namespace UnityEngine
             // in-game panels and screens
             // the mini-game panel (skip and help buttons) is an object of the ingame panel's scene: no level of its own loads it
             // the knowledge box on the panel makes itself known in its Awake (KnowledgeBoxOnPanel.s_instance)
-            // the back button is on the panel at the screen's edge, outside every zoom (a zoom takes a click inside
-            // itself for its own: ZoomScene.Close); so are the menu and strategy guide buttons, on its bottom strip, not over a
-            // screen's own objects (the dressing room's boxes)
-            { "ingame_panel", new Entry("IngamePanel", At("m_buttonBack", 1860f, 150f), At("m_menuButton", 60f, 100f), At("m_buttonStrategyGuide", 180f, 100f)) { objects = { { "diary_on_panel", "DiaryOnPanel" }, { "minigame_panel", "MinigamePanel" },
+            // its pieces on its strips at the screen's edges (PanelPieces)
+            { "ingame_panel", new Entry("IngamePanel", PanelPieces()) { objects = { { "diary_on_panel", "DiaryOnPanel" }, { "minigame_panel", "MinigamePanel" },
                 { "knowledge_box_on_panel", "KnowledgeBoxOnPanel" } } } },
             // the inventory's slots (m_slotsEx): the scene's count is not in the code; eight
             { "inventory_panel", new Entry("InventoryPanel", FieldHolding("m_btnInventoryLocked", "Button"), Elements("m_slotsEx", 8)) { objects = { { "item_slot_ex", "InventorySlot" } } } },

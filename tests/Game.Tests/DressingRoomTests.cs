@@ -10,6 +10,20 @@ using Xunit;
 [Collection("game")]
 public class DressingRoomTests
 {
+	// The game continued at the location; a first visit's movie (the in-game panel slides off the screen while it plays) is
+	// skipped as a player skips it, and what follows it waited out.
+	static void Continue(string location)
+	{
+		Profiles.current.lastLevel = location;
+		App.StartPlaying();
+		GameRun.Host.Wait(1);
+		if (Player.Host.FindActive("skip_button") != null)
+		{
+			GameRun.Host.Click("skip_button");
+			GameRun.Host.Wait(6);
+		}
+	}
+
 	// fishman and nurse each have interaction code of their own (LoadFishmanScenary, LoadNurseScenary);
 	// the tool is the first one that code hooks.
 	[Theory]
@@ -18,9 +32,7 @@ public class DressingRoomTests
 	public void RoomOpensWithTheCharacterToDress(string character, string location, string firstTool)
 	{
 		GameRun.Ready();
-		Profiles.current.lastLevel = location;
-		App.StartPlaying();
-		GameRun.Host.Wait(1);
+		Continue(location);
 		DressingRoom.CurrentExample = character;
 		GameState.Set(DressingRoom.GS_CURRENT_CHARACTER, character);
 		GameRun.ClearLog();
@@ -53,9 +65,7 @@ public class DressingRoomTests
 	public void NurseIsDressedByDraggingHerItems()
 	{
 		GameRun.Ready(fresh: true);
-		Profiles.current.lastLevel = "10_order_den";
-		App.StartPlaying();
-		GameRun.Host.Wait(1);
+		Continue("10_order_den");
 		DressingRoom.CurrentExample = "nurse";
 		GameState.Set(DressingRoom.GS_CURRENT_CHARACTER, "nurse");
 		GameRun.ClearLog();

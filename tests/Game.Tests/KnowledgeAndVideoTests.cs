@@ -26,16 +26,17 @@ public class KnowledgeAndVideoTests
 		return Engine.Objects.First(o => o.name == "m_bigGem" && o.transform.parent.name == "m_gemElements_" + element).transform.position;
 	}
 
-	// Three gems brought to the box (04_gem, held before the tutorial is done, at the tutorial's step in the box) are
-	// dragged one by one onto the first door, which holds three: each lands in it, and the door opens, sliding off the
-	// note behind it, which a click on the door's place shows.
+	// Three gems brought to the box (04_gem, held before the tutorial is done, at the tutorial's step in the box), opened
+	// from the panel over 04_catacombs once found, are dragged one by one onto the first door, which holds three: each
+	// lands in it, and the door opens, sliding off the note behind it, which a click on the door's place shows.
 	[Fact]
 	public void GemsDraggedIntoADoorOpenIt()
 	{
 		string[] gems = { "01_stone", "04_gem", "08_gem" };
 		GameRun.OnTheGame(() =>
 		{
-			Profiles.current.lastLevel = "01_prison";
+			GameState.Set("knowledge_box_found", true);
+			Profiles.current.lastLevel = "04_catacombs";
 			App.StartPlaying();
 			Player.Wait(2);
 			foreach (string gem in gems)

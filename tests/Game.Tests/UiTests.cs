@@ -205,6 +205,54 @@ public class UiTests
 		});
 	}
 
+	// Exit to menu from the in-game menu: the main menu slides the in-game panel off the screen, and a click where its
+	// diary stood opens nothing; Continue brings the panel back, its diary opening the journal.
+	[Fact]
+	public void ExitToMenuSlidesThePanelAwayUntilContinued()
+	{
+		GameRun.OnTheGame(() =>
+		{
+			Play("01_prison");
+			Vector2 diary = Host.CentreOf("m_zoneOpenDiary");
+			GameRun.ClearLog();
+			Player.Click("m_menuButton");
+			Player.Wait(1);
+			Player.Click("m_btnExit");
+			Player.Wait(1);
+			Player.Click("m_btnOk");
+			Player.Wait(2);
+			Assert.Equal("main_menu", GameRun.Top());
+			Player.Click(diary, 0);
+			Player.Wait(1);
+			Assert.Equal("main_menu", GameRun.Top());
+
+			Player.Click("m_regionPlayClosed");
+			Player.Click("m_regionPlayOpened");
+			Player.Wait(2);
+			Player.Click("m_zoneOpenDiary");
+			Player.Wait(2);
+			Assert.Equal(new[] { "01_prison", "journal" }, Host.ScreenStackContents().Select(s => s.name));
+			GameRun.AssertNoErrors();
+		});
+	}
+
+	// 10_order_den's first visit: its movie skipped, the deep fade, then its tip.
+	[Fact]
+	public void OrderDenFirstVisitEndsWithItsTip()
+	{
+		GameRun.OnTheGame(() =>
+		{
+			GameState.Remove("10_order_den" + global::Screen.SUFIX_VISITED);
+			GameState.Remove(Scene_10_order_den.GS_FIRST_FADE_DISPLAYED);
+			GameRun.ClearLog();
+			Play("10_order_den");
+			Player.Click("skip_button");
+			Player.Wait(6);
+			Assert.Equal(Localization.GetString("10_on_first_visit", "tips"), GameObject.Find("m_tipText").GetComponent<TextMesh>().text);
+			GameRun.AssertNoErrors();
+		});
+	}
+
 	// The window loses focus (the Player's `focus off`): the game pauses on its pause screen; focus back, it goes on.
 	[Fact]
 	public void FocusLostShowsThePauseScreenUntilRegained()

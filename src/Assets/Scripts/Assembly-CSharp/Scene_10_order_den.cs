@@ -205,6 +205,7 @@ public class Scene_10_order_den : QuestScene
 
 	public override void Start()
 	{
+		bool firstFadeDisplayed = GameState.Has(GS_FIRST_FADE_DISPLAYED);
 		base.Start();
 		
 		if (GameState.Has("10_waterfall_mirror_used"))
@@ -233,7 +234,7 @@ public class Scene_10_order_den : QuestScene
 		else
 		if (!GameState.Has(GS_LOCATION_10_IN_NIGHT)  )
 		{
-			if (GameState.Has(GS_FIRST_FADE_DISPLAYED))
+			if (firstFadeDisplayed)
 			{
 				m_deepFade.Destroy();
 				m_fadeText.Destroy();
