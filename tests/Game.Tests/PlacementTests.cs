@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // What the player clicks where levels loaded together share the screen, each reached by the mouse: a mini-game's zone
-// beside the in-game panels' objects, the options' check box and sound knob, the labyrinth exit's lock-crack zone.
+// beside the in-game panels' objects, the options' check box and sound knob, the labyrinth exit's lock-crack zone and way out.
 [Collection("game")]
 public class PlacementTests
 {
@@ -89,7 +89,7 @@ public class PlacementTests
 	}
 
 	// The labyrinth's exit stage (8): its lock-crack zone is clicked and the lock-crack opens over it; the jimmy applied, its
-	// stick is tilted by a drag (up, left, down) until the lock opens, back on the stage, which shows the way out.
+	// stick is tilted by a drag (up, left, down) until the lock opens, back on the stage, which shows the way out, clicked.
 	[Fact]
 	public void LabyrinthExitOpensItsLockCrack()
 	{
@@ -126,13 +126,18 @@ public class PlacementTests
 			Assert.True(GameState.Has("06_mg_labirinth_lockcrack_complete"));
 			Assert.Equal("labirint_stage_8", GameRun.Top());
 			Assert.True(mg06_mainScene.Instance.ZomeExit.visible);
+
+			// the way out belongs to the main scene, frozen under its stages, and takes the click: on to the corridor
+			Player.Click("m_zoneExitLabirinth");
+			Player.Wait(2);
+			Assert.Equal("07_corridor", GameRun.Top());
 			GameRun.AssertNoErrors();
 		}
 		finally
 		{
 			Tools.Remove("03_pick");
 			foreach (string state in new[] { "06_mg_labirint_complete", mg06_mainScene.GS_CURRENTLY_IN_LABYRINTH,
-				mg06_thief_stages.GS_CURR_STAGE_NUMBER, "06_mg_labirinth_lockcrack_complete" })
+				mg06_thief_stages.GS_CURR_STAGE_NUMBER, "06_mg_labirinth_lockcrack_complete", "07_corridor_visited" })
 				GameState.Remove(state);
 			// the game saved the profile with them: the next boot loads it
 			Profiles.current.Save();

@@ -130,16 +130,31 @@ public class MouseResponder : MonoBehaviourEx
 	#endregion
 
 	/// <summary>
-	/// True when this responder takes the mouse at the hit point (a frozen one does not).
+	/// True when this responder takes the mouse at the hit point (not when the screen over its own covers it).
 	/// </summary>
 	public virtual bool HitTest(RaycastHit hit)
 	{
-		return !m_frozen;
+		return !covered;
 	}
 
 	private bool takesMouse
 	{
-		get { return !m_ignoreMouse && !m_frozen; }
+		get { return !m_ignoreMouse && !covered; }
+	}
+
+	// Frozen (Freeze stops its time) under a screen pushed over its own; a screen pushed inside its own (the labyrinth's
+	// stages and lock-crack, children of its main scene) leaves its own screen's zones free to take the mouse.
+	private bool covered
+	{
+		get
+		{
+			if (!m_frozen) {
+				return false;
+			}
+			Screen top = App.screenStack.Top();
+			Screen own = GetComponentInParent<Screen>();
+			return top == null || own == null || top == own || !top.transform.IsChildOf(own.transform);
+		}
 	}
 
 	#region Mouse messages (sent by App)
