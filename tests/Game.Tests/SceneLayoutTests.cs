@@ -95,6 +95,37 @@ public class SceneLayoutTests
 		});
 	}
 
+	// 105_mg_flowers: the flower applied, a flower dropped on a cell that another's roots hold (its row, column and
+	// diagonals) goes back; each put where none holds it, off the first row, the mini-game is complete.
+	[Fact]
+	public void FlowersArePickedOntoCellsNoneHolds()
+	{
+		Play("105_mg_flowers", new string[0], new[] { "106_flower" }, () =>
+		{
+			GameRun.ApplyTool("106_flower", "m_zoneApplyFlowers");
+			GameRun.ClearLog();
+			void Pick(int flower, string cell)
+			{
+				GameRun.Host.Click("m_items_" + flower);
+				Wait(0.3f);
+				GameRun.Host.Click(GameObject.Find("m_cells_" + cell).transform.position, 0);
+				Wait(0.3f);
+			}
+			// flower 0 onto row 3, held by flower 4 (on cell 3 0): back on the first row
+			Pick(0, "3_5");
+			Assert.Equal(0, GameObject.Find("m_items_0").GetComponent<item_105_mg_flowers>().Row);
+			// each to a row of its own (the cells its skip puts them on), flower 4 off row 3 first
+			string[] cells = { "1_7", "2_3", "3_0", "4_2", "5_5", "6_1", "7_6", "8_4" };
+			foreach (int flower in new[] { 4, 0, 1, 2, 3, 5, 6, 7 })
+			{
+				Assert.False(GameState.Has("105_mg_flowers_complete"));
+				Pick(flower, cells[flower]);
+			}
+			Wait(3);
+			Assert.True(GameState.Has("105_mg_flowers_complete"));
+		});
+	}
+
 	// 26_mg_calculations: the five signs applied open the field; two numbers and an operation that gives no result mark
 	// none; every result found, the mini-game is complete.
 	[Fact]
