@@ -234,6 +234,30 @@ namespace UnityEngine
             return fields.ToArray();
         }
 
+        // The planets' map (Scene_24_mg_planets): its ten pieces (m_pieceIndex), each a sprite of its own (m_sprite: the
+        // sprite that AlignPiece takes off the mouse on its object) standing at its place on the map (m_mapPoints), which Start
+        // reads back from it (ChangeStartPosition) before piling the pieces up; and a glue piece on each (m_gluePieces: the
+        // gluing ends once fewer than a tenth are left to brush on), where the brush's tip (45 left of it, 25 up) passes. The
+        // brush's zone and the cord, used once the map is finished, stand before the input blocker (z -650) it then shows.
+        static KeyValuePair<string, object>[] PlanetsMap()
+        {
+            Vector2[] points = { new Vector2(683f, 487.5f), new Vector2(708f, 722f), new Vector2(822f, 770.5f), new Vector2(901.5f, 380.5f),
+                new Vector2(967.5f, 766.5f), new Vector2(1051f, 816.5f), new Vector2(926f, 240.5f), new Vector2(1211f, 749.5f),
+                new Vector2(1214f, 827.5f), new Vector2(1248f, 419f) };
+            object[] indices = new object[points.Length];
+            object[] sprites = new object[points.Length];
+            List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>> { InFront("m_zoneBrush2", -700f), InFront("m_zoneCord", -700f) };
+            for (int i = 0; i < points.Length; ++i) {
+                indices[i] = i;
+                sprites[i] = LinkTo("m_mapPieces." + i);
+                fields.Add(At("m_mapPieces." + i, points[i].x, points[i].y));
+                fields.Add(At("m_gluePieces." + i, points[i].x, points[i].y));
+            }
+            fields.Add(Elements("m_mapPieces", points.Length).With("Sprite").Each("m_pieceIndex", indices).Each("m_sprite", sprites));
+            fields.Add(Elements("m_gluePieces", points.Length));
+            return fields.ToArray();
+        }
+
         // A puzzle's part of the secret's pipe puzzle (mg12_pazle.m_parts): one straight pipe, upright at the start, the
         // starting cap (the water enters it from the left), that lets the water through once turned across (its win angle,
         // 90, or 270 for a straight pipe); the cell of its puzzle's field (Cells_mg) that it stands in.
@@ -469,7 +493,7 @@ namespace UnityEngine
             { "108_zoom_lever", new Entry("Scene_108_zoom_lever", Elements("m_cylinders", 4).Each("m_winState", 1, 2, 3, 1)) },
 
             // levels whose serialized arrays held a fixed number of pieces that the code indexes
-            { "24_mg_planets", new Entry("Scene_24_mg_planets", Elements("m_mapPieces", 10).Each("m_pieceIndex", 0, 1, 2, 3, 4, 5, 6, 7, 8, 9)) { scriptAwakesFirst = true } },
+            { "24_mg_planets", new Entry("Scene_24_mg_planets", PlanetsMap()) { scriptAwakesFirst = true } },
             { "32_mg_gears", new Entry("scene_32_mg_gears",
                 Elements("m_gears", 9).With("thief_32_gear").Named(null, null, null, null, null, null, null, "gear_02", "gear_03"),
                 Elements("m_cels", 7).With("thief_32_cel").Each("thief_32_cel.m_item", new object[7]), Elements("m_winpos", 7), FieldCarrying("m_gear_1", "thief_32_gear")) },

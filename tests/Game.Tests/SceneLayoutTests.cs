@@ -126,6 +126,72 @@ public class SceneLayoutTests
 		});
 	}
 
+	// 24_mg_planets: the star map and the glue applied, each piece taken off its pile is dragged to its place and turned
+	// upright (a click turns it); the brush dipped in the glue is drawn over the pieces and the cord pulled. Or the skip,
+	// once recharged, ends it.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void PlanetsMapIsPutTogetherAndGlued(bool skip)
+	{
+		Play("24_mg_planets", new string[0], new[] { "23_astropart", "21_glue" }, () =>
+		{
+			GameRun.ApplyTool("23_astropart", "m_zoneApplyMap");
+			GameRun.ApplyTool("21_glue", "m_zoneApplyGlue");
+			GameRun.ClearLog();
+			if (skip)
+			{
+				MinigamePanel.skipCooldown = 0;
+				Wait(0.2f);
+				GameRun.Host.Click("m_skipButton");
+				Wait(0.5f);
+				GameRun.Host.Click("m_btnOk");
+			}
+			else
+			{
+				Scene_24_mg_planets mg = Scene_24_mg_planets.Instance;
+				MapPiece_24_mg_planets[] pieces = mg.GetComponentsInChildren<MapPiece_24_mg_planets>();
+				// a pile's top piece follows the mouse off it, to its place (the pile's own, dropped beside it, snaps back)
+				foreach (Vector2 pile in new[] { mg.m_mapPoints[3], mg.m_mapPoints[5] })
+				{
+					for (int taken = 0; taken < pieces.Length; taken++)
+					{
+						Vector2 off = pile + new Vector2(0f, 60f);
+						GameRun.Host.Press(pile);
+						GameRun.Host.Move(off);
+						MapPiece_24_mg_planets piece = pieces.FirstOrDefault(p => p.Position == off);
+						Vector2 place = piece != null ? mg.m_mapPoints[int.Parse(piece.name.Substring("m_mapPieces_".Length))] : off;
+						GameRun.Host.Release(place == pile ? pile + new Vector2(0f, 30f) : place);
+						Wait(0.5f);
+						if (piece == null)
+							break;
+					}
+				}
+				foreach (MapPiece_24_mg_planets piece in pieces)
+				{
+					for (int turns = 0; turns < 4 && Mathf.Abs(piece.sprite.angle) >= 60f; turns++)
+					{
+						GameRun.Host.Click(piece.name);
+						Wait(0.7f);
+					}
+				}
+				// the brush dipped in the glue (GLUE_POSITION), then drawn with its tip (45 left, 25 up) over each piece
+				Vector2 brush = Player.Host.CentreOf("m_zoneBrush2");
+				GameRun.Host.Press(brush);
+				GameRun.Host.Release(new Vector2(1480f, 360f));
+				Wait(1);
+				GameRun.Host.Press(brush);
+				foreach (Vector2 point in mg.m_mapPoints)
+					GameRun.Host.Move(point + new Vector2(45f, -25f));
+				GameRun.Host.Release(brush);
+				Wait(1);
+				GameRun.Host.Click("m_zoneCord");
+			}
+			Wait(2);
+			Assert.True(GameState.Has("24_mg_planets_complete"));
+		});
+	}
+
 	// 26_mg_calculations: the five signs applied open the field; two numbers and an operation that gives no result mark
 	// none; every result found, the mini-game is complete.
 	[Fact]
