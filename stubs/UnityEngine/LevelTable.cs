@@ -489,8 +489,10 @@ namespace UnityEngine
             { "108_mg_floodgate_lion", new Entry("scene_108_mg_gate_lion", GateLocks()) },
             { "108_mg_floodgate_wolf", new Entry("scene_108_mg_gate_wolf", GateLocks()) },
             // the lever's password: each of its cylinders (STATES_COUNT of them, each turned through STATES_COUNT states from
-            // 0) right at a state of its own, none at the start state 0
-            { "108_zoom_lever", new Entry("Scene_108_zoom_lever", Elements("m_cylinders", 4).Each("m_winState", 1, 2, 3, 1)) },
+            // 0) right at a state of its own, none at the start state 0; the floodgates' tip zone, shown while a gate is shut,
+            // stands over the lever's final zone, in front, and takes its click
+            { "108_zoom_lever", new Entry("Scene_108_zoom_lever", Elements("m_cylinders", 4).Each("m_winState", 1, 2, 3, 1),
+                Under("m_zoneMgTip", "m_zoneFinal", 0f, 0f, -1f)) },
 
             // levels whose serialized arrays held a fixed number of pieces that the code indexes
             { "24_mg_planets", new Entry("Scene_24_mg_planets", PlanetsMap()) { scriptAwakesFirst = true } },

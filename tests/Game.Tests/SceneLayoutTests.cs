@@ -64,11 +64,12 @@ public class SceneLayoutTests
 		});
 	}
 
-	// 108_zoom_lever: the password is wrong until each cylinder is turned to its state; then the lever opens the outro.
+	// 108_zoom_lever: the password is wrong until each cylinder is turned to its state; then the lever, with a floodgate
+	// still shut, gives the floodgates' tip; the gates opened (their levers turned), it opens the outro.
 	[Fact]
 	public void LeverPasswordIsTurnedRightThenTheOutroPlays()
 	{
-		Play("108_floodgate", new[] { "106_zoom_mini_tower_visited" }, new string[0], () =>
+		Play("108_floodgate", new[] { "106_zoom_mini_tower_visited" }, new[] { "105_lever", "107_lever" }, () =>
 		{
 			GameRun.Host.Click("m_zoneZoomLever");
 			Wait(1.5f);
@@ -89,6 +90,15 @@ public class SceneLayoutTests
 			}
 			Wait(1);
 			Assert.True(GameState.Has(Scene_108_zoom_lever.GS_PASS_CYLINDERS));
+			GameRun.Host.Click("m_zoneFinal");
+			Wait(2);
+			Assert.Contains("The floodgates are not ready yet.", GameRun.Host.Show());
+			Assert.Equal("108_zoom_lever", GameRun.Top());
+
+			GameState.Set("108_mg_floodgate_cat_lever_turned");
+			foreach (string lever in new[] { "105_lever", "107_lever" })
+				Tools.Add(lever).state = 0;
+			Wait(0.5f);
 			GameRun.Host.Click("m_zoneFinal");
 			Wait(2);
 			Assert.Equal("199_outro_screen", GameRun.Top());
