@@ -64,11 +64,12 @@ public class SceneLayoutTests
 		});
 	}
 
-	// 108_zoom_lever: the password is wrong until each cylinder is turned to its state; then the lever opens the outro.
+	// 108_zoom_lever: the password is wrong until each cylinder is turned to its state; then the lever, with a floodgate
+	// still shut, gives the floodgates' tip; the gates opened (their levers turned), it opens the outro.
 	[Fact]
 	public void LeverPasswordIsTurnedRightThenTheOutroPlays()
 	{
-		Play("108_floodgate", new[] { "106_zoom_mini_tower_visited" }, new string[0], () =>
+		Play("108_floodgate", new[] { "106_zoom_mini_tower_visited" }, new[] { "105_lever", "107_lever" }, () =>
 		{
 			GameRun.Host.Click("m_zoneZoomLever");
 			Wait(1.5f);
@@ -91,7 +92,113 @@ public class SceneLayoutTests
 			Assert.True(GameState.Has(Scene_108_zoom_lever.GS_PASS_CYLINDERS));
 			GameRun.Host.Click("m_zoneFinal");
 			Wait(2);
+			Assert.Contains("The floodgates are not ready yet.", GameRun.Host.Show());
+			Assert.Equal("108_zoom_lever", GameRun.Top());
+
+			GameState.Set("108_mg_floodgate_cat_lever_turned");
+			foreach (string lever in new[] { "105_lever", "107_lever" })
+				Tools.Add(lever).state = 0;
+			Wait(0.5f);
+			GameRun.Host.Click("m_zoneFinal");
+			Wait(2);
 			Assert.Equal("199_outro_screen", GameRun.Top());
+		});
+	}
+
+	// 105_mg_flowers: the flower applied, a flower dropped on a cell that another's roots hold (its row, column and
+	// diagonals) goes back; each put where none holds it, off the first row, the mini-game is complete.
+	[Fact]
+	public void FlowersArePickedOntoCellsNoneHolds()
+	{
+		Play("105_mg_flowers", new string[0], new[] { "106_flower" }, () =>
+		{
+			GameRun.ApplyTool("106_flower", "m_zoneApplyFlowers");
+			GameRun.ClearLog();
+			void Pick(int flower, string cell)
+			{
+				GameRun.Host.Click("m_items_" + flower);
+				Wait(0.3f);
+				GameRun.Host.Click(GameObject.Find("m_cells_" + cell).transform.position, 0);
+				Wait(0.3f);
+			}
+			// flower 0 onto row 3, held by flower 4 (on cell 3 0): back on the first row
+			Pick(0, "3_5");
+			Assert.Equal(0, GameObject.Find("m_items_0").GetComponent<item_105_mg_flowers>().Row);
+			// each to a row of its own (the cells its skip puts them on), flower 4 off row 3 first
+			string[] cells = { "1_7", "2_3", "3_0", "4_2", "5_5", "6_1", "7_6", "8_4" };
+			foreach (int flower in new[] { 4, 0, 1, 2, 3, 5, 6, 7 })
+			{
+				Assert.False(GameState.Has("105_mg_flowers_complete"));
+				Pick(flower, cells[flower]);
+			}
+			Wait(3);
+			Assert.True(GameState.Has("105_mg_flowers_complete"));
+		});
+	}
+
+	// 24_mg_planets: the star map and the glue applied, each piece taken off its pile is dragged to its place and turned
+	// upright (a click turns it); the brush dipped in the glue is drawn over the pieces and the cord pulled. Or the skip,
+	// once recharged, ends it.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void PlanetsMapIsPutTogetherAndGlued(bool skip)
+	{
+		Play("24_mg_planets", new string[0], new[] { "23_astropart", "21_glue" }, () =>
+		{
+			GameRun.ApplyTool("23_astropart", "m_zoneApplyMap");
+			GameRun.ApplyTool("21_glue", "m_zoneApplyGlue");
+			GameRun.ClearLog();
+			if (skip)
+			{
+				MinigamePanel.skipCooldown = 0;
+				Wait(0.2f);
+				GameRun.Host.Click("m_skipButton");
+				Wait(0.5f);
+				GameRun.Host.Click("m_btnOk");
+			}
+			else
+			{
+				Scene_24_mg_planets mg = Scene_24_mg_planets.Instance;
+				MapPiece_24_mg_planets[] pieces = mg.GetComponentsInChildren<MapPiece_24_mg_planets>();
+				// a pile's top piece follows the mouse off it, to its place (the pile's own, dropped beside it, snaps back)
+				foreach (Vector2 pile in new[] { mg.m_mapPoints[3], mg.m_mapPoints[5] })
+				{
+					for (int taken = 0; taken < pieces.Length; taken++)
+					{
+						Vector2 off = pile + new Vector2(0f, 60f);
+						GameRun.Host.Press(pile);
+						GameRun.Host.Move(off);
+						MapPiece_24_mg_planets piece = pieces.FirstOrDefault(p => p.Position == off);
+						Vector2 place = piece != null ? mg.m_mapPoints[int.Parse(piece.name.Substring("m_mapPieces_".Length))] : off;
+						GameRun.Host.Release(place == pile ? pile + new Vector2(0f, 30f) : place);
+						Wait(0.5f);
+						if (piece == null)
+							break;
+					}
+				}
+				foreach (MapPiece_24_mg_planets piece in pieces)
+				{
+					for (int turns = 0; turns < 4 && Mathf.Abs(piece.sprite.angle) >= 60f; turns++)
+					{
+						GameRun.Host.Click(piece.name);
+						Wait(0.7f);
+					}
+				}
+				// the brush dipped in the glue (GLUE_POSITION), then drawn with its tip (45 left, 25 up) over each piece
+				Vector2 brush = Player.Host.CentreOf("m_zoneBrush2");
+				GameRun.Host.Press(brush);
+				GameRun.Host.Release(new Vector2(1480f, 360f));
+				Wait(1);
+				GameRun.Host.Press(brush);
+				foreach (Vector2 point in mg.m_mapPoints)
+					GameRun.Host.Move(point + new Vector2(45f, -25f));
+				GameRun.Host.Release(brush);
+				Wait(1);
+				GameRun.Host.Click("m_zoneCord");
+			}
+			Wait(2);
+			Assert.True(GameState.Has("24_mg_planets_complete"));
 		});
 	}
 
