@@ -29,7 +29,7 @@ public class Scene_15_zoom_door : ZoomSceneTall
     {
         base.Awake();
         m_zoneFindCoins.Hide();
-        m_zoneFindElement2Mg12.Show();
+        m_zoneFindElement2Mg12.Hide();
         m_animChestOpening.Stop();
     }
 
