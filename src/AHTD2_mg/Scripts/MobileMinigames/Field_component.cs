@@ -151,7 +151,7 @@ namespace MG_Tools
 
 		public int RevertCoordY(int val)
 		{
-			return Mathf.Abs(val - (this.HEIGHT - 1));
+			return this.HEIGHT - 1 - val;
 		}
 
 		public Vector3 GetNearestPos(Point coord)
