@@ -28,6 +28,8 @@ public class Scene_26_tunel : QuestScene {
     [SerializeField] private Sprite m_layerMeatWithTower;
     [SerializeField] private Sprite m_layerMeatWithoutTower;
 
+    private Vector2? m_layerTopEmptyBasePos;
+
     public override void Awake() {
         base.Awake();
 
@@ -81,7 +83,8 @@ public class Scene_26_tunel : QuestScene {
         m_layerCastle5.visible = Tools.AlreadyBeenUsed("26_king");
 
         if (GameState.Has("26_mg_calculations_table_unlocked")) {
-            m_layerTopEmpty.pos += new Vector2(0, -70);
+            if (m_layerTopEmptyBasePos == null) m_layerTopEmptyBasePos = m_layerTopEmpty.pos;
+            m_layerTopEmpty.pos = m_layerTopEmptyBasePos.Value + new Vector2(0, -70);
         }
     }
 
