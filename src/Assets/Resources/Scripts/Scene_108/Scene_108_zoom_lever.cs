@@ -15,6 +15,8 @@ public class Scene_108_zoom_lever : ZoomSceneWide
 	[SerializeField] Sprite m_layerWhizzbang = null;
 	[SerializeField] CylinderComponent[] m_cylinders = new CylinderComponent[CylinderComponent.STATES_COUNT];
 
+	private bool m_passHandled = false;
+
 	public override void Awake()
     {
         base.Awake();
@@ -94,6 +96,7 @@ public class Scene_108_zoom_lever : ZoomSceneWide
 
 			if (GameState.SetIfNot(GS_PASS_CYLINDERS))
 			{
+				m_passHandled = true;
 				m_zoneFinal.Show();
 				m_inputBlocker.Show();
 				PlayAnimWithSound(m_animHolderOpening, "108/39_locking_lever_holder_opening", false)
@@ -104,8 +107,9 @@ public class Scene_108_zoom_lever : ZoomSceneWide
 					};
 				PlayAnimWithSound(m_animRod, "108/39_locking_lever_rod", false);
 			}
-			else
+			else if (!m_passHandled)
 			{
+				m_passHandled = true;
 				m_animHolderOpening.Rewind();
 				m_animHolderOpening.Rewind(reverse: true);
 				m_animRod.Rewind();
