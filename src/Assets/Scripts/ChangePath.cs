@@ -25,7 +25,7 @@ public class ChangePath : MonoBehaviourEx
 	
 	public bool IsClosed {
 		get { return mIsClosed; }
-		set { if (value) { if (IsCurve) {  Curvize(mGranularity, mIsClosed); }}
+		set { if (value) { if (IsCurve) {  Curvize(mGranularity, value); }}
 				else { mCurvePoints.Clear(); } mIsClosed = value; }
 	}
 	
