@@ -134,8 +134,15 @@ public class SpriteBase : GameElement
 	/// </summary>
 	private void FitCollider()
 	{
-		if (!m_omitColliderAutoCreation && GetComponent<Collider>() == null) {
+		Collider existing = GetComponent<Collider>();
+		if (!m_omitColliderAutoCreation && existing == null) {
 			gameObject.AddComponent<MeshCollider>();
+		} else {
+			MeshCollider meshCollider = existing as MeshCollider;
+			if (meshCollider != null && meshCollider.sharedMesh == m_mesh) {
+				meshCollider.sharedMesh = null;
+				meshCollider.sharedMesh = m_mesh;
+			}
 		}
 	}
 
