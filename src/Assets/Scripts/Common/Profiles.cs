@@ -37,6 +37,7 @@ public static class Profiles
 			for (int i = 0; i < m_Profiles.Count; ++i) {
 				m_Profiles[i].isCurrent = false;
 			}
+			m_CurrentIndex = m_Profiles.Count;
 		}
 		profile.isCurrent = asCurrent;
 		m_Profiles.Add(profile);
@@ -74,6 +75,9 @@ public static class Profiles
 		for (int i = 0; i < m_Profiles.Count; ++i) {
 			if (m_Profiles[i].name == name) {
 				m_Profiles.Remove(m_Profiles[i]);
+				if (i < m_CurrentIndex || (m_CurrentIndex >= m_Profiles.Count && m_CurrentIndex > 0)) {
+					--m_CurrentIndex;
+				}
 				try {
 					File.Delete(Profiles.GetSavePath()+ "/" +  name + ".xml");
 				}
