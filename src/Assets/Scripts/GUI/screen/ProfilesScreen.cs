@@ -131,6 +131,10 @@ public class ProfilesScreen : Screen
 
 	private void LoadAnotherProfile(MouseResponder responder)
 	{
+		if (m_selectedIndex < 0 || m_selectedIndex >= m_lables.Count)
+		{
+			return;
+		}
 		Profile current = Profiles.current;
 		Profiles.SetCurrent(m_lables[m_selectedIndex].text);
 		Profiles.ApplyCurrent();
