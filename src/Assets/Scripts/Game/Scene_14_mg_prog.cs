@@ -768,11 +768,11 @@ public class Scene_14_mg_prog : MinigameScene
             {
                 m_game = false;
                 m_go = false;
-                foreach (Sprite element in m_listOfDirections)
+                for (int index = 0; index < m_listOfDirections.Count; index++)
                 {
+                    Sprite element = m_listOfDirections[index];
                     if (element != null)
                     {
-                        int index = m_listOfDirections.IndexOf(element);
                         element.Destroy();
                         m_listOfDirections[index] = null;
                     }
