@@ -329,7 +329,7 @@ public static class Levels
 
 		//CE
 		levels.Add("107_castle_basement", "Assets/scenes/CE/107_castle_basement/107_castle_basement.unity");
-		levels.Add("107_castle_basement_ho", "Assets/scenes/107_castle_basement/107_castle_basement_ho.unity");
+		levels.Add("107_castle_basement_ho", "Assets/scenes/CE/107_castle_basement/107_castle_basement_ho.unity");
 		levels.Add("107_zoom_seallock", "Assets/scenes/CE/107_castle_basement/107_zoom_seallock.unity");
 		levels.Add("107_zoom_deadman", "Assets/scenes/CE/107_castle_basement/107_zoom_deadman.unity");
 		levels.Add("107_zoom_box", "Assets/scenes/CE/107_castle_basement/107_zoom_box.unity");
@@ -345,8 +345,8 @@ public static class Levels
 
 		//CE
 		levels.Add("109_pagan_temple", "Assets/scenes/CE/109_pagan_temple/40_pagan_temple.unity");
-		levels.Add("109_zoom_hook", "Assets/scenes/109_pagan_temple/109_zoom_hook.unity");
-		levels.Add("109_zoom_stick", "Assets/scenes/109_pagan_temple/109_zoom_stick.unity");
+		levels.Add("109_zoom_hook", "Assets/scenes/CE/109_pagan_temple/109_zoom_hook.unity");
+		levels.Add("109_zoom_stick", "Assets/scenes/CE/109_pagan_temple/109_zoom_stick.unity");
 
 		levels.Add("199_outro_screen", "Assets/scenes/199_outro_screen/199_outro_screen.unity");
 		
