@@ -131,6 +131,7 @@ public class MgCalculationsField : MonoBehaviourEx {
       o.Active = false;
     }
     m_activeOperrands = new List<MgCalculationsOperrand>();
+    m_activeOperation = null;
     
     // Выбранные операторы помечаются как неактивные и использованные
     foreach (MgCalculationsOperrand o in m_operrands) {
@@ -159,6 +160,7 @@ public class MgCalculationsField : MonoBehaviourEx {
   public virtual void Reset() {
     // Комбинации операторов сбрасываются
     m_activeOperrands = new List<MgCalculationsOperrand>();
+    m_activeOperation = null;
     foreach (MgCalculationsOperrand o in m_operrands) {
       o.Locked = false;
       o.Active = false;
