@@ -87,6 +87,7 @@ public class MgCalculationsOperation : MonoBehaviourEx {
     }
     else {
       a.Locked = false;
+      a.NeedToDeactivate = true;
       a.Active = false;
       b.Locked = false;
       b.NeedToDeactivate = true;
