@@ -62,7 +62,7 @@ public class mg12_pazle_parts_anim : GameElement
             this.AnimMirroreTransform();
         }
 
-        this.m_activated = false;
+        this.m_activated = true;
         this.m_waterAnimStart.ShowAndPlay();
         if (this.onStartFlow != null)
         {
