@@ -128,7 +128,10 @@ public class MinigameScene : Scene
 
         AudioSystem.PlayRandomMusic();
 
-        Profiles.current.Save();
+        if (Profiles.current != null)
+        {
+            Profiles.current.Save();
+        }
 
         OnStart();
 
