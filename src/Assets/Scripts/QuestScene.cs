@@ -130,7 +130,7 @@ public class QuestScene : Scene
 			Profiles.current.lastLevel = name;
 		}
 
-		Profiles.current.Save();
+		if (Profiles.current != null) Profiles.current.Save();
 
         InventoryPanel.Reload(true);
 

@@ -186,7 +186,7 @@ public class HiddenObjectScene : Scene
 
         AudioSystem.PlayRandomMusic();
 
-        Profiles.current.Save();
+        if (Profiles.current != null) Profiles.current.Save();
     }
 
     private void CreateReturnPortal()
