@@ -159,7 +159,7 @@ public class Journal
 
     public void Save(XmlWriter writer)
     {
-        if (m_pages.Count < 1)
+        if (m_pages.Count < 1 && m_goals.Count < 1 && m_completeGoals.Count < 1)
             return;
 
         writer.WriteStartElement("Journal");
