@@ -181,7 +181,7 @@ public class ThiefJournal : Screen
             s_pageName = page;
         }
 
-        m_page.texture = Resources.Load(PAGES_FOLDER + page) as Texture;
+        m_page.texture = Resources.Load(PAGES_FOLDER + page, typeof(Texture)) as Texture;
         m_page.Show();
         GameObject layers = Resources.Load(PAGES_FOLDER + page, typeof(GameObject)) as GameObject;
         if (layers != null && layers.GetComponent<DiaryPageLogic>() != null)
