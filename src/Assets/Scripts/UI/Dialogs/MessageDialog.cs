@@ -22,6 +22,7 @@ public class MessageDialog : Dialog
 
 	public static void DoShow(string screenID, string message, System.Action<MessageDialog> onFinishCallback)
 	{
+		m_scale = 1;
 		m_useFontSizeForNextScreen = false;
 		m_message = message;
 		m_onFinish = onFinishCallback;
