@@ -128,7 +128,7 @@ public class TextEdit : MonoBehaviourEx
     {
         Event e = Event.current;
         
-        if (e.type == EventType.KeyDown)
+        if (e.type == EventType.KeyDown && m_isFocused)
         {
             if (e.character == '\b')
             {
