@@ -73,6 +73,8 @@ public class mg_lc_circles : Sprite
 
 	private bool m_win = false;
 
+	private bool m_winInProcess = false;
+
     private bool m_isPlaySound = false;
 
 	#endregion
@@ -146,8 +148,9 @@ public class mg_lc_circles : Sprite
 				
 			}
 
-			if (IsSame (m_WinAngles.x, angles.x) && IsSame (m_WinAngles.y, angles.y) && !m_win)
+			if (IsSame (m_WinAngles.x, angles.x) && IsSame (m_WinAngles.y, angles.y) && !m_win && !m_winInProcess)
 			{
+				m_winInProcess = true;
 				if (m_part != null)
 				{
 					m_part.Hide();
@@ -243,8 +246,9 @@ public class mg_lc_circles : Sprite
 
 		    multy *= 1.5f;
 
-            if (MG_Tool_Functions.IsNear(currPos, m_winPos, 20f) && !m_win)
+            if (MG_Tool_Functions.IsNear(currPos, m_winPos, 20f) && !m_win && !m_winInProcess)
             {
+                m_winInProcess = true;
                 if (m_part != null)
                 {
                     m_part.Hide();
