@@ -478,6 +478,7 @@ public class MainMenuScreen : Screen {
 	//-- Buttons ----------------------
 
 	private void OnPlayButton() {
+        if (Profiles.current == null) { ShowNewProfileDialog(); return; }
         if (Profiles.current.options.gameType == -1) {
             RequestDialog<int>.DoShow("mode_select_2", dialog => {
                 Profiles.current.options.gameType = dialog.result;
