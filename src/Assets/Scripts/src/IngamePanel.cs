@@ -492,8 +492,7 @@ public class IngamePanel : MouseResponder
                     Vector2 newTargetPosition = Vector2.zero;
                     if (App.screenStack.Top().GetType() == typeof(DressingRoom))
                     {
-                        hintPosition = currentScene.GlobalHintCandidate();
-                        if (hintPosition == null) return;
+                        hintPosition = currentScene.GlobalHintCandidate() ?? hintPosition;
                     }
 
                     newTargetPosition = hintPosition.Value;
