@@ -208,8 +208,9 @@ public static class NaturalCubicSpline
 
 	public static Vector3 Tangent(float time)
 	{
-		int i = (int)((mCubics.Count - 1) * time);
-		return mCubics[i].Tangent(time - 1.0f / mCubics.Count);
+		float scaled = time * mCubics.Count;
+		int i = Mathf.Min((int)scaled, mCubics.Count - 1);
+		return mCubics[i].Tangent(scaled - i);
 	}
 
 	public static float Length(int cubic)
