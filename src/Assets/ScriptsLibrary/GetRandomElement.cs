@@ -16,13 +16,11 @@ public static class Randomizer {
 	public static T Select<T>(IList<T> container, Filter<T> filter) {
 		Random randomGenerator = NewRandomGenerator();
 		T variant = default(T);
+		int matches = 0;
 		foreach (T obj in container) {
 			if (filter(obj)) {
-				if (variant == null)
+				if (randomGenerator.Next(++matches) == 0)
 					variant = obj;
-				else {
-					return obj;
-				}
 			}
 		}
 		return variant;
