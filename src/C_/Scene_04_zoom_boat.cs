@@ -155,7 +155,7 @@ public class Scene_04_zoom_boat : ZoomSceneWide {
 					});
 				}
 			} else {
-				m_animWaterLeak.Stop();
+				m_animWaterLeak.StopAndHide();
 				StopSound("04/04_zoom_boat");
 				m_animCandleUsing.Rewind(m_animCandleUsing.duration);
 				m_layerCorkInWax.Show();
