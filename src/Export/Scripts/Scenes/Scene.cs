@@ -323,7 +323,7 @@ public partial class Scene : Screen
 
     protected CharacterDialog ShowDialog(Action onFinish, params object[] dialogData)
     {
-        CharacterDialog d = CreateDialog(this, dialogData);
+        CharacterDialog d = CreateDialog(dialogData);
         d.onFinish = onFinish;
         d.Play();
         return d;
