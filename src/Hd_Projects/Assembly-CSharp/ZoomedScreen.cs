@@ -69,9 +69,9 @@ public class ZoomedScreen:MonoBehaviourEx
             Vector2 firstTouch = Input.touchPositions[0];
             Vector2 secondTouch = Input.touchPositions[1];
             m_zoomCenter = new Vector2(Mathf.Min(firstTouch.x, secondTouch.x) +
-                (Mathf.Max (firstTouch.x, secondTouch.x) - Mathf.Min(firstTouch.x, secondTouch.x)), 
+                (Mathf.Max (firstTouch.x, secondTouch.x) - Mathf.Min(firstTouch.x, secondTouch.x)) / 2.0f, 
                 Mathf.Min(firstTouch.y, secondTouch.y) +
-                (Mathf.Max (firstTouch.y, secondTouch.y) - Mathf.Min(firstTouch.y, secondTouch.y)));
+                (Mathf.Max (firstTouch.y, secondTouch.y) - Mathf.Min(firstTouch.y, secondTouch.y)) / 2.0f);
                
         }
         
