@@ -130,7 +130,7 @@ public class MovieSubtitles
 			Subtitle subtitle = null;
 			while ((line = reader.ReadLine()) != null)
 			{
-				if (isId)
+				if (isId && line.Length > 0)
 				{
 					int currentId = int.Parse(line);
 					isId = false;
@@ -180,8 +180,8 @@ public class MovieSubtitles
             XmlNode subtitleNode = subtitleList[index];
             Subtitle subtitle = new Subtitle();
             subtitle.id = int.Parse(subtitleNode.Attributes.GetNamedItem("id").Value);
-            subtitle.startTime = float.Parse(subtitleNode.Attributes.GetNamedItem("timeStart").Value);
-            subtitle.endTime = float.Parse(subtitleNode.Attributes.GetNamedItem("timeEnd").Value);
+            subtitle.startTime = float.Parse(subtitleNode.Attributes.GetNamedItem("timeStart").Value, System.Globalization.CultureInfo.InvariantCulture);
+            subtitle.endTime = float.Parse(subtitleNode.Attributes.GetNamedItem("timeEnd").Value, System.Globalization.CultureInfo.InvariantCulture);
             subtitle.text = subtitleNode.Attributes.GetNamedItem("text").Value;
             m_subtitles.Add(subtitle.id, subtitle);
         }
