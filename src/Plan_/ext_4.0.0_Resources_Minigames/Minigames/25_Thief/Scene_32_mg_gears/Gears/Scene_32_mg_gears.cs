@@ -139,6 +139,9 @@ public class scene_32_mg_gears : MinigameScene
 				}else{
 					SetStartPos(item);
 				}
+			}else{
+				m_count++;
+				SetStartPos(item);
 			}
 		}else{
 			m_count =0;
