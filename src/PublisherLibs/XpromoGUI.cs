@@ -214,8 +214,8 @@ public class XpromoGUI : MonoBehaviour
     private XPromoUI GetActiveUI ()
     {
         XPromoUI res = m_upsellScreen;
-        if (res.ui == 0) { res = m_landingPage; }
-        if (res.ui == 0) { res = m_moreGamesUI; }
+        if (res.ui == 0 || !res.IsEnabled()) { res = m_landingPage; }
+        if (res.ui == 0 || !res.IsEnabled()) { res = m_moreGamesUI; }
 
         return res;
     }
@@ -255,7 +255,7 @@ public class XpromoGUI : MonoBehaviour
 
         XPromoUI ui = GetActiveUI ();
        
-        if (ui.ui == 0)
+        if (ui.ui == 0 || !ui.IsEnabled())
             return;
         
         int mouseX = (int) Input.mousePosition.x;
