@@ -414,7 +414,10 @@ public class DressingRoom : Scene
 			m_layerButtonCloseCover.ShowAndFadeIn();
 			m_layerCoverClosed.FadeOutAndHide();
 			m_layerCoverOpened.ShowAndFadeIn();
-			m_layerTargetResult.FadeOutAndHide();
+			if(m_layerTargetResult != null)
+			{
+				m_layerTargetResult.FadeOutAndHide();
+			}
 		}
 		m_zoneTip.Hide();
 	}
@@ -429,8 +432,11 @@ public class DressingRoom : Scene
 			m_layerButtonCloseCover.FadeOutAndHide();
 			m_layerCoverClosed.ShowAndFadeIn();
 			m_layerCoverOpened.FadeOutAndHide();
-			m_layerTargetResult.ShowAndFadeIn();
-			m_layerTargetResult.ignoreMouse = true;
+			if(m_layerTargetResult != null)
+			{
+				m_layerTargetResult.ShowAndFadeIn();
+				m_layerTargetResult.ignoreMouse = true;
+			}
 		}
 
 		string character = (string)GameState.Get(GS_CURRENT_CHARACTER, "default");
@@ -1589,6 +1595,7 @@ public class DressingRoom : Scene
 					GetToolSprite(toolName).onMouseDown += 
 						(MouseResponder responder) => 
 						{	
+							m_inputBlocker.Show();
 							ballsAlreadyHandled++;
 							GetDressingToolByName(toolName).Ready = false;
 							PositionChanger pc = GetToolSprite(toolName).gameObject.AddComponent<PositionChanger>();
@@ -1599,6 +1606,7 @@ public class DressingRoom : Scene
 							pc.Change(curWay, 0.0f, 0.3f, ChangeType.StartToEnd).onFinish += 
 								() => 
 								{
+									m_inputBlocker.Hide();
 									GetToolSprite(toolName).Hide();
 									GetDressingToolByName("nun_ball_fit_" + ballsAlreadyHandled).Ready = true;
 									GetToolSprite("nun_ball_fit_" + ballsAlreadyHandled).Show();
