@@ -61,6 +61,7 @@ public class Scene_29_mg_casket : MinigameScene
     bool m_bleft;
     bool m_bright;
     bool m_btop;
+    bool m_bcomplete;
 
     const int elementsCount = 3;
 
@@ -245,7 +246,7 @@ public class Scene_29_mg_casket : MinigameScene
 
     void MouseMoved(MouseResponder mr, Vector2 pos)
     {
-        if (m_elements[0].isActive)
+        if (m_elements[0].isActive && !m_bcomplete)
         {
             Vector2 closestCenterPosition = GetClosestCenter(pos);
             Vector2 diffToClosestCenterPosition = closestCenterPosition - pos;
@@ -542,8 +543,9 @@ public class Scene_29_mg_casket : MinigameScene
     {
         Vector2 moveDir = GetDirectionTo(m_elements[0].oldPosition, m_elements[0].position);
 
-        if(m_bleft == true && m_bright == true && m_btop == true)
+        if(m_bleft == true && m_bright == true && m_btop == true && !m_bcomplete)
         {
+            m_bcomplete = true;
             m_animLock.ShowAndPlay();
             AddTimer(1.0f, task => 
             {
