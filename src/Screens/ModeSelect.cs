@@ -31,6 +31,8 @@ public class ModeSelect : RequestDialog<int>
             m_checkBoxRegular.Value = true;
         }
 
+        result = GetResult();
+
         m_checkBoxRegular.onChange += a =>
         {
             m_checkBoxRegular.check.frame = 0;
