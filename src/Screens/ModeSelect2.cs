@@ -45,6 +45,7 @@ public class ModeSelect2 : RequestDialog<int>
         m_fade.onMouseClick += closeZone => CloseOnly();
 
         m_btRegular.Disable();
+        m_prevButton = m_btRegular;
     }
 
     private void HideAndShow(int index)
