@@ -61,11 +61,7 @@ public class ColorBehaviour : MonoBehaviourEx {
 
 		protected float GetIntermediateChanel(float from, float to, float progress) {
 
-			float res = (to - from) * progress;
-
-			if (res <= 0) {
-				res += 1;
-			}
+			float res = from + (to - from) * progress;
 
 			return res;
 		}
@@ -110,19 +106,19 @@ public class ColorBehaviour : MonoBehaviourEx {
 
 			switch (m_blending) {
 			case ColorBehaviour.BlendingMode.Add:
-				m_renderer.sharedMaterial.color = m_startColor + blending;
+				m_renderer.material.color = m_startColor + blending;
 				break;
 
 			case ColorBehaviour.BlendingMode.Dif:
-				m_renderer.sharedMaterial.color = m_startColor - blending;
+				m_renderer.material.color = m_startColor - blending;
 				break;
 
 			case ColorBehaviour.BlendingMode.Multiply:
-				m_renderer.sharedMaterial.color = m_startColor * blending;
+				m_renderer.material.color = m_startColor * blending;
 				break;
 
 			case ColorBehaviour.BlendingMode.Apply:
-				m_renderer.sharedMaterial.color = blending;
+				m_renderer.material.color = blending;
 				break;
 
 			default:
