@@ -107,7 +107,7 @@ public static class Input {
             return false;
         }
         factor = now.magnitude / before.magnitude;
-        delta = Mathf.Atan2(now.y, now.x) * Mathf.Rad2Deg - Mathf.Atan2(before.y, before.x) * Mathf.Rad2Deg;
+        delta = Mathf.DeltaAngle(Mathf.Atan2(before.y, before.x) * Mathf.Rad2Deg, Mathf.Atan2(now.y, now.x) * Mathf.Rad2Deg);
         return true;
     }
 
