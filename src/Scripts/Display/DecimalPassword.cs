@@ -15,7 +15,7 @@ public class DecimalPassword : Password
                 if (i + key.ToString().Length < length)
                     m_key[i] = '0';
                 else
-                    m_key[i] = key.ToString().ToCharArray()[length - i - 1];
+                    m_key[i] = key.ToString().ToCharArray()[i + key.ToString().Length - length];
             }
         }
         else
@@ -29,7 +29,7 @@ public class DecimalPassword : Password
                 if (i + startPosition.ToString().Length < length)
                     m_currentPassword[i] = '0';
                 else
-                    m_currentPassword[i] = startPosition.ToString().ToCharArray()[length - i - 1];
+                    m_currentPassword[i] = startPosition.ToString().ToCharArray()[i + startPosition.ToString().Length - length];
             }
         }
         else
