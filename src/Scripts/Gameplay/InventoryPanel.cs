@@ -315,7 +315,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 	}
 	void IlluminateToolOff() {		
 		if (m_title != null)
-			Object.DestroyObject(m_title);
+			Object.DestroyObject(m_title.gameObject);
 		if (m_toolBacklight != null)
 			m_toolBacklight.Destroy();		
 	}
@@ -580,8 +580,10 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 				if(m != null)
 					Object.Destroy(m);
 			} else
-			if (m_activeTool.pieces <= 1 || m_activeTool.piecesFound >= m_activeTool.pieces)
+			if (m_activeTool.pieces <= 1 || m_activeTool.piecesFound >= m_activeTool.pieces) {
+				m_activeTool = null;
 				Reload();
+			}
 
 			if(m_activeToolIconContainer != null && m_activeToolIcon == null) {
 				Object.DestroyObject(m_activeToolIconContainer);
