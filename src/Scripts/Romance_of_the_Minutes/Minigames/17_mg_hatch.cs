@@ -274,9 +274,9 @@ public class scene_17_mg_hatch : MinigameScene
             min = end;
             max = start;
         }
-        if (projection.x < min.x)
+        if (Vector2.Dot(projection - min, max - min) < 0)
             return min;
-        if (projection.x > max.x)
+        if (Vector2.Dot(projection - max, min - max) < 0)
             return max;
         
         return projection; 
