@@ -139,6 +139,7 @@ public class Scene_102_zoom_lamp : ZoomSceneWide
 				};
 			} else {
 				m_animLampOpenIdle.StopAndHide();
+				StopSound("102/33_zoom_lamp_open_fire_idle");
 				m_animLampFireCloseIdle.ShowAndPlay();
 			}
 		}, Cursor.Type.HandAnimated);
