@@ -177,24 +177,27 @@ public class Scene_24_observatory : QuestScene
                 m_animRoofTurn.Rewind();
                 m_animRoofTurn.Rewind(true);
                 m_zoneExplosionMovie.Show();
-                m_layerMask = CreateSceneMask(
-                    m_zoneExplosionMovie.globalPos, 300f, 0f, "layer_scene_mask");
-                m_layerMask.opacity = 0.7f;
+                if (m_layerMask == null) {
+                    m_layerMask = CreateSceneMask(
+                        m_zoneExplosionMovie.globalPos, 300f, 0f, "layer_scene_mask");
+                    m_layerMask.opacity = 0.7f;
+                }
             }
 
-            m_zoneZoomAstrolog.userInfo.Add("was_visible", m_zoneZoomAstrolog.visible);
+            bool saveVisibility = !m_zoneZoomAstrolog.userInfo.ContainsKey("was_visible");
+            if (saveVisibility) m_zoneZoomAstrolog.userInfo.Add("was_visible", m_zoneZoomAstrolog.visible);
             m_zoneZoomAstrolog.Hide();
-            m_zoneZoomBookDesk.userInfo.Add("was_visible", m_zoneZoomBookDesk.visible);
+            if (saveVisibility) m_zoneZoomBookDesk.userInfo.Add("was_visible", m_zoneZoomBookDesk.visible);
             m_zoneZoomBookDesk.Hide();
-            m_zoneZoomTelescope.userInfo.Add("was_visible", m_zoneZoomTelescope.visible);
+            if (saveVisibility) m_zoneZoomTelescope.userInfo.Add("was_visible", m_zoneZoomTelescope.visible);
             m_zoneZoomTelescope.Hide();
-            m_zoneZoomSchema.userInfo.Add("was_visible", m_zoneZoomSchema.visible);
+            if (saveVisibility) m_zoneZoomSchema.userInfo.Add("was_visible", m_zoneZoomSchema.visible);
             m_zoneZoomSchema.Hide();
-            m_portalBack.userInfo.Add("was_visible", m_portalBack.visible);
+            if (saveVisibility) m_portalBack.userInfo.Add("was_visible", m_portalBack.visible);
             m_portalBack.Hide();
-            m_zoneMgPlanets.userInfo.Add("was_visible", m_zoneMgPlanets.visible);
+            if (saveVisibility) m_zoneMgPlanets.userInfo.Add("was_visible", m_zoneMgPlanets.visible);
             m_zoneMgPlanets.Hide();
-            m_zoneShereOpen.userInfo.Add("was_visible", m_zoneShereOpen.visible);
+            if (saveVisibility) m_zoneShereOpen.userInfo.Add("was_visible", m_zoneShereOpen.visible);
             m_zoneShereOpen.Hide();
             
             IngamePanel.OnBackAction = null;
