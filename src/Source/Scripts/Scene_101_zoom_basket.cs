@@ -66,7 +66,7 @@ public class Scene_101_zoom_basket : ZoomSceneRound
         }
             m_zoneOpenPaper3.Hide();
             m_zoneFindNote.Show();
-            m_containerPaper1.Hide();
+            m_containerPaper3.Hide();
             m_containerPaper4.Show();
         }, Cursor.Type.HandAnimated);
 
