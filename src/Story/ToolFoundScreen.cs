@@ -158,7 +158,7 @@ public class ToolFoundScreen : Screen
             {
                 InventoryPanel.DoOpen();
             }
-            if (Tools.GetAllAlive().Count > 1 && !Tools.Have(s_instatce.m_toolId))
+            if (Tools.GetAllAlive().Count > 1 && s_instatce != null && !Tools.Have(s_instatce.m_toolId))
                 GenericPanel<InventoryPanel>.instance.PlayScrollingAnimation();
             pos_new = GenericPanel<InventoryPanel>.instance.getFirstSlot();
         }
