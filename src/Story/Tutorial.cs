@@ -97,7 +97,7 @@ public class Tutorial
             if(m_array_trigger[cur_step] != null)
             {
                 ShowInputBlocker();// Закрывает доступ к остальным кнопкам POINT, используется только на определённых шагах обучения
-                m_trigger_temp_z = m_array_trigger[cur_step].transform.position.z;
+                m_trigger_temp_z = m_array_trigger[cur_step].transform.localPosition.z;
                 m_array_trigger[cur_step].transform.localPosition = new Vector3(m_array_trigger[cur_step].pos.x,
                                                                                 m_array_trigger[cur_step].pos.y, -3510);
             }
