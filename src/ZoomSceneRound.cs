@@ -3,6 +3,8 @@ using UnityEngine;
 public class ZoomSceneRound : ZoomScene
 {
     RenderTexture m_renderTexture;
+    Material m_material;
+    Mesh m_mesh;
     GameObject m_bigSprite;
     GameObject m_zoomBorder;
 
@@ -52,6 +54,7 @@ public class ZoomSceneRound : ZoomScene
 
 		MeshFilter meshfil = m_bigSprite.AddComponent<MeshFilter>(); 
 		Mesh mesh = new Mesh();
+		m_mesh = mesh;
         
 		int vertexCount = 50;
 		
@@ -87,7 +90,8 @@ public class ZoomSceneRound : ZoomScene
 		meshfil.mesh = mesh;
 		
         MeshRenderer meshren = m_bigSprite.AddComponent<MeshRenderer>();
-        meshren.material = new Material(Shader.Find("evnodor/Sprites/Normal"));
+        m_material = new Material(Shader.Find("evnodor/Sprites/Normal"));
+        meshren.material = m_material;
         
         if (!GlobalHint.NeedCollectGameInfo)
         {
@@ -158,6 +162,27 @@ public class ZoomSceneRound : ZoomScene
             m_zoomBorder.gameObject.AddComponent<OpacityChanger>().Change(0, to, 0, 0.25f, ChangeType.StartToEnd);
         }
     }
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		if (m_renderTexture != null)
+		{
+			m_renderTexture.Release();
+			Destroy(m_renderTexture);
+			m_renderTexture = null;
+		}
+		if (m_material != null)
+		{
+			Destroy(m_material);
+			m_material = null;
+		}
+		if (m_mesh != null)
+		{
+			Destroy(m_mesh);
+			m_mesh = null;
+		}
+	}
 
 	void OnDrawGizmos()
 	{

@@ -90,6 +90,17 @@ public class ZoomSceneSquare : ZoomScene
             && point.y < (App.ScreenHeight + m_zoomSize.y)/2 && point.y > (App.ScreenHeight - m_zoomSize.y)/2;
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (m_renderTexture != null)
+        {
+            m_renderTexture.Release();
+            Destroy(m_renderTexture);
+            m_renderTexture = null;
+        }
+    }
+
 	void OnDrawGizmos()
 	{
         m_zoomSize = zoomSize;
