@@ -378,6 +378,15 @@ public class scene_105_mg_flpwers : MinigameScene {
 
 	public override void OnSkip() {
 		base.OnSkip();
+		for (int row = 1; row < 9; row++) {
+			for (int col = 0; col < 9; col++) {
+				m_cells_matrix [row, col].GetComponent<cell>().IsEmpty = true;
+			}
+		}
+		foreach (Sprite item in m_items) {
+			ClearRoots(item);
+			item.GetComponent<item_105_mg_flowers>().CellsNotEmty.Clear();
+		}
 		for (int i = 0; i < m_items.Length; i++) {
 			m_items[i].pos = m_win_pos[i].pos;
 			IsChekMove(m_items[i]);
