@@ -189,6 +189,7 @@ public partial class Scene_14_mg_coach : MinigameScene
         foreach (var element in m_startpos)
         {
             SetPos(element.Key, element.Value);
+            element.Key.userInfo[ELEMENT_TARGET_CELL_USERINFO_KEY] = element.Value.GetComponent<thief_14_mg_cell>();
         }
     }
     
