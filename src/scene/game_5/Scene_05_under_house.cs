@@ -380,8 +380,8 @@ public class Scene_05_under_house : QuestScene
 
         step14.onStart += (step) =>
         {
-            m_oldParent = tutorial.display.window.transform.parent;
-            m_oldPosition = tutorial.display.window.transform.localPosition;
+            m_oldParent = tutorial.display.transform.parent;
+            m_oldPosition = tutorial.display.transform.localPosition;
             tutorial.display.transform.parent = IngamePanel.instance.transform;
         };
 
