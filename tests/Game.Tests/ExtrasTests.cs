@@ -58,7 +58,7 @@ public class ExtrasTests
 
 				Click("m_btnSaveArt");
 				Assert.EndsWith("1.jpg", Message());
-				Assert.True(File.Exists(pictures + "\\1.jpg"));
+				Assert.True(File.Exists(Path.Combine(pictures, "1.jpg")));
 				Click("m_btnOk");
 				Click("m_btnWallpaters");
 				Click("m_btnSetWallpaper");

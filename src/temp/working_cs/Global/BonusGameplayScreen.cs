@@ -325,9 +325,7 @@ public class BonusGameplayScreen : Screen
                 m_btnWallpaters.enabled = false;
                 m_btnScreensavers.enabled = true;
                 if (Application.platform == RuntimePlatform.WindowsPlayer ||
-                    Application.platform == RuntimePlatform.WindowsEditor ||
-                    Application.platform == RuntimePlatform.OSXPlayer ||
-                    Application.platform == RuntimePlatform.OSXEditor)
+                    Application.platform == RuntimePlatform.WindowsEditor)
                     m_btnSetWallpaper.Show();
                 else
                     m_btnSetWallpaper.Hide();
@@ -473,7 +471,7 @@ public class BonusGameplayScreen : Screen
                 dataPath += Application.dataPath + "/extra_data/concept_art/";
 
             var from = dataPath + tex.name + ".jpg";
-            string separator = "\\";
+            string separator = Path.DirectorySeparatorChar.ToString();
 
             string to = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + separator + tex.name + ".jpg";           
             File.Copy(from, to, true);
@@ -489,7 +487,7 @@ public class BonusGameplayScreen : Screen
 
     private string CropPath(string path, int cropStep)
     {
-        string separator = "\\";
+        string separator = Path.DirectorySeparatorChar.ToString();
 
         if (path.Length > cropStep)
         {
