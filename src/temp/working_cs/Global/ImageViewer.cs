@@ -47,9 +47,11 @@ public class ImageViewer : MonoBehaviourEx
 
                 SwitchSprites(m_images[m_index], m_images[m_index + 1]);
                 CastVisibleCondition();
+                Sprite hidden = m_images[m_index + 1];
+                int hiddenIndex = m_index + 1;
                 AddTimer(.26f, delegate(Timer t)
                 {
-                    DestroySprite(m_images[m_index + 1], m_index + 1);
+                    DestroyHiddenSprite(hidden, hiddenIndex);
                 });
                 
             }
@@ -71,9 +73,11 @@ public class ImageViewer : MonoBehaviourEx
 
                 SwitchSprites(m_images[m_index], m_images[m_index - 1]);
                 CastVisibleCondition();
+                Sprite hidden = m_images[m_index - 1];
+                int hiddenIndex = m_index - 1;
                 AddTimer(.26f, delegate(Timer t)
                 {
-                    DestroySprite(m_images[m_index - 1], m_index - 1);
+                    DestroyHiddenSprite(hidden, hiddenIndex);
                 });
             }
         };
@@ -98,6 +102,19 @@ public class ImageViewer : MonoBehaviourEx
             GameObject.Destroy(m_images[index].gameObject);
 
             m_images[index] = null;
+        }
+    }
+
+    private void DestroyHiddenSprite(Sprite hidden, int hiddenIndex)
+    {
+        if (m_images[hiddenIndex] == hidden)
+        {
+            if (hiddenIndex != m_index)
+                DestroySprite(hidden, hiddenIndex);
+        }
+        else if (hidden != null && hidden.gameObject != null)
+        {
+            GameObject.Destroy(hidden.gameObject);
         }
     }
 
