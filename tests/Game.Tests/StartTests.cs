@@ -7,7 +7,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the start as a new user, from App's own start to the first location and one of its zooms, driven as the
+// The start as a new user, from App's own start to the first location and one of its zooms, driven as the
 // Player drives it (clicks by name, typed keys), checking the game's own state after each step.
 [Collection("game")]
 public class StartTests
