@@ -144,4 +144,45 @@ public class PlacementTests
 			GameRun.Dirty = true;
 		}
 	}
+
+	// The stables' door zoom, the bandit asleep: the chest is still shut (the sign not applied to it), and a click where the
+	// piece inside it lies takes nothing.
+	[Fact]
+	public void PieceInTheShutChestIsNotTakenBeforeTheSign()
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			// back in the stables after the coach's movie, with its plans
+			GameState.Set(Scene_15_courtyard_stables.GS_BANDIT_DESTROYED);
+			GameState.Set("15_courtyard_stables_visited");
+			Tools.Add("14_plans_cultists");
+			Profiles.current.lastLevel = "15_courtyard_stables";
+			App.StartPlaying();
+			Player.Wait(1.5f);
+			Player.Click("m_zoneZoomDoor");
+			Player.Wait(1.5f);
+			Assert.Equal("15_zoom_door", GameRun.Top());
+			GameRun.ClearLog();
+
+			Player.Click("m_zoneFindElement2Mg12");
+			Player.Wait(2);
+
+			Assert.False(GameState.Has(Scene_15_zoom_door.GS_MG_ELEMENT_2_FOUND));
+			Assert.False(Tools.Have("15_element"));
+			GameRun.AssertNoErrors();
+		}
+		finally
+		{
+			Tools.Remove("14_plans_cultists");
+			Tools.Remove("15_element");
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+			// the game saved the profile with them: the next boot loads it
+			Profiles.current.Save();
+			GameRun.Dirty = true;
+		}
+	}
 }

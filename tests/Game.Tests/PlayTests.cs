@@ -309,4 +309,50 @@ public class PlayTests
 			GameRun.Dirty = true;
 		}
 	}
+
+	// Plays a level with the states given, as Continue does; afterwards the game state is as it was, and saved so (the
+	// location saved the profile with the states).
+	static void Play(string level, string[] states, System.Action play)
+	{
+		GameRun.Ready(fresh: true);
+		Dictionary<string, object> before = new Dictionary<string, object>(GameState.GetAll());
+		try
+		{
+			foreach (string state in states)
+				GameState.Set(state);
+			Profiles.current.lastLevel = level;
+			App.StartPlaying();
+			Wait(1.5f);
+			Assert.Equal(level, GameRun.Top());
+			play();
+			GameRun.AssertNoErrors();
+		}
+		finally
+		{
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in before)
+				GameState.GetAll().Add(state.Key, state.Value);
+			Profiles.current.Save();
+			GameRun.Dirty = true;
+		}
+	}
+
+	// The tunnel, its table unlocked: a zoom opened and closed, the table's top layer stays where the unlock put it.
+	[Fact]
+	public void TunnelZoomClosedLeavesTheTableTopInPlace()
+	{
+		Play("26_tunel", new[] { "26_tunel_visited", "26_mg_calculations_table_unlocked" }, () =>
+		{
+			Vector3 top = GameObject.Find("m_layerTopEmpty").transform.position;
+			GameRun.ClearLog();
+			GameRun.Host.Click("m_zoneZoomBarrel");
+			Wait(1.5f);
+			Assert.Equal("26_zoom_barrel", GameRun.Top());
+			GameRun.Host.Click("m_buttonBack");
+			Wait(1.5f);
+
+			Assert.Equal("26_tunel", GameRun.Top());
+			Assert.Equal(top, GameObject.Find("m_layerTopEmpty").transform.position);
+		});
+	}
 }
