@@ -58,6 +58,81 @@ public class DressingRoomTests
 		}
 	}
 
+	// Before any note has set an example there is no target picture under the cover: the player opens the empty
+	// dressing room, opens the cover and closes it again, and nothing goes wrong.
+	[Fact]
+	public void CoverOpensAndClosesWithoutAnExample()
+	{
+		GameRun.Ready(fresh: true);
+		Continue("10_order_den");
+		Dictionary<string, object> states = new Dictionary<string, object>(GameState.GetAll());
+		GameState.Remove(DressingRoom.GS_CURRENT_CHARACTER);
+		GameState.Remove(DressingRoom.GS_CURENT_EXAMPLE);
+		GameRun.ClearLog();
+		GameRun.Dirty = true;
+		try
+		{
+			GameRun.Host.Click("m_dressingRegion");
+			GameRun.Host.Wait(2);
+			Assert.Equal("dressing_room", GameRun.Top());
+			GameRun.Host.Click("m_layerCoverClosed");
+			GameRun.Host.Wait(1);
+			GameRun.Host.Click("m_layerButtonCloseCover");
+			GameRun.Host.Wait(1);
+
+			GameRun.AssertNoErrors();
+			GameRun.Dirty = false;
+		}
+		finally
+		{
+			App.screenStack.Clear();
+			GameRun.Host.Wait(0.1f);
+			GameState.GetAll().Clear();
+			foreach (KeyValuePair<string, object> state in states)
+				GameState.GetAll().Add(state.Key, state.Value);
+		}
+	}
+
+	// The nurse's cross box zoomed, the player clicks a ball and, while it flies to the cross, a second one: the second
+	// click waits for the flight, so the first ball lands in the first hole and only one ball is counted.
+	[Fact]
+	public void SecondBallClickedDuringAFlightIsHeldBack()
+	{
+		GameRun.Ready(fresh: true);
+		Continue("10_order_den");
+		DressingRoom.CurrentExample = "nurse";
+		GameState.Set(DressingRoom.GS_CURRENT_CHARACTER, "nurse");
+		GameRun.ClearLog();
+		GameRun.Dirty = true;
+		try
+		{
+			GameRun.Host.Click("m_dressingRegion");
+			GameRun.Host.Wait(2);
+			GameRun.Host.Click("m_layerCoverClosed");
+			GameRun.Host.Wait(1);
+			GameRun.Host.Click(Player.Host.CentreOf(GameObject.Find("slot_cross").transform.Find("box").Find("zone_open_box").gameObject), 0);
+			GameRun.Host.Wait(1);
+			GameRun.Host.Click("tool_cross_mini");
+			GameRun.Host.Wait(1);
+			GameRun.Host.Click("tool_nun_ball_1");
+			GameRun.Host.Click("tool_nun_ball_2");
+			GameRun.Host.Wait(1);
+
+			DressingRoom room = GameObject.Find("dressing_room").GetComponent<DressingRoom>();
+			Assert.True(room.GetToolSprite("nun_ball_fit_1").visible, "the first ball is not in the first hole");
+			Assert.Equal(1.0f, (float)GameState.Get("dressing_room_nurse_cross_bals_already_handled"));
+			GameRun.AssertNoErrors();
+			GameRun.Dirty = false;
+		}
+		finally
+		{
+			App.screenStack.Clear();
+			GameRun.Host.Wait(0.1f);
+			foreach (string state in GameState.GetAll().Keys.Where(k => k.StartsWith("dressing_")).ToList())
+				GameState.Remove(state);
+		}
+	}
+
 	// The nurse dressed as a player dresses her, through the Player's commands: the wardrobe opened, each box opened and
 	// zoomed, its tools clicked or dragged (press / move / release) until the box's item is ready, and the item dragged
 	// onto her; the seven items on, her costume is complete.
