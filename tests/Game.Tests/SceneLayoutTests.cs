@@ -202,15 +202,16 @@ public class SceneLayoutTests
 		});
 	}
 
+	static readonly string[] s_signs = { "26_alchemik", "25_univer", "26_librarium", "25_castl", "26_king" };
+
 	// 26_mg_calculations: the five signs applied open the field; two numbers and an operation that gives no result mark
 	// none; every result found, the mini-game is complete.
 	[Fact]
 	public void CalculationsAreWonByTheirResults()
 	{
-		string[] signs = { "26_alchemik", "25_univer", "26_librarium", "25_castl", "26_king" };
-		Play("26_mg_calculations", new string[0], signs, () =>
+		Play("26_mg_calculations", new string[0], s_signs, () =>
 		{
-			foreach (string sign in signs)
+			foreach (string sign in s_signs)
 				GameRun.ApplyTool(sign, "m_zoneApplyTools");
 			GameRun.ClearLog();
 
@@ -228,5 +229,94 @@ public class SceneLayoutTests
 			Wait(1);
 			Assert.True(GameState.Has("26_mg_calculations_complete"));
 		});
+	}
+
+	// An operation picked, then the reset button: the operation is dropped with the rest, the next two numbers wait for
+	// one (2 and 3 make the result 6 only once the product is picked).
+	[Fact]
+	public void CalculationsResetDropsThePickedOperation()
+	{
+		Play("26_mg_calculations", new string[0], s_signs, () =>
+		{
+			foreach (string sign in s_signs)
+				GameRun.ApplyTool(sign, "m_zoneApplyTools");
+			GameRun.ClearLog();
+			MgCalculationsResult six = App.screenStack.Top().GetComponentsInChildren<MgCalculationsResult>().First(r => r.Value == 6);
+
+			foreach (string name in new[] { "m_operations_0", "m_buttonReset", "m_operrands_0", "m_operrands_1" })
+			{
+				GameRun.Host.Click(name);
+				Wait(0.5f);
+			}
+			Wait(1);
+			Assert.False(six.Done);
+			GameRun.Host.Click("m_operations_0");
+			Wait(1);
+			Assert.True(six.Done);
+		});
+	}
+
+	// 14_mg_prog, its two elements applied: an arrow dragged from its button onto the first command slot, then the
+	// restart button; the arrow is taken off and the slot is free again.
+	[Fact]
+	public void ProgRestartTakesThePlacedArrowsOff()
+	{
+		string[] elements = { "11_minigame_4_element_1", "14_minigame_4_element_2" };
+		Play("14_mg_prog", new string[0], elements, () =>
+		{
+			GameRun.ApplyTool(elements[0], "m_zoneApplyElement1");
+			GameRun.ApplyTool(elements[1], "m_zoneApplyElement2");
+			GameRun.ClearLog();
+			panel_cell slot = GameObject.Find("m_panel_napr_0").GetComponent<panel_cell>();
+
+			GameRun.Host.Press(Player.Host.CentreOf("m_bt_napr_1"));
+			GameRun.Host.Release(Player.Host.CentreOf("m_panel_napr_0"));
+			Wait(0.5f);
+			Assert.False(slot.IsEmty);
+			GameRun.Host.Click("m_bt_restart");
+			Wait(0.5f);
+			Assert.True(slot.IsEmty);
+		});
+	}
+
+	// 06_mg_labirinth_lockcrack, opened on the labyrinth's exit stage: the jimmy applied, the player holds the stick at
+	// the first circle's place while the circle turns into place (1.8 s); it is won once, the pass key moved on once.
+	[Fact]
+	public void LockCrackCircleHeldAtItsPlaceIsWonOnce()
+	{
+		GameRun.OnTheGame(() =>
+		{
+			try
+			{
+				Profiles.current.lastLevel = "06_mg_labirint";
+				App.StartPlaying();
+				Wait(1.5f);
+				mg06_mainScene.Instance.LoadStage(1, 8);
+				Wait(3);
+				GameRun.Host.Click("m_zoneMgLockcrack");
+				Wait(2);
+				GameRun.ApplyTool("03_pick", "m_zoneApplyJimmy");
+				GameRun.ClearLog();
+				mg_lc_circles first = ((LockCrackScene)App.screenStack.Top()).Circles[0];
+				Action<mg_lc_circles> moveKey = first.OnCircleWin;
+				int wins = 0;
+				first.OnCircleWin = circle => { wins++; moveKey(circle); };
+
+				// the stick's end 100 above it: a tilt of 30 degrees up, the first circle's
+				GameRun.Host.Execute("press m_modelStick");
+				GameRun.Host.Execute("move 960 200");
+				Wait(2.5f);
+				GameRun.Host.Execute("release 960 200");
+				Assert.True(first.IsWin);
+				Assert.Equal(1, wins);
+				GameRun.AssertNoErrors();
+			}
+			finally
+			{
+				Tools.Remove("03_pick");
+			}
+		});
+		// the labyrinth saved the profile with its states: the next boot loads it as it is again
+		Profiles.current.Save();
 	}
 }
