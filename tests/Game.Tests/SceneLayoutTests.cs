@@ -11,7 +11,7 @@ public class SceneLayoutTests
 	static void Wait(float seconds) { GameRun.Host.Wait(seconds); }
 
 	// Plays a level as Play / Continue does, with the states given set; afterwards the profile has the states and
-	// tools it had before.
+	// tools it had before, saved so.
 	static void Play(string level, string[] states, string[] tools, Action play)
 	{
 		GameRun.Ready(fresh: true);
@@ -34,6 +34,8 @@ public class SceneLayoutTests
 				Tools.Remove(tool);
 			foreach (string state in GameState.GetAll().Keys.Where(k => !before.Contains(k)).ToList())
 				GameState.Remove(state);
+			// the location saved the profile with the states: the next boot loads it as it was
+			Profiles.current.Save();
 			GameRun.Dirty = true;
 		}
 	}
@@ -318,5 +320,24 @@ public class SceneLayoutTests
 		});
 		// the labyrinth saved the profile with its states: the next boot loads it as it is again
 		Profiles.current.Save();
+	}
+
+	// The tunnel, its table unlocked: a zoom opened and closed, the table's top layer stays where the unlock put it.
+	[Fact]
+	public void TunnelZoomClosedLeavesTheTableTopInPlace()
+	{
+		Play("26_tunel", new[] { "26_tunel_visited", "26_mg_calculations_table_unlocked" }, new string[0], () =>
+		{
+			Vector3 top = GameObject.Find("m_layerTopEmpty").transform.position;
+			GameRun.ClearLog();
+			GameRun.Host.Click("m_zoneZoomBarrel");
+			Wait(1.5f);
+			Assert.Equal("26_zoom_barrel", GameRun.Top());
+			GameRun.Host.Click("m_buttonBack");
+			Wait(1.5f);
+
+			Assert.Equal("26_tunel", GameRun.Top());
+			Assert.Equal(top, GameObject.Find("m_layerTopEmpty").transform.position);
+		});
 	}
 }
