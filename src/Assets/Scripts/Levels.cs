@@ -122,7 +122,7 @@ public static class Levels
 		levels.Add("12_alchemy_lab_night", "Assets/scenes/12_alchemy_lab_night/12_alchemy_lab_night.unity");
 		levels.Add("12_zoom_destroy_room", "Assets/scenes/12_alchemy_lab_night/12_zoom_destroy_room.unity");
 		levels.Add("12_zoom_table", "Assets/scenes/12_alchemy_lab_night/12_zoom_table.unity");
-		levels.Add("12_zoom_alchemy_table_night", "Assets/scenes/12_alchemy_lab_night/12_zoom_alchemy_table_night");
+		levels.Add("12_zoom_alchemy_table_night", "Assets/scenes/12_alchemy_lab_night/12_zoom_alchemy_table_night.unity");
 		levels.Add("12_mg_secret", "Assets/scenes/12_mg_secret/12_mg_secret.unity");
 		
 		levels.Add("13_library_ruins", "Assets/scenes/13_library_ruins/13_library_ruins.unity");

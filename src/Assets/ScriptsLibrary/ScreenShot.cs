@@ -19,11 +19,11 @@ public static class ScreenShot
                 Object.Destroy(s_camera.gameObject);
             s_camera = new GameObject("camera_for_screen_shot").AddComponent<Camera>();
             s_camera.gameObject.SetActive(false);
-            s_camera.transform.position = camera.transform.position;
-            s_camera.transform.rotation = camera.transform.rotation;
-            s_camera.CopyFrom(camera);
             s_cameraInstanceID = camera.GetInstanceID();
         }
+        s_camera.transform.position = camera.transform.position;
+        s_camera.transform.rotation = camera.transform.rotation;
+        s_camera.CopyFrom(camera);
         s_camera.cullingMask = cullingMask;
         s_camera.targetTexture = s_targetTexture;
 

@@ -211,8 +211,8 @@ public class HiddenObjectActiveZone
 		{ 
 			if (!value)
 			{
-				activated = false;
 				Close(null);
+				activated = false;
 			}
 			
 			m_enabled = value;

@@ -23,9 +23,9 @@ public class JournalPicture : Sprite
         get { return m_Texture; }
         set
         {
+            m_Texture = value;
             // resetdefault
             Init(null, m_Texture);
-            m_Texture = value;
         }
     }
 

@@ -141,6 +141,10 @@ public class Scene_18_zoom_cult_sing : ZoomSceneWide
                 {
                     GameState.Set(GS_WRONG_WAY);
                 }
+                else
+                {
+                    GameState.Remove(GS_WRONG_WAY);
+                }
                 m_inputBlocker.Show();
                 m_animationApplyInstruction.onFinish += (anim) =>
                 {
