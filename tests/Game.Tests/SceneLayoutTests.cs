@@ -340,4 +340,26 @@ public class SceneLayoutTests
 			Assert.Equal(top, GameObject.Find("m_layerTopEmpty").transform.position);
 		});
 	}
+
+	// The cult sign opened for the first time: the instruction applied first, then the three masks, each goes to its own
+	// place and the sign opens.
+	[Fact]
+	public void CultSignWithTheInstructionFirstTakesTheMasksInTheirPlaces()
+	{
+		Play("18_bastard_room", new string[0], new[] { "18_instruction_mask", "18_anger_mask", "18_fear_mask", "18_dumb_mask" }, () =>
+		{
+			App.LoadScreen("18_zoom_cult_sing");
+			Wait(1.5f);
+			GameRun.ClearLog();
+			GameRun.ApplyTool("18_instruction_mask", "m_zoneApplyInstruction");
+			Wait(1);
+			GameRun.ApplyTool("18_anger_mask", "m_zoneApplyAngryMask");
+			GameRun.ApplyTool("18_fear_mask", "m_zoneApplyFearMask");
+			GameRun.ApplyTool("18_dumb_mask", "m_zoneApplyDumpMask");
+			Wait(1);
+
+			Assert.Equal(GameObject.Find("m_zoneAngryMask").transform.position, GameObject.Find("m_layerMaskAngry").transform.position);
+			Assert.True(GameState.Has(Scene_18_zoom_cult_sing.GS_HOLE_OPENED));
+		});
+	}
 }
